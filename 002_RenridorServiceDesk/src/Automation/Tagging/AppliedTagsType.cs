@@ -1,0 +1,8 @@
+namespace Renridor.ServiceDesk.Automation.Tagging
+{
+	public enum AppliedTagsType : long
+	{
+		Public = 0,
+		Private = 1
+	}
+}

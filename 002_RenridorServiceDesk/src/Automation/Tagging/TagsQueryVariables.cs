@@ -1,0 +1,9 @@
+namespace Renridor.ServiceDesk.Automation.Tagging
+{
+	public enum TagsQueryVariables
+	{
+		DataTimeRange,
+		EntityType,
+		TextSearch
+	}
+}

@@ -1,0 +1,7 @@
+namespace Renridor.ServiceDesk.Chat.TransferObjects
+{
+    public class SessionAssociation
+    {
+        public const string Broadcast = "BROADCAST";
+    }
+}

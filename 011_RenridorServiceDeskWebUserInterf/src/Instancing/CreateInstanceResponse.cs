@@ -1,0 +1,9 @@
+namespace Renridor.ServiceDesk.WebUserInterface.Instancing
+{
+    public enum CreateInstanceResponse
+    {
+        Success,
+        InvalidNameCharacters,
+        AlreadyExists,
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions
+{
+	public interface IResourceUri
+	{
+		string UriTemplate { get; }
+		string Uri { get; }
+	}
+
+}
