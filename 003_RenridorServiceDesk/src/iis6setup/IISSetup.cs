@@ -10,6 +10,7 @@ using System.Runtime.InteropServices;
 using System.ServiceProcess;
 
 using Microsoft.Win32;
+using Renridor.ServiceDesk.InstallLibrary;
 
 using System.Windows.Forms;
 
