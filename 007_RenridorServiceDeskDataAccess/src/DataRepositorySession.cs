@@ -9,7 +9,7 @@ using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Environment;
-using Iesi.Collections.Generic;
+using System.Collections.Generic;
 using NHibernate.Event;
 using NHibernate.Event.Default;
 
@@ -266,7 +266,7 @@ namespace Renridor.ServiceDesk.DataAccess
             {
                 // Passing this as the interceptor routes OnSave, OnFlushDirty, OnDelete, FindDirty
                 // and Instantiate through this class.
-                _session = _hibernateSessionFactory.OpenSession(this);
+                _session = _hibernateSessionFactory.WithOptions().Interceptor(this).OpenSession();
                 _hibernateSession = NHibernate.Search.Search.CreateFullTextSession(_session);
                 // Commit flush mode means changes are written only when a transaction commits, not
                 // before queries.
@@ -371,18 +371,17 @@ namespace Renridor.ServiceDesk.DataAccess
         /// NHibernate call the constructor, and sets their identifier.
         /// </summary>
         /// <param name="clazz">Class of the object</param>
-        /// <param name="entityMode"><see cref="EntityMode"/> used by method</param>
         /// <param name="id">Object id</param>
-        public override object Instantiate(string clazz, EntityMode entityMode, object id)
+        public override object Instantiate(string clazz, object id)
         {
             Type type = _hibernateSession.GetSessionImplementation().Factory.
-                GetEntityPersister(clazz).GetMappedClass(entityMode);
+                GetEntityPersister(clazz).MappedClass;
             // The entity comes from the container so its dependencies are injected, and the ID is
             // set afterwards from class metadata.
             object entity = IoC.Container.Resolve(type);
             IClassMetadata metadata = _hibernateSessionFactory.GetClassMetadata(type);
 
-            metadata.SetIdentifier(entity, id , entityMode);
+            metadata.SetIdentifier(entity, id);
             return entity;
         }
 
@@ -426,8 +425,8 @@ namespace Renridor.ServiceDesk.DataAccess
             _deletedEntitySet.Clear();
         }
 
-        private readonly ISet<IEntity> _dirtyEntitySet = new HashedSet<IEntity>();
-        private readonly ISet<IEntity> _deletedEntitySet = new HashedSet<IEntity>();
+        private readonly ISet<IEntity> _dirtyEntitySet = new HashSet<IEntity>();
+        private readonly ISet<IEntity> _deletedEntitySet = new HashSet<IEntity>();
 
         #endregion
 

@@ -24,7 +24,7 @@ namespace Renridor.ServiceDesk.DataAccess
 
         #region Factory methods
 
-        [FactoryMethod(ObjectName = "DataAccess.DataRepositorySession", Scope=ObjectScope.Prototype)]
+        [FactoryMethod(ObjectName = "DataAccess.DataRepositorySession", Scope=ObjectScope.Request)]
         [Alias("Infrastructure.UnitOfWork")]
         [Alias("Infrastructure.DataRepository")]
         public static DataRepositorySession CreateDataRepositorySession()

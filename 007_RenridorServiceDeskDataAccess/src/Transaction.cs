@@ -2,7 +2,7 @@ using System;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.Domain;
-using Iesi.Collections.Generic;
+using System.Collections.Generic;
 
 namespace Renridor.ServiceDesk.DataAccess
 {
@@ -86,7 +86,7 @@ namespace Renridor.ServiceDesk.DataAccess
         /// </summary>
         private ISet<IEntity> CallEntityLifecycleMethods()
         {
-            ISet<IEntity> processed= new HashedSet<IEntity>();
+            ISet<IEntity> processed= new HashSet<IEntity>();
 
             ISet<IEntity> dirtyEntities = _dataRepositorySession.GetDirtyEntities();
 
@@ -98,7 +98,7 @@ namespace Renridor.ServiceDesk.DataAccess
                 dirtyEntitiesCount = dirtyEntities.Count;
                 // Iterates a clone because the dirty set is the session's live set and can grow
                 // while callbacks run.
-                foreach (IEntity entity in (ISet<IEntity>)dirtyEntities.Clone())
+                foreach (IEntity entity in new HashSet<IEntity>(dirtyEntities))
                 {
                     if (processed.Contains(entity) == false)
                     {

@@ -2,6 +2,7 @@ using Renridor.ServiceDesk.Infrastructure.Localization;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Desktops
 {
+    using Infrastructure = Renridor.ServiceDesk.Infrastructure;
     /// <summary>
     /// Each label pairs English default text with a fixed GUID; the GUID is presumably the lookup
     /// key for translations, so keep it unchanged when the text is edited.

@@ -1,8 +1,8 @@
-using Renridor.ServiceDesk.WebCommon;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Desktops
 {
+	using Infrastructure = Renridor.ServiceDesk.Infrastructure;
 	/// <summary>
 	/// Holds the application-wide interface texts as static labels, one per field, each pairing a
 	/// default English text with a fixed GUID. The GUID is the key a translation is stored and

@@ -1,14 +1,5 @@
-using Renridor.ServiceDesk.Automation;
-using Renridor.ServiceDesk.HelpDesk.Services.Contracts;
-using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.Infrastructure.Localization;
-using Renridor.ServiceDesk.Infrastructure.ResourceLocator;
-using Renridor.ServiceDesk.Infrastructure.WebDesktops;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations.Dtos;
-using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
-using Utilities = Renridor.ServiceDesk.HelpDesk.Utilities;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Desktops
 {

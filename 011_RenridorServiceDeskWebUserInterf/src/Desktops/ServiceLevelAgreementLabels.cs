@@ -1,5 +1,4 @@
 using Renridor.ServiceDesk.Infrastructure.Domain;
-using Renridor.ServiceDesk.Infrastructure.DomainValidation;
 using Renridor.ServiceDesk.Infrastructure.Localization;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Desktops

@@ -1,6 +1,6 @@
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
 {
-    using Renridor.Newtonsoft.Json;
+    using Newtonsoft.Json;
     using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
     using Renridor.ServiceDesk.Infrastructure.Domain;
     using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using Renridor.Newtonsoft.Json;
-using Renridor.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Instancing
 {

@@ -1,6 +1,6 @@
 using System.Web;
 using System.Web.SessionState;
-using Renridor.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.HelpDesk;
@@ -51,7 +51,7 @@ namespace WebChat.Infrastructure
             // A null result sends no JSON, only the trailing newline.
             if (obj != null)
             {
-                string jsonText = JavaScriptConvert.SerializeObject(obj);
+                string jsonText = JsonConvert.SerializeObject(obj);
                 context.Response.Write(jsonText);
             }
             context.Response.Write("\n");

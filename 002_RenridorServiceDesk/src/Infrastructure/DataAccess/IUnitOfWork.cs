@@ -1,0 +1,9 @@
+namespace Renridor.ServiceDesk.Infrastructure.DataAccess
+{
+    public interface IUnitOfWork
+    {
+        void Start();
+        void Finish();
+        ITransaction BeginTransaction();
+    }
+}

@@ -1,0 +1,104 @@
+// Stand-in for NHibernate.Search, not served: only the members Renridor.ServiceDesk.DataAccess calls.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using Lucene.Net.Analysis;
+using Lucene.Net.Documents;
+using Lucene.Net.Index;
+using Lucene.Net.Store;
+using Lucene.Net.Util;
+using NHibernate.Cfg;
+using NHibernate.Event;
+using NHibernate.Persister.Entity;
+
+namespace NHibernate.Search.Event
+{
+    /// <summary>
+    /// Keeps a Lucene index of the string properties of every inserted or updated entity, one
+    /// index folder per entity under hibernate.search.default.indexBase, analyzed by
+    /// hibernate.search.analyzer; deleted entities leave the index.
+    /// </summary>
+    public class FullTextIndexEventListener : IPostInsertEventListener, IPostUpdateEventListener, IPostDeleteEventListener, IInitializable
+    {
+        const string IdField = "_id";
+        static readonly Dictionary<string, IndexWriter> _writers = new Dictionary<string, IndexWriter>();
+
+        string _indexBase;
+        Analyzer _analyzer;
+
+        public void Initialize(Configuration cfg)
+        {
+            _indexBase = cfg.GetProperty("hibernate.search.default.indexBase");
+            _analyzer = (Analyzer)Activator.CreateInstance(System.Type.GetType(cfg.GetProperty("hibernate.search.analyzer"), true));
+        }
+
+        public void OnPostInsert(PostInsertEvent @event)
+        {
+            Index(@event.Persister, @event.Id, @event.State);
+        }
+
+        public void OnPostUpdate(PostUpdateEvent @event)
+        {
+            Index(@event.Persister, @event.Id, @event.State);
+        }
+
+        public void OnPostDelete(PostDeleteEvent @event)
+        {
+            IndexWriter writer = GetWriter(@event.Persister.EntityName);
+            writer.DeleteDocuments(new Term(IdField, @event.Id.ToString()));
+            writer.Commit();
+        }
+
+        public Task OnPostInsertAsync(PostInsertEvent @event, CancellationToken cancellationToken)
+        {
+            OnPostInsert(@event);
+            return Task.CompletedTask;
+        }
+
+        public Task OnPostUpdateAsync(PostUpdateEvent @event, CancellationToken cancellationToken)
+        {
+            OnPostUpdate(@event);
+            return Task.CompletedTask;
+        }
+
+        public Task OnPostDeleteAsync(PostDeleteEvent @event, CancellationToken cancellationToken)
+        {
+            OnPostDelete(@event);
+            return Task.CompletedTask;
+        }
+
+        void Index(IEntityPersister persister, object id, object[] state)
+        {
+            Document document = new Document();
+            document.Add(new StringField(IdField, id.ToString(), Field.Store.YES));
+            for (int i = 0; i < state.Length; i++)
+            {
+                if (state[i] is string)
+                {
+                    document.Add(new TextField(persister.PropertyNames[i], (string)state[i], Field.Store.NO));
+                }
+            }
+
+            IndexWriter writer = GetWriter(persister.EntityName);
+            writer.UpdateDocument(new Term(IdField, id.ToString()), document);
+            writer.Commit();
+        }
+
+        IndexWriter GetWriter(string entityName)
+        {
+            string folder = Path.Combine(_indexBase, entityName);
+            lock (_writers)
+            {
+                IndexWriter writer;
+                if (!_writers.TryGetValue(folder, out writer))
+                {
+                    writer = new IndexWriter(FSDirectory.Open(folder), new IndexWriterConfig(LuceneVersion.LUCENE_48, _analyzer));
+                    _writers[folder] = writer;
+                }
+                return writer;
+            }
+        }
+    }
+}
