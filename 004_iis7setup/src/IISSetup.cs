@@ -120,7 +120,7 @@ If you prefer to perform the server configuration manually, you can cancel this 
             // The default folder is the executable's folder, lowercased, which also makes the
             // "setup" test case-insensitive. "C:\HD\Setup\x.exe" gives "c:\hd\setup", then
             // "c:\hd". Any folder name ending in "setup" is stripped the same way.
-            string physicalPath = Application.ExecutablePath.ToLowerInvariant();
+            string physicalPath = System.Windows.Forms.Application.ExecutablePath.ToLowerInvariant();
             physicalPath = Path.GetDirectoryName(physicalPath);
           
 
@@ -443,7 +443,7 @@ ELSE
                         if (result == DialogResult.Yes)
                         {
                             // start upgrade appliaction
-                            string upgradeToolPath = Application.ExecutablePath.ToLowerInvariant();
+                            string upgradeToolPath = System.Windows.Forms.Application.ExecutablePath.ToLowerInvariant();
                             upgradeToolPath = Path.GetDirectoryName(upgradeToolPath);
                             upgradeToolPath = Path.Combine(upgradeToolPath, "UpgradePHD4ToPHD5.exe");
                             Process.Start(upgradeToolPath);
@@ -490,12 +490,13 @@ ELSE
 
         /// <summary>
         /// Only detects, it does not upgrade. It returns true at the first database, on any local
-        /// instance, that passes IsValidDatabase. A failed Open is not caught here and lands in the
-        /// caller's catch, so the install page is not opened.
+        /// instance, that passes IsValidDatabase; no registered instance means nothing to upgrade. A
+        /// failed Open is not caught here and lands in the caller's catch, so the install page is
+        /// not opened.
         /// </summary>
         private bool RunUpgradeIfRequired()
         {
-            foreach (string instance in this.EnumerateSqlServers())
+            foreach (string instance in this.EnumerateSqlServers() ?? new string[0])
             {
                 // enumerate db's
                 string[] databaseNames = this.EnumerateDatabases(instance);
@@ -797,7 +798,7 @@ ELSE
 
         /// <summary>
         /// Maps the default instance MSSQLSERVER, in any case, to "(local)" and a named instance to
-        /// "(local)\NAME". Returns null when InstalledInstances is not an array.
+        /// "(local)\NAME". Returns null when the key is missing or InstalledInstances is not an array.
         /// </summary>
         private string[] EnumerateSqlServers()
         {
@@ -805,7 +806,7 @@ ELSE
 
             using (RegistryKey k = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server"))
             {
-                object o = k.GetValue("InstalledInstances");
+                object o = k?.GetValue("InstalledInstances");
                 if (o is System.Array)
                 {
                     // check if standard installation exists

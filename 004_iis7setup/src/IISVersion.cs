@@ -1,6 +1,3 @@
-using System.ServiceProcess;
-using Microsoft.Web.Administration;
-
 namespace iis7setup
 {
     /// <summary>

@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Data;
 using Microsoft.SqlServer.Management.Common;
 using Microsoft.SqlServer.Management.Smo;
+using Renridor.ServiceDesk.Infrastructure.Resources;
+using Renridor.ServiceDesk.InstallLibrary;
 
 namespace Wizard
 {

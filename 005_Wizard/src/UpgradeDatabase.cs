@@ -8,7 +8,9 @@ using System.Reflection;
 
 using HtmlAgilityPack;
 
+using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Core.Json;
+using Renridor.ServiceDesk.Infrastructure.Resources;
 
 namespace Wizard
 {

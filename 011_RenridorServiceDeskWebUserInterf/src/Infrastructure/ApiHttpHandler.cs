@@ -7,7 +7,6 @@ using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.Core.Json;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
-using Renridor.ServiceDesk.Infrastructure.Utility;
 using Renridor.ServiceDesk.Infrastructure.Web;
 using Renridor.ServiceDesk.Infrastructure.Net;
 using Renridor.ServiceDesk.WebUserInterface.Desktops;

@@ -8,7 +8,6 @@ using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Environment;
 using Renridor.ServiceDesk.Infrastructure.Core;
-using Renridor.ServiceDesk.WebUserInterface.Constants;
 using Renridor.ServiceDesk.WebUserInterface.Instancing;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure

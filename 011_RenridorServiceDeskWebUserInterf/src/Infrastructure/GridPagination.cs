@@ -1,6 +1,7 @@
 using System;
 using Renridor.ServiceDesk.Infrastructure.Localization;
 using Renridor.ServiceDesk.Infrastructure.Core;
+using Renridor.ServiceDesk.Infrastructure.Domain;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure {
 

@@ -1,6 +1,7 @@
 using System;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
+using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
 {

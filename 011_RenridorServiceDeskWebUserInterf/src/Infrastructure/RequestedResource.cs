@@ -7,10 +7,9 @@ using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
 {
     /// <summary>
-    /// Built once as a singleton, the URL is resolved in the constructor from the HttpContext
-    /// current at that time, so later requests see the first request's resource.
+    /// Built once per request, the URL is resolved in the constructor from the current HttpContext.
     /// </summary>
-    [Component(Scope = ObjectScope.Singleton)]
+    [Component(Scope = ObjectScope.Request)]
 	public class RequestedResource
 	{
         private IResourceUri _requestedResource;

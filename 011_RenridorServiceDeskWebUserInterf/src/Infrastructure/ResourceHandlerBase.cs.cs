@@ -6,15 +6,12 @@ using Renridor.ServiceDesk.Infrastructure.Core.Json;
 using Renridor.ServiceDesk.Infrastructure.Net;
 using System.Reflection;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
-using Renridor.ServiceDesk.WebUserInterface.Controllers;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.Infrastructure.Core;
-using Renridor.ServiceDesk.Infrastructure.Extensions;
 using System.Net;
 using System.Text;
-using Renridor.ServiceDesk.Infrastructure.DataAccess.Queries;
-using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
 using Renridor.ServiceDesk.Infrastructure;
 using System.Net.Mail;
 
@@ -472,26 +469,4 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
             }
         }
     }
-
-    #region Result structures
-
-    #region struct ResourceHandlerResultData
-
-    /// <summary>
-    /// Output of one handler invocation. It defaults to 200 with no body when nothing sets it.
-    /// </summary>
-    public class ResourceHandlerResult
-    {
-        /// <summary>
-        /// Default state: JSON serialization only of the value returned by the method
-        /// </summary>
-        public string JsonResourceRepresentation = null;
-        public object EntityResoruceRepresentation = null;
-        public HttpStatusCode HttpStatusCode = HttpStatusCode.OK;
-    }
-
-    #endregion struct ResourceHandlerResultData
-
-    #endregion Result structures
-
 }

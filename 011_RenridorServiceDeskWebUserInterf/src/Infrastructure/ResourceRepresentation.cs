@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using Renridor.ServiceDesk.Infrastructure.Configuration;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using System.Runtime.Serialization;

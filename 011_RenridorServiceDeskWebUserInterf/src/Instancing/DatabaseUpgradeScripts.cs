@@ -2,6 +2,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
 {
     using System.Collections.Generic;
     using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
+    using Renridor.ServiceDesk.InstallLibrary;
 
     public abstract class DatabaseUpgradeScriptsCollection
     {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Renridor.ServiceDesk.InstallLibrary;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Instancing
 {

@@ -9,6 +9,7 @@ using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.HelpDesk.Emails;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure;
+using Renridor.ServiceDesk.InstallLibrary;
 
 
 namespace Renridor.ServiceDesk.WebUserInterface.Instancing

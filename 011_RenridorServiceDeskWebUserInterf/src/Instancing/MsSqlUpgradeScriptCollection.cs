@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Resources;
+using Renridor.ServiceDesk.InstallLibrary;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Instancing
 {

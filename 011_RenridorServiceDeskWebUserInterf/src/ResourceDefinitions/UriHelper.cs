@@ -8,7 +8,6 @@ using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.HelpDesk.Authorization;
-using Renridor.ServiceDesk.WebUserInterface.Constants;
 using Renridor.ServiceDesk.WebUserInterface.Instancing;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure;
 

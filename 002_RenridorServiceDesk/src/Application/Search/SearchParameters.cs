@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Renridor.ServiceDesk.Application.Search {
 
-    internal class SearchParameters {
+    internal partial class SearchParameters {
         private List<SearchParameter> _parameterList = new List<SearchParameter>();
 
         /// <summary>
@@ -40,14 +40,15 @@ namespace Renridor.ServiceDesk.Application.Search {
         }
 
         /// <summary>
-        /// Returns 0..n-1 for the n parameters of this type, not their ParameterIds; these only
-        /// match when parameters of other types are absent.
+        /// Returns the ParameterIds of the parameters of this type, the numbers
+        /// GenerateQueryParameters names their values by.
         /// </summary>
         public IList<int> ParameterIndices(SearchParameterType type) {
             List<int> ret = new List<int>();
 
-            for (int i = 0; i < this.CountOf(type); i++) {
-                ret.Add(i);
+            foreach (SearchParameter p in _parameterList) {
+                if (p.Type == type)
+                    ret.Add(p.ParameterId);
             }
             return ret;
         }

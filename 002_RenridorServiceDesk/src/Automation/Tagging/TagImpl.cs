@@ -1,5 +1,5 @@
 using System;
-using Iesi.Collections.Generic;
+using System.Collections.Generic;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 
@@ -14,7 +14,7 @@ namespace Renridor.ServiceDesk.Automation.Tagging
         /// <summary>
         /// Starts as an empty set so callers can add to it without a null check.
         /// </summary>
-        private ISet<EntityUserTagInfo> _enEntityUserTagInfos = new HashedSet<EntityUserTagInfo>();
+        private ISet<EntityUserTagInfo> _enEntityUserTagInfos = new HashSet<EntityUserTagInfo>();
 
         public TagImpl()
         { }

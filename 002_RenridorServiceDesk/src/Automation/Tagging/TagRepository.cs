@@ -301,14 +301,18 @@ namespace Renridor.ServiceDesk.Automation.Tagging
             // from the caller's collection.
             parameters.Remove("visibility");
             string topStr = string.Empty;
+            string limitStr = string.Empty;
             string maxResults = parameters.Get("maxresults");
             int top;
 
-            // TOP is added only when maxresults parses as an int; a missing or non-numeric value
-            // returns every matching row.
+            // TOP (LIMIT on PostgreSQL) is added only when maxresults parses as an int; a missing or
+            // non-numeric value returns every matching row.
             if (int.TryParse(maxResults, out top))
             {
-                topStr = "TOP " + top;
+                if (PostgresServerEnabled)
+                    limitStr = " LIMIT " + top;
+                else
+                    topStr = "TOP " + top;
             }
 
             string hqlQuery =
@@ -316,7 +320,7 @@ namespace Renridor.ServiceDesk.Automation.Tagging
                 @"
                 FROM EntityInfo ei
                 JOIN Tags_UserTagEntity te ON ei.EntityInfoID = te.EntityInfoID
-                WHERE (te.TagID = :tagid) AND (te.IsPublic = 'True')" + GenerateFilter(parameters);
+                WHERE (te.TagID = :tagid) AND (te.IsPublic = 'True')" + GenerateFilter(parameters) + limitStr;
 
             // The tag id is bound as a parameter, while the text from GenerateFilter is appended
             // as literal SQL and relies on the aliases ei and te used above.
@@ -330,12 +334,16 @@ namespace Renridor.ServiceDesk.Automation.Tagging
         {
             TagImpl tag = GetByName(tagString) as TagImpl;
             string topStr = string.Empty;
+            string limitStr = string.Empty;
             string maxResults = parameters.Get("maxresults");
             int top;
 
             if (int.TryParse(maxResults, out top))
             {
-                topStr = "TOP " + top;
+                if (PostgresServerEnabled)
+                    limitStr = " LIMIT " + top;
+                else
+                    topStr = "TOP " + top;
             }
 
             // The tag id and user id are formatted straight into the SQL text here, rather than
@@ -349,7 +357,7 @@ namespace Renridor.ServiceDesk.Automation.Tagging
 
             // The filter is appended after the user condition, so a userID parameter adds a second
             // condition on te.UserID.
-            hqlQuery += GenerateFilter(parameters);
+            hqlQuery += GenerateFilter(parameters) + limitStr;
 
             return this.DataRepository.Find(new SqlQuery(hqlQuery));
         }
@@ -359,12 +367,16 @@ namespace Renridor.ServiceDesk.Automation.Tagging
         public IQueryResult GetAllTagsFilterDeleted(NameValueCollection parameters)
         {
             string topStr = string.Empty;
+            string limitStr = string.Empty;
             string maxResults = parameters.Get("maxresults");
             int top;
 
             if (int.TryParse(maxResults, out top))
             {
-                topStr = "TOP " + top;
+                if (PostgresServerEnabled)
+                    limitStr = " LIMIT " + top;
+                else
+                    topStr = "TOP " + top;
             }
 
             // Counts tag use per tag name across every entity type. Each type gets its own SELECT
@@ -457,7 +469,7 @@ namespace Renridor.ServiceDesk.Automation.Tagging
 
             // The WHERE and HAVING clauses are added only after the union is closed, so they apply
             // to the joined Tags rows and to the per-name counts.
-            sql += ") as res JOIN Tags t ON t.TagID = res.TagID "+whereStr+" GROUP BY t.Name, t.CreatedOn"+havingStr;
+            sql += ") as res JOIN Tags t ON t.TagID = res.TagID "+whereStr+" GROUP BY t.Name, t.CreatedOn"+havingStr+limitStr;
 
             return this.DataRepository.Find(new SqlQuery(sql, queryParameters.ToArray()));
         }
@@ -473,12 +485,16 @@ namespace Renridor.ServiceDesk.Automation.Tagging
             string strFilter = GenerateFilter(parameters);
 
             string topStr = string.Empty;
+            string limitStr = string.Empty;
             string maxResults = parameters.Get("maxresults");
             int top;
 
             if (int.TryParse(maxResults, out top))
             {
-                topStr = "TOP " + top;
+                if (PostgresServerEnabled)
+                    limitStr = " LIMIT " + top;
+                else
+                    topStr = "TOP " + top;
             }
 
             string sql = "SELECT " + topStr + " t.Name, COUNT(*) as UsageCount, t.CreatedOn as CreatedOn FROM (";
@@ -518,13 +534,21 @@ namespace Renridor.ServiceDesk.Automation.Tagging
 
             }
 
-            sql += ") as res JOIN Tags t ON t.TagID = res.TagID GROUP BY t.Name, t.CreatedOn";
+            sql += ") as res JOIN Tags t ON t.TagID = res.TagID GROUP BY t.Name, t.CreatedOn" + limitStr;
 
             // Every SELECT in the union uses the same :userid placeholder, so a single bound value
             // covers all of them.
             return this.DataRepository.Find(new SqlQuery(sql, "userid", user.ID));
         }
 
+
+        /// <summary>
+        /// PostgreSQL takes LIMIT at the end where MS SQL takes TOP after SELECT.
+        /// </summary>
+        private static bool PostgresServerEnabled
+        {
+            get { return IoC.Container.Resolve<IPostgresServerInfoProvider>().PostgresServerEnabled; }
+        }
 
         public void Add(TagImpl tag)
         {

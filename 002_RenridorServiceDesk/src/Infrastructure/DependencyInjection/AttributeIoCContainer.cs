@@ -156,6 +156,8 @@ namespace Renridor.ServiceDesk.Infrastructure.DependencyInjection
                 if (_byType.TryGetValue(type, out registration)) return registration;
 
                 if (!_byName.TryGetValue(ObjectName(type), out registration) || !type.IsAssignableFrom(registration.Type))
+                    registration = _registrations.FirstOrDefault(r => r.Type == type);
+                if (registration == null)
                 {
                     List<Registration> found = _registrations.Where(r => type.IsAssignableFrom(r.Type)).Distinct().ToList();
                     if (found.Count > 1)
@@ -172,13 +174,15 @@ namespace Renridor.ServiceDesk.Infrastructure.DependencyInjection
             Hashtable store = StoreFor(registration.Scope);
             if (store == null) return Create(registration);
 
-            lock (store)
+            // One object is built at a time per registration; the store is locked only to read and write it.
+            lock (registration)
             {
-                object existing = store[registration.Key];
+                object existing;
+                lock (store) existing = store[registration];
                 if (existing == null)
                 {
                     existing = Create(registration);
-                    store[registration.Key] = existing;
+                    lock (store) store[registration] = existing;
                 }
                 return existing;
             }
@@ -215,13 +219,16 @@ namespace Renridor.ServiceDesk.Infrastructure.DependencyInjection
         /// <summary>
         /// A help-desk instance is reached under its own first path segment (its shadow).
         /// </summary>
-        private static string InstanceKey()
+        internal static string InstanceKey()
         {
             HttpContext context = HttpContext.Current;
-            if (context == null) return "";
-            string path = context.Request.Path.Substring(context.Request.ApplicationPath.TrimEnd('/').Length).TrimStart('/');
+            HttpRequest request;
+            try { request = context == null ? null : context.Request; }
+            catch (HttpException) { request = null; }  // Application_Start has no request
+            if (request == null) return "";
+            string path = request.Path.Substring(request.ApplicationPath.TrimEnd('/').Length).TrimStart('/');
             int slash = path.IndexOf('/');
-            return context.Request.Url.Authority + "/" + (slash >= 0 ? path.Substring(0, slash) : path);
+            return request.Url.Authority + "/" + (slash >= 0 ? path.Substring(0, slash) : path);
         }
 
         private object Create(Registration registration)

@@ -2,10 +2,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {
 	using System;
 
-	using Renridor.ServiceDesk.Security;
 	using Renridor.ServiceDesk.HelpDesk;
 	using Renridor.ServiceDesk.HelpDesk.Documents;
-	using Renridor.ServiceDesk.Utility;
 	using Renridor.ServiceDesk.Infrastructure.DataAccess;
 	using Renridor.ServiceDesk.Infrastructure.Domain;
 	using Renridor.ServiceDesk.Infrastructure.DependencyInjection;

@@ -1,8 +1,6 @@
 using System;
 using System.Net;
 using Renridor.ServiceDesk.HelpDesk.Documents;
-using Renridor.ServiceDesk.HelpDesk.Documents.Rendering;
-using Renridor.ServiceDesk.HelpDesk.Documents.Rendering.FillStrategies;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;

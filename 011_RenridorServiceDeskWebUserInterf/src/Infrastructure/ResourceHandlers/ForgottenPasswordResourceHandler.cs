@@ -1,22 +1,11 @@
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {
     using Desktops;
-    using Emails;
-    using Events;
-    using Helpers;
-    using History;
-    using Infrastructure.DataAccess;
-    using Infrastructure.DependencyInjection;
-    using Infrastructure.Domain;
-    using Infrastructure.ExceptionHandling;
+    using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
     using ResourceRepresentations;
-    using Actions;
-    using Resources;
     using HelpDesk;
     using HelpDesk.Emails;
-    using Infrastructure.Core;
-    using Infrastructure.Web;
-    using Configuration;
+    using Renridor.ServiceDesk.Infrastructure.Core;
 
     /// <summary>
     /// A password request has no signed-in user, so the handler signs in as the system user when

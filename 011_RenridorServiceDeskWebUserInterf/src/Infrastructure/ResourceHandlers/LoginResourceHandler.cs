@@ -2,10 +2,8 @@ using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.HelpDesk.Authorization;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Localization;
-using Renridor.ServiceDesk.Infrastructure.Validation;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
-using Renridor.ServiceDesk.Infrastructure.Configuration;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {

@@ -1,9 +1,7 @@
 using System;
-using Iesi.Collections;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.HelpDesk.Documents;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
-using Renridor.ServiceDesk.HelpDesk.Namespaces.Documents;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {

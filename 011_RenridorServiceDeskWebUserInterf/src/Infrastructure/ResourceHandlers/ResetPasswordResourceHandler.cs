@@ -15,9 +15,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
     /// log in. The emailed GUID token is what identifies the account.
     /// </summary>
     [Component]
-    [ResourceHandler(needsAuthentication: false,
-                     needsAuthorization: false,
-                     resourceTypes: new [] {typeof(ResetPasswordGUIDResourceURI), typeof(ResetPasswordResourceURI)})]
+    [ResourceHandler(false, false, typeof(ResetPasswordGUIDResourceURI), typeof(ResetPasswordResourceURI))]
     public class ResetPasswordResourceHandler : ResourceHandlerBase
     {
         #region GET handler (entity by id and function based)

@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using System.Web.SessionState;
-using Renridor.ServiceDesk.Chat.Services;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;

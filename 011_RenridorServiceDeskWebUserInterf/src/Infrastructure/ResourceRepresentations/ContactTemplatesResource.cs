@@ -2,8 +2,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 {
     using WebUserInterface.ResourceDefinitions;
     using HelpDesk;
-    using Infrastructure.Core;
-    using Infrastructure.DependencyInjection;
+    using Renridor.ServiceDesk.Infrastructure.Core;
+    using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 
     /// <summary>
     /// Collection resource that holds only links to the single template resources, never their

@@ -2,11 +2,7 @@ using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Core;
-using Renridor.ServiceDesk.HelpDesk.Metrics;
-using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions.Uris.Admin.Statistics;
-using Renridor.ServiceDesk.Infrastructure.Security;
 using System.Security.Principal;
-using Renridor.ServiceDesk.HelpDesk.PersistenceSupport.Querying;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
 {

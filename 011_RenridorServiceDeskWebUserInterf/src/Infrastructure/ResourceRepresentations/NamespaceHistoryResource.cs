@@ -1,11 +1,9 @@
 using System;
 
-using Renridor.ServiceDesk.WebUserInterface.Platforms.Old.ResourceDefinitions;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
-using Renridor.ServiceDesk.Utility;
 using Renridor.ServiceDesk.HelpDesk.Documents;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;

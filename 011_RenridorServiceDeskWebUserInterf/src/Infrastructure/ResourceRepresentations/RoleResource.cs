@@ -1,7 +1,5 @@
 using Renridor.ServiceDesk.Automation;
 using Renridor.ServiceDesk.Chat;
-using Renridor.ServiceDesk.Chat.Common.DomainModel;
-using Renridor.ServiceDesk.Chat.DomainModel;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;

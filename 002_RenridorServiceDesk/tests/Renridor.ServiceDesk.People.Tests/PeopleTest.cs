@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using System.Linq;
+using Npgsql;
+using NUnit.Framework;
+using Renridor.ServiceDesk.HelpDesk;
+using Renridor.ServiceDesk.HelpDesk.Authorization;
+using Renridor.ServiceDesk.Infrastructure.DataAccess;
+using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
+using Renridor.ServiceDesk.Infrastructure.Domain;
+using Renridor.ServiceDesk.Infrastructure.Net;
+
+namespace Renridor.ServiceDesk.People.Tests
+{
+    /// <summary>
+    /// A help-desk instance made by the web application's PostgreSQL scripts, on the server that
+    /// tests/pg.sh starts (127.0.0.1, port PGPORT or 5433).
+    /// </summary>
+    [Component(Scope = ObjectScope.Singleton)]
+    public class TestInstance : IGatherInstanceInfo, IPostgresServerInfoProvider, IRequestLanguageImport
+    {
+        public static readonly string Server = "Host=127.0.0.1;Port=" + (System.Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;";
+
+        public string DatabaseName { get { return "renridor_people_tests"; } }
+        public string DataFolder { get { return Path.Combine(Path.GetTempPath(), DatabaseName) + "/"; } }
+        public string ConnectionString { get { return Server + "Database=" + DatabaseName; } }
+        public bool PostgresServerEnabled { get { return true; } }
+        public void ImportIfNeeded(string instanceLanguageDataDirectory) { }
+    }
+
+    [TestFixture]
+    public class PeopleTest
+    {
+        IUnitOfWork _unitOfWork;
+
+        [OneTimeSetUp]
+        public void CreateInstanceDatabase()
+        {
+            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_people_tests", "CREATE DATABASE renridor_people_tests");
+            Execute(new TestInstance().ConnectionString, new[] { "CreateObjects", "FullTextSearchIndexing", "Initialize" }
+                .Select(part => File.ReadAllText(Path.Combine(TestContext.CurrentContext.TestDirectory, "JalroRio_Database_" + part + "_PostgreSQL.sql"))).ToArray());
+        }
+
+        static void Execute(string connectionString, params string[] commands)
+        {
+            using (NpgsqlConnection connection = new NpgsqlConnection(connectionString))
+            {
+                connection.Open();
+                foreach (string sql in commands)
+                {
+                    using (NpgsqlCommand command = new NpgsqlCommand(sql, connection)) command.ExecuteNonQuery();
+                }
+            }
+        }
+
+        [SetUp]
+        public void StartUnitOfWork()
+        {
+            _unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
+            _unitOfWork.Start();
+        }
+
+        [TearDown]
+        public void FinishUnitOfWork()
+        {
+            _unitOfWork.Finish();
+        }
+
+        [Test]
+        public void SeededAdministratorLogsInAndOutAndMayUseTheUserList()
+        {
+            IdentityContext identity = IoC.Container.Resolve<IdentityContext>();
+            string token;
+            using (ITransaction transaction = _unitOfWork.BeginTransaction())
+            {
+                Assert.AreEqual(AuthenticationResult.FailedWrongPassword, identity.Login("admin", new Password("wrong"), out token));
+                Assert.AreEqual(AuthenticationResult.Succeeded, identity.Login("admin", new Password("password"), out token));
+                transaction.Commit();
+            }
+            AuthorizationService authorization = IoC.Container.Resolve<AuthorizationService>();
+            Assert.IsTrue(authorization.IsAuthorized("/users", "http://127.0.0.1/", HttpMethod.Get));
+            Assert.IsFalse(authorization.IsAuthorized("/users", "http://127.0.0.1/", HttpMethod.Post));
+
+            using (ITransaction transaction = _unitOfWork.BeginTransaction())
+            {
+                identity.Logout();
+                transaction.Commit();
+            }
+            Assert.AreEqual(AuthenticationWithExistingTokenResult.FailedNotExisting, identity.Authenticate(token));
+            identity.AuthenticateAsAnonymousUser();
+            Assert.IsFalse(identity.IsAuthenticated);
+            Assert.IsFalse(authorization.IsAuthorized("/users", "http://127.0.0.1/", HttpMethod.Get));
+            Assert.IsTrue(authorization.IsAuthorized("/registercontact/{ID}", "http://127.0.0.1/", HttpMethod.Post));
+        }
+
+        [Test]
+        public void ContactFromTemplateIsValidatedDeletedAndRestored()
+        {
+            IDataRepository repository = IoC.Container.Resolve<IDataRepository>();
+            ContactTemplate template = IoC.Container.Resolve<IEntityFactory>().CreateEntity<ContactTemplate>();
+            template.Data.AddBusinessUnit(IoC.Container.Resolve<BusinessUnitRepository>().GetByID(5, BusinessUnitType.Organization));
+            User contact = template.ConstructEntity();
+            Assert.AreEqual(UserValidationLabels.UsernameIsRequired.ToString(), contact.ValidateForCheckin().Errors.Single().ReadableRepresentation);
+
+            contact.Username = "anonymous";
+            Assert.IsFalse(contact.ValidateForCheckin().IsValid, "user names are unique");
+            contact.Username = "customer";
+            contact.Data.Email = "customer@example.com";
+            long id;
+            using (ITransaction transaction = _unitOfWork.BeginTransaction())
+            {
+                id = repository.Add(contact);
+                repository.Delete(contact);
+                transaction.Commit();
+            }
+            Assert.IsNull(IoC.Container.Resolve<UserRepository>().GetByUsername("customer"));
+            Assert.IsTrue(IoC.Container.Resolve<ContactRepository>().GetDeletedContactsByFilter(5, null).Cast<User>().Any(user => user.ID == id));
+
+            contact.Deleted = false;
+            contact.Username = DeleatableHelper.Reset(contact.Username, contact);
+            Assert.AreEqual("customer", contact.Username);
+            Assert.IsTrue(contact.IsAccountUser && contact.ValidateForCheckin().IsValid);
+        }
+    }
+}

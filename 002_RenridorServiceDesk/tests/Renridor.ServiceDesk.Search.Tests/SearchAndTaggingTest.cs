@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using Npgsql;
+using NUnit.Framework;
+using Renridor.ServiceDesk.Application.Search;
+using Renridor.ServiceDesk.Automation.Tagging;
+using Renridor.ServiceDesk.HelpDesk;
+using Renridor.ServiceDesk.Infrastructure.DataAccess;
+using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
+using Renridor.ServiceDesk.Infrastructure.Domain;
+
+namespace Renridor.ServiceDesk.Search.Tests
+{
+    /// <summary>
+    /// The test help-desk instance: its own database on the PostgreSQL server that tests/pg.sh starts
+    /// (127.0.0.1, port PGPORT or 5433, user postgres).
+    /// </summary>
+    [Component(Scope = ObjectScope.Singleton)]
+    public class TestInstance : IGatherInstanceInfo, IPostgresServerInfoProvider, IRequestLanguageImport
+    {
+        public static readonly string Server = "Host=127.0.0.1;Port=" + (System.Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;";
+
+        public string DatabaseName { get { return "renridor_search_tests"; } }
+        public string DataFolder { get { return Path.Combine(Path.GetTempPath(), DatabaseName) + "/"; } }
+        public string ConnectionString { get { return Server + "Database=" + DatabaseName; } }
+        public bool PostgresServerEnabled { get { return true; } }
+
+        public void ImportIfNeeded(string instanceLanguageDataDirectory)
+        {
+        }
+    }
+
+    [TestFixture]
+    public class SearchAndTaggingTest
+    {
+        /// <summary>
+        /// A new instance database with the tables of the product's PostgreSQL script.
+        /// </summary>
+        [OneTimeSetUp]
+        public void CreateDatabase()
+        {
+            string script;
+            using (StreamReader reader = new StreamReader(GetType().Assembly.GetManifestResourceStream("CreateObjects.sql")))
+                script = reader.ReadToEnd();
+            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_search_tests", "CREATE DATABASE renridor_search_tests");
+            Execute(new TestInstance().ConnectionString, script);
+        }
+
+        static void Execute(string connectionString, params string[] commands)
+        {
+            using (NpgsqlConnection connection = new NpgsqlConnection(connectionString))
+            {
+                connection.Open();
+                foreach (string sql in commands)
+                    using (NpgsqlCommand command = new NpgsqlCommand(sql, connection)) command.ExecuteNonQuery();
+            }
+        }
+
+        static T InUnitOfWork<T>(Func<T> work)
+        {
+            IUnitOfWork unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
+            unitOfWork.Start();
+            try
+            {
+                using (ITransaction transaction = unitOfWork.BeginTransaction())
+                {
+                    T result = work();
+                    transaction.Commit();
+                    return result;
+                }
+            }
+            finally
+            {
+                unitOfWork.Finish();
+            }
+        }
+
+        static T Add<T>(T entity) where T : IEntity
+        {
+            return InUnitOfWork(() => { IoC.Container.Resolve<IDataRepository>().Add(entity); return entity; });
+        }
+
+        static Incident AddIncident(string title, string description)
+        {
+            Incident incident = new Incident();
+            incident.Data.Title = title;
+            incident.Data.Description = description;
+            return Add(incident);
+        }
+
+        static void Tag(IEntity entity, User user, string[] publicTags, string[] privateTags)
+        {
+            InUnitOfWork(() => { IoC.Container.Resolve<TaggingService>().Tag(entity, EntityType.Incident, user, publicTags, privateTags); return 0; });
+        }
+
+        static long[] FoundIncidents(string search)
+        {
+            IQueryResult rows = InUnitOfWork(() => IoC.Container.Resolve<SearchService>().Find(search));
+            return rows.Cast<object[]>().Where(row => Convert.ToInt32(row[0]) == (int)EntityType.Incident).Select(row => Convert.ToInt64(row[1])).ToArray();
+        }
+
+        /// <summary>
+        /// The tags a TaggingService call gives as text, in name order (the queries give no order).
+        /// </summary>
+        static string Tags(Func<TaggingService, string> read)
+        {
+            string tags = InUnitOfWork(() => read(IoC.Container.Resolve<TaggingService>()));
+            return string.Join(", ", TaggingService.GetTagsArray(tags).OrderBy(t => t, StringComparer.Ordinal));
+        }
+
+        [Test]
+        public void Find_gives_incidents_by_plain_word_and_by_tag()
+        {
+            User agent = Add(new RegularUser { Username = "search-agent" });
+            Incident printer = AddIncident("Printer jams", "Paper stuck in tray two");
+            Incident mail = AddIncident("Mail server down", "No mail since noon");
+            AddIncident("Web server slow", "Pages take a minute");
+            Tag(mail, agent, new[] { "urgent" }, null);
+
+            CollectionAssert.AreEqual(new[] { printer.ID }, FoundIncidents("PRINTER"));
+            // The tag's parameter is numbered 0 and the word's 1: the template must bind each by its number.
+            CollectionAssert.AreEqual(new[] { mail.ID }, FoundIncidents("tag:urgent; server"));
+        }
+
+        [Test]
+        public void Find_of_a_search_without_terms_gives_null()
+        {
+            Assert.IsNull(InUnitOfWork(() => IoC.Container.Resolve<SearchService>().Find("  and ")));
+        }
+
+        [Test]
+        public void Tag_shows_public_tags_to_all_and_private_ones_to_their_user_only()
+        {
+            User agent = Add(new RegularUser { Username = "tag-agent" });
+            User other = Add(new RegularUser { Username = "tag-other" });
+            Incident incident = AddIncident("Laptop battery", "Swells");
+            Tag(incident, agent, new[] { "hardware" }, new[] { "follow-up" });
+
+            Assert.AreEqual("follow-up, hardware", Tags(s => s.GetAllTagsAsStringForTaggedEntityWithUser(incident, EntityType.Incident, agent)));
+            Assert.AreEqual("hardware", Tags(s => s.GetAllTagsAsStringForTaggedEntityWithUser(incident, EntityType.Incident, other)));
+            Assert.AreEqual("follow-up", Tags(s => s.GetPrivateTagsAsStringForTaggedEntityByUser(incident, EntityType.Incident, agent)));
+
+            // Tagging again without the private tag takes it off.
+            Tag(incident, agent, new[] { "hardware" }, null);
+            Assert.AreEqual("hardware", Tags(s => s.GetAllTagsAsStringForTaggedEntityByUser(incident, EntityType.Incident, agent)));
+        }
+
+        [Test]
+        public void Tag_usage_counts_with_most_results_run_on_PostgreSQL()
+        {
+            User agent = Add(new RegularUser { Username = "count-agent" });
+            Tag(AddIncident("Switch port dead", ""), agent, new[] { "network" }, null);
+            Tag(AddIncident("Router reboots", ""), agent, new[] { "network" }, null);
+
+            NameValueCollection parameters = new NameValueCollection { { "textsearch", "netw" }, { "maxresults", "5" } };
+            object[] row = InUnitOfWork(() => IoC.Container.Resolve<TagRepository>().GetAllTagsFilterDeleted(parameters)).Cast<object[]>().Single();
+            Assert.AreEqual("network", row[0]);
+            Assert.AreEqual(2L, Convert.ToInt64(row[1]));
+        }
+    }
+}
