@@ -28,9 +28,13 @@ namespace renridor.ssjs
             return new JsonSerializer(engine).Serialize(JsValue.FromObject(engine, value)).ToString();
         }
 
+        /// <summary>
+        /// As the JScript scope imported System and the product's packages, the script reaches the
+        /// .NET types of the loaded assemblies (importNamespace, System.Type.GetType).
+        /// </summary>
         private static Engine NewEngine()
         {
-            Engine engine = new Engine();
+            Engine engine = new Engine(options => { options.AllowClr(System.AppDomain.CurrentDomain.GetAssemblies()); options.Interop.AllowGetType = true; });
             engine.SetValue("PoJson", TypeReference.CreateTypeReference(engine, typeof(PoJson)));
             return engine;
         }

@@ -91,6 +91,8 @@ namespace Renridor.ServiceDesk.People.Tests
             Assert.IsFalse(identity.IsAuthenticated);
             Assert.IsFalse(authorization.IsAuthorized("/users", "http://127.0.0.1/", HttpMethod.Get));
             Assert.IsTrue(authorization.IsAuthorized("/registercontact/{ID}", "http://127.0.0.1/", HttpMethod.Post));
+            // No password reset is pending for the seeded users: the empty token opens none of them.
+            Assert.IsNull(IoC.Container.Resolve<UserRepository>().GetByResetPasswordGuid(Guid.Empty));
         }
 
         [Test]

@@ -1,6 +1,7 @@
 using System;
 using System.Web;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
+using Renridor.ServiceDesk.Infrastructure.Web;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Instancing
 {
@@ -10,7 +11,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
     /// shadow with a slash at both ends, and FullUrl is Server + ShadowPath.
     /// </summary>
     [Component(Scope = ObjectScope.Request)]
-    public class InstanceIdentificationProvider
+    public class InstanceIdentificationProvider : IApplicationUrlProvider
     {
         private readonly string _server;
         private readonly string _applicationPath;

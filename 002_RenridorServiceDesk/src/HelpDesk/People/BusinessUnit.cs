@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Renridor.ServiceDesk.HelpDesk.Emails;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 
@@ -70,6 +71,8 @@ namespace Renridor.ServiceDesk.HelpDesk
         public virtual string PostalCode { get; set; }
         public virtual string Note { get; set; }
         public virtual CountryRegion CountryRegion { get; set; }
+        public virtual EmailAccount EmailAccount { get; set; }
+        public virtual EmailNotification EmailNotification { get; set; }
         public virtual bool AssignableTeam { get; set; }
         public virtual BusinessUnit ParentBusinessUnit { get; protected set; }
 

@@ -43,8 +43,13 @@ namespace Renridor.ServiceDesk.HelpDesk
             return DataRepository.Find(new HqlQuery("from User u where u.Deleted = false and lower(u.Username) = lower(:name)", "name", username)).Cast<User>().FirstOrDefault();
         }
 
+        /// <summary>
+        /// The user whose password reset link holds the token; the empty token is nobody's.
+        /// </summary>
         public virtual User GetByResetPasswordGuid(Guid guid)
         {
+            if (guid == Guid.Empty)
+                return null;
             return DataRepository.Find(new HqlQuery("from User u where u.Deleted = false and u.ResetPasswordGUID = :guid", "guid", guid)).Cast<User>().FirstOrDefault();
         }
 

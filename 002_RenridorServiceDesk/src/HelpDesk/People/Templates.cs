@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Renridor.ServiceDesk.HelpDesk.Emails;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 
@@ -89,6 +90,8 @@ namespace Renridor.ServiceDesk.HelpDesk
         public virtual string PostalCode { get; set; }
         public virtual string Note { get; set; }
         public virtual CountryRegion CountryRegion { get; set; }
+        public virtual EmailAccount EmailAccount { get; set; }
+        public virtual EmailNotification EmailNotification { get; set; }
         public virtual bool AssignableTeam { get; set; }
 
         public virtual ICollection<User> Members
@@ -147,6 +150,8 @@ namespace Renridor.ServiceDesk.HelpDesk
             data.PostalCode = PostalCode;
             data.Note = Note;
             data.CountryRegion = CountryRegion;
+            data.EmailAccount = EmailAccount;
+            data.EmailNotification = EmailNotification;
             data.AssignableTeam = AssignableTeam;
             foreach (User member in Members)
                 data.AddMember(member);

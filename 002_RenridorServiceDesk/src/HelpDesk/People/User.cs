@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Renridor.ServiceDesk.HelpDesk.Authorization;
+using Renridor.ServiceDesk.HelpDesk.Emails;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 
@@ -102,6 +103,17 @@ namespace Renridor.ServiceDesk.HelpDesk
                     unit.Data.AddMember(this);
             }
             base.AboutToBePersisted();
+        }
+
+        /// <summary>
+        /// Once saved, the user gets the notification mail it was marked for.
+        /// </summary>
+        public override void PostFlush()
+        {
+            SendUserNotificationType notification = InternalSendNotification;
+            InternalSendNotification = SendUserNotificationType.DoNotChange;
+            if (notification != SendUserNotificationType.DoNotChange && notification != SendUserNotificationType.No)
+                IoC.Container.Resolve<EmailNotificationService>().SendUserNotification(this);
         }
 
         public override void ProcessUniqueElements()

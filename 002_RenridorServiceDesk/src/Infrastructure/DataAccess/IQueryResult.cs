@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace Renridor.ServiceDesk.Infrastructure.DataAccess
 {
@@ -27,6 +29,17 @@ namespace Renridor.ServiceDesk.Infrastructure.DataAccess
         public IEnumerator GetEnumerator()
         {
             return _list.GetEnumerator();
+        }
+    }
+
+    /// <summary>
+    /// Query result of one entity type, which callers read both as a list and as typed entities.
+    /// </summary>
+    public class QueryResult<T> : List<T>, IQueryResult
+    {
+        public QueryResult(IEnumerable items)
+            : base(items.Cast<T>())
+        {
         }
     }
 }

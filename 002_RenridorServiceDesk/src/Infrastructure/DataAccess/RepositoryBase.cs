@@ -40,9 +40,9 @@ namespace Renridor.ServiceDesk.Infrastructure.DataAccess
             return (T)DataRepository.GetDeletedByID(_entityClass, id);
         }
 
-        public virtual IQueryResult GetAll()
+        public virtual QueryResult<T> GetAll()
         {
-            return DataRepository.GetAll(_entityClass);
+            return new QueryResult<T>(DataRepository.GetAll(_entityClass));
         }
     }
 }

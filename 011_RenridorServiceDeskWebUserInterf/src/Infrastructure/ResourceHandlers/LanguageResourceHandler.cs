@@ -363,11 +363,11 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                     {
                         // Labels are matched by Guid inside the language; unmatched ones are added
                         // as new, matched ones have their value overwritten.
-                        var lblFound = repo.GetLabel(impLang, impLabel.Guid);
+                        var lblFound = repo.GetLabel(resource.RepresentedEntity, impLabel.Guid);
                         if(lblFound == null)
                         {
                             var newLabel = IoC.Container.Resolve<StoredLanguageLabel>();
-                            newLabel.Language = impLang;
+                            newLabel.Language = resource.RepresentedEntity;
                             newLabel.Guid = impLabel.Guid;
                             newLabel.Value = impLabel.Value;
                             repo.Add(newLabel);

@@ -16,7 +16,9 @@ using Lucene.Net.Index;
 using Lucene.Net.Store;
 using Lucene.Net.Search;
 using Lucene.Net.Analysis;
-using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
+using Lucene.Net.Util;
+using Lucene.Net.Analysis.Miscellaneous;
 using Lucene.Net.Analysis.Standard;
 
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
@@ -291,112 +293,111 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 		/// </summary>
 		private void IndexReport(string resourceReport, string guid, string parentGuid, string indexDirectory)
 		{
-			Analyzer analyzer = new WhitespaceAndAtSymbolAnalyzer();
+			// Text beyond 25000 tokens in a field is not indexed.
+			Analyzer analyzer = new LimitTokenCountAnalyzer(new WhitespaceAndAtSymbolAnalyzer(), 25000);
 
-			FSDirectory directory = FSDirectory.GetDirectory(indexDirectory, false);
+			FSDirectory directory = FSDirectory.Open(indexDirectory);
 			
 			IndexWriter writer;
 			// IndexWriter with create=true would wipe an existing index, so the index is appended
 			// to when present and created only when absent.
-			if (IndexReader.IndexExists(directory)) //because directory exists, re-open for append
+			if (DirectoryReader.IndexExists(directory)) //because directory exists, re-open for append
 			{
-				writer = new IndexWriter(directory, analyzer, false);// re-use the same FSDirectory object!            
+				writer = new IndexWriter(directory, new IndexWriterConfig(LuceneVersion.LUCENE_48, analyzer) { OpenMode = OpenMode.APPEND });// re-use the same FSDirectory object!            
 			}
 			else //because file doesn't exist, create new
 			{
-				writer = new IndexWriter(directory, analyzer, true);            
+				writer = new IndexWriter(directory, new IndexWriterConfig(LuceneVersion.LUCENE_48, analyzer) { OpenMode = OpenMode.CREATE });            
 			}
 
-			int docCount = writer.DocCount();
+			int docCount = writer.NumDocs;
 			docCount++;
 
-			// Text beyond 25000 tokens in a field is not indexed.
-			writer.SetMaxFieldLength(25000);
 			Document doc = new Document();
 
 			string text = resourceReport;
 
-			Field field = new Field("data", text, Field.Store.YES, Field.Index.TOKENIZED);
+			Field field = new Field("data", text, Field.Store.YES, Field.Index.ANALYZED);
 			doc.Add(field);
 
 			// Guids are stored lower-cased and untokenized, so exact term lookups must use lower
 			// case. Of the two lookups below, only the lower-case one can match.
-			field = new Field("guid", guid.ToLower(), Field.Store.YES, Field.Index.UN_TOKENIZED);
+			field = new Field("guid", guid.ToLower(), Field.Store.YES, Field.Index.NOT_ANALYZED);
 			doc.Add(field);
 
 
 
 			const string id1 = "1";
-			Field index_id1 = new Field("id1", id1, Field.Store.YES, Field.Index.UN_TOKENIZED);
+			Field index_id1 = new Field("id1", id1, Field.Store.YES, Field.Index.NOT_ANALYZED);
 			doc.Add(index_id1);
 
 			const string id2 = "2";
-			Field index_id2 = new Field("id2", id2, Field.Store.YES, Field.Index.UN_TOKENIZED);
+			Field index_id2 = new Field("id2", id2, Field.Store.YES, Field.Index.NOT_ANALYZED);
 			doc.Add(index_id2);
 
 			if (parentGuid.Length > 0)
 			{
-				field = new Field("parentguid", parentGuid.ToLower(), Field.Store.YES, Field.Index.UN_TOKENIZED);
+				field = new Field("parentguid", parentGuid.ToLower(), Field.Store.YES, Field.Index.NOT_ANALYZED);
 				doc.Add(field);
 			}
 
-			field = new Field("text", "ovo je testni string za probavanje", Field.Store.YES, Field.Index.TOKENIZED);
+			field = new Field("text", "ovo je testni string za probavanje", Field.Store.YES, Field.Index.ANALYZED);
 			doc.Add(field);
 
 			writer.AddDocument(doc);
-			// Optimize merges segments on every save, so each call costs more as the index grows.
-			writer.Optimize();
-			writer.Close();
+			// ForceMerge merges segments on every save, so each call costs more as the index grows.
+			writer.ForceMerge(1);
+			writer.Dispose();
 
 
 
 
 
-			IndexSearcher searcher = new IndexSearcher(directory);
+			IndexSearcher searcher = new IndexSearcher(DirectoryReader.Open(directory));
 
 
 			Query id1Query = new TermQuery(new Term("id1", id1));
 			Query id2Query = new TermQuery(new Term("id2", id2));
 			var booleanQuery = new BooleanQuery();
-			booleanQuery.Add(id1Query, BooleanClause.Occur.MUST);
-			booleanQuery.Add(id2Query, BooleanClause.Occur.MUST);
-			searcher.Search(booleanQuery);
+			booleanQuery.Add(id1Query, Occur.MUST);
+			booleanQuery.Add(id2Query, Occur.MUST);
+			searcher.Search(booleanQuery, 1);
 
 
 
-			QueryParser queryParser = new QueryParser("text", analyzer);
+			QueryParser queryParser = new QueryParser(LuceneVersion.LUCENE_48, "text", analyzer);
 			Query query = queryParser.Parse("probavanje");
-			Hits hits2 = searcher.Search(query);
-			for (int i = 0; i < hits2.Length(); i++)
+			TopDocs hits2 = searcher.Search(query, searcher.IndexReader.MaxDoc);
+			for (int i = 0; i < hits2.ScoreDocs.Length; i++)
 			{
-				Document hitDoc = hits2.Doc(i);
+				Document hitDoc = searcher.Doc(hits2.ScoreDocs[i].Doc);
 				hitDoc.Get("data");
 			}
 
 
 			Query queryRefType = new TermQuery(new Term("guid", guid));
-			hits2 = searcher.Search(queryRefType);
+			hits2 = searcher.Search(queryRefType, searcher.IndexReader.MaxDoc);
 
 
 
 			queryRefType = new TermQuery(new Term("parentguid", parentGuid));
-			hits2 = searcher.Search(queryRefType);
+			hits2 = searcher.Search(queryRefType, searcher.IndexReader.MaxDoc);
 
 			queryRefType = new TermQuery(new Term("guid", "2123648db9024482944b83fa44164855"));
-			hits2 = searcher.Search(queryRefType);
+			hits2 = searcher.Search(queryRefType, searcher.IndexReader.MaxDoc);
 
 			queryRefType = new TermQuery(new Term("guid", "2123648DB9024482944B83FA44164855"));
-			hits2 = searcher.Search(queryRefType);
+			hits2 = searcher.Search(queryRefType, searcher.IndexReader.MaxDoc);
 
 
-			queryParser = new QueryParser("guid",  analyzer);
+			queryParser = new QueryParser(LuceneVersion.LUCENE_48, "guid",  analyzer);
 			query = queryParser.Parse(guid);
-			hits2 = searcher.Search(query);
+			hits2 = searcher.Search(query, searcher.IndexReader.MaxDoc);
 
 
 
-			searcher.Close();
-			directory.Close();
+			searcher.IndexReader.Dispose();
+			directory.Dispose();
 		}
 
 		private void TestLucene(string name)
@@ -408,61 +409,59 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 			if(!Directory.Exists(inxedxDir))
 				Directory.CreateDirectory(inxedxDir);
 
-			FSDirectory directory = FSDirectory.GetDirectory(inxedxDir, false);
-			IndexWriter writer = new IndexWriter(directory, analyzer, false);
+			FSDirectory directory = FSDirectory.Open(inxedxDir);
+			IndexWriter writer = new IndexWriter(directory, new IndexWriterConfig(LuceneVersion.LUCENE_48, new LimitTokenCountAnalyzer(analyzer, 25000)) { OpenMode = OpenMode.APPEND });
 
-			writer.SetMaxFieldLength(25000);
 			Document doc = new Document();
 
 
 			string text = "This isXXXX the text to be indexed.";
 			string uri = "report3";
-			Field field = new Field("fieldname", text, Field.Store.YES, Field.Index.TOKENIZED);
+			Field field = new Field("fieldname", text, Field.Store.YES, Field.Index.ANALYZED);
 			doc.Add(field);
-			field = new Field("uri", uri, Field.Store.YES, Field.Index.TOKENIZED);
+			field = new Field("uri", uri, Field.Store.YES, Field.Index.ANALYZED);
 			doc.Add(field);
 
 			writer.AddDocument(doc);
-			writer.Optimize();
-			writer.Close();
+			writer.ForceMerge(1);
+			writer.Dispose();
 
 
 
 
-			writer = new IndexWriter(directory, analyzer, false);
-			writer.SetMaxFieldLength(25000);
+			writer = new IndexWriter(directory, new IndexWriterConfig(LuceneVersion.LUCENE_48, new LimitTokenCountAnalyzer(analyzer, 25000)) { OpenMode = OpenMode.APPEND });
 			doc = new Document();
 
 			string text2 = "This is second document ... the text to be indexed.";
 			string uri2 = "report2";
-			Field field2 = new Field("fieldname", text2, Field.Store.YES, Field.Index.TOKENIZED);
+			Field field2 = new Field("fieldname", text2, Field.Store.YES, Field.Index.ANALYZED);
 			doc.Add(field2);
-			field2 = new Field("uri", uri2, Field.Store.YES, Field.Index.TOKENIZED);
+			field2 = new Field("uri", uri2, Field.Store.YES, Field.Index.ANALYZED);
 			doc.Add(field2);
 
 			writer.AddDocument(doc);
-			writer.Optimize();
-			writer.Close();
+			writer.ForceMerge(1);
+			writer.Dispose();
 
 
 
 
 
-			IndexSearcher searcher = new IndexSearcher(directory);
+			IndexSearcher searcher = new IndexSearcher(DirectoryReader.Open(directory));
 
-			QueryParser qp = new QueryParser("fieldname", analyzer);
+			QueryParser qp = new QueryParser(LuceneVersion.LUCENE_48, "fieldname", analyzer);
 			Query query = qp.Parse("text");
 
-			Hits results = searcher.Search(query);
-			for (int i = 0; i < results.Length(); i++)
+			TopDocs results = searcher.Search(query, searcher.IndexReader.MaxDoc);
+			for (int i = 0; i < results.ScoreDocs.Length; i++)
 			{
-				Document resultDoc = results.Doc(i);
+				Document resultDoc = searcher.Doc(results.ScoreDocs[i].Doc);
 				resultDoc.Get("fieldname");
 			}
 
 
-			searcher.Close();
-			directory.Close();
+			searcher.IndexReader.Dispose();
+			directory.Dispose();
 
 		}
 

@@ -8,11 +8,12 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
     public static class ReportHandlerHelper
     {
         /// <summary>
-        /// The text of the document at the given path, or null when there is none.
+        /// The text of the document at the given path, or an empty string when there is none
+        /// (the report handlers treat both as a missing document).
         /// </summary>
         public static string GetDocumentFromStorage(string path)
         {
-            return File.Exists(path) ? File.ReadAllText(path) : null;
+            return File.Exists(path) ? File.ReadAllText(path) : string.Empty;
         }
     }
 }

@@ -1,22 +1,14 @@
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {
     using System.Linq;
-    using ActionScript;
     using Desktops;
-    using Emails;
-    using Events;
-    using Helpers;
-    using History;
-    using Infrastructure.DataAccess;
-    using Infrastructure.DependencyInjection;
-    using Infrastructure.Domain;
-    using Infrastructure.ExceptionHandling;
+    using Renridor.ServiceDesk.Infrastructure.DataAccess;
+    using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
+    using Renridor.ServiceDesk.Infrastructure.Domain;
     using ResourceRepresentations;
-    using Actions;
-    using Configuration;
     using HelpDesk.Configuration;
-    using Infrastructure.Core;
-    using Infrastructure.Web;
+    using Renridor.ServiceDesk.Infrastructure.Core;
+    using Renridor.ServiceDesk.Infrastructure.Web;
     using Instancing;
 
     [ResourceHandler(typeof(SettingsResourceURI))]

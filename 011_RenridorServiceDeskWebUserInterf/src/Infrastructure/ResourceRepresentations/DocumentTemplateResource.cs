@@ -132,13 +132,12 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
                 this.Preview.Value = strippedBody;
             }
 
-            // Runs after the preview and changes the entity's own Body; Body was already copied to
-            // this resource above, so the placeholders stay in Body.Value.
+            // Runs after the preview, so only Body gets the site's URLs.
             if (entity.Data.Body != null)
             {
-                entity.Data.Body = entity.Data.Body.Replace(
+                this.Body.Value = this.Body.Value.Replace(
                     RenridorHelpDeskDocumentSchema, UrlHelper.GetUrl(@"/document"));
-                entity.Data.Body = entity.Data.Body.Replace(
+                this.Body.Value = this.Body.Value.Replace(
                     RenridorHelpDeskNamespaceSchema, UrlHelper.GetUrl(@"/document/namespace"));
             }
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Renridor.ServiceDesk.Infrastructure.Configuration;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.HelpDesk.Documents;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;

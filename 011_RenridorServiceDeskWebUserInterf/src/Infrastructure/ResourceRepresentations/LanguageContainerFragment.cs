@@ -2,7 +2,6 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 {
     using System.Linq;
     using HelpDesk;
-    using HelpDesk.LanguageService;
     using Renridor.ServiceDesk.Infrastructure.Core;
     using ResourceDefinitions;
 

@@ -1,12 +1,10 @@
 using System;
 
-using Renridor.ServiceDesk.Utility;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.HelpDesk;
-using Renridor.ServiceDesk.HelpDesk.LanguageService;
 
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations

@@ -6,7 +6,6 @@ using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers;
-using Renridor.ServiceDesk.HelpDesk.LanguageService;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations

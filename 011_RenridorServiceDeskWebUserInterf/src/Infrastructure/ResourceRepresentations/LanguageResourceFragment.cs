@@ -3,8 +3,7 @@ using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.HelpDesk;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceConversion;
-using Renridor.ServiceDesk.HelpDesk.LanguageService;
+using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers;
 using Renridor.ServiceDesk.HelpDesk.Configuration;
 using Renridor.ServiceDesk.Infrastructure.Environment;
@@ -78,6 +77,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         protected virtual void Initialise(Language entity)
         {
             RepresentedEntity = entity;
+            ID.Value = entity.ID;
             ModifiedOn.Value = entity.ModifiedOn;
             CreatedOn.Value = entity.CreatedOn;
             LanguageName.Value = entity.Name;

@@ -6,7 +6,6 @@ using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
-using Renridor.ServiceDesk.Infrastructure.Domain.Impersonation;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations

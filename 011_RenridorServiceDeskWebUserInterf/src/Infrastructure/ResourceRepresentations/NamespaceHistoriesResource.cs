@@ -34,7 +34,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             List<NamespaceHistoryResource> items = new List<NamespaceHistoryResource>();
             foreach (DocumentHistoryEntry documentHistoryEntry in entities)
             {
-                items.Add(new NamespaceHistoryResource(new NamespaceHistoryNamespaceNameIDResourceURI(documentHistoryEntry.ID, documentHistoryEntry.ID)));
+                items.Add(new NamespaceHistoryResource(new NamespaceHistoryNamespaceNameIDResourceURI(documentHistoryEntry.Document.ID, documentHistoryEntry.ID)));
 
             }
             this.Items.Value = items.ToArray();

@@ -7,6 +7,7 @@ CREATE TABLE DatabaseVersion (
 	VersionNumber varchar(50) NOT NULL
 );
 CREATE TABLE InstanceConfiguration (
+	InstanceConfigurationID bigserial PRIMARY KEY,
 	Url varchar(1024) NOT NULL,
 	Shadow varchar(255) NULL
 );
@@ -60,8 +61,8 @@ CREATE TABLE Users (
 	LanguageID bigint NULL,
 	PrimaryBusinessUnitID bigint NULL,
 	Deleted boolean NOT NULL DEFAULT false,
-	CreatedOn timestamp NOT NULL DEFAULT now(),
-	ModifiedOn timestamp NOT NULL DEFAULT now(),
+	UserCreatedOn timestamp NOT NULL DEFAULT now(),
+	UserModifiedOn timestamp NOT NULL DEFAULT now(),
 	CreatedBy bigint NULL,
 	ModifiedBy bigint NULL
 );
@@ -489,6 +490,88 @@ CREATE TABLE Attachment_WorkOrderHistory (
 );
 
 -- E-mail
+-- EmailAccount.UseEmailDownloadProtocol: 0 none, 1 POP3, 2 IMAP. NotificationRuleID values are the NotificationRules enum.
+CREATE TABLE EmailAccount (
+	EmailAccountID bigserial PRIMARY KEY,
+	EmailAccountName varchar(255) NULL,
+	UseEmailDownloadProtocol int NOT NULL DEFAULT 0,
+	PopServer varchar(255) NULL,
+	PopPort int NOT NULL DEFAULT 0,
+	PopUsername varchar(255) NULL,
+	PopPassword varchar(255) NULL,
+	PopUseSsl boolean NOT NULL DEFAULT false,
+	ImapServer varchar(255) NULL,
+	ImapPort int NOT NULL DEFAULT 0,
+	ImapUsername varchar(255) NULL,
+	ImapPassword varchar(255) NULL,
+	ImapUseSsl boolean NOT NULL DEFAULT false,
+	ImapFolders text NULL,
+	EnableSMTP boolean NOT NULL DEFAULT false,
+	SmtpServer varchar(255) NULL,
+	SmtpPort int NOT NULL DEFAULT 0,
+	SmtpUsername varchar(255) NULL,
+	SmtpPassword varchar(255) NULL,
+	SmtpUseSsl boolean NOT NULL DEFAULT false,
+	SmtpUseTls boolean NOT NULL DEFAULT false,
+	SenderEmailAddress varchar(255) NULL,
+	AutomationMode int NOT NULL DEFAULT 0,
+	DeleteEmails boolean NOT NULL DEFAULT false,
+	DeleteEmailsAfter int NOT NULL DEFAULT 0,
+	ContactTemplateID bigint NULL,
+	IncidentTemplateID bigint NULL,
+	Deleted boolean NOT NULL DEFAULT false,
+	CreatedOn timestamp NOT NULL DEFAULT now(),
+	ModifiedOn timestamp NOT NULL DEFAULT now(),
+	CreatedBy bigint NULL,
+	ModifiedBy bigint NULL
+);
+CREATE TABLE Email (
+	EmailID bigserial PRIMARY KEY,
+	EmailAccountID bigint NOT NULL DEFAULT 0,
+	FromEmail varchar(255) NULL,
+	FromName varchar(255) NULL,
+	Subject varchar(1024) NULL,
+	MessageID varchar(1024) NULL,
+	RawEmail text NULL,
+	Spam int NOT NULL DEFAULT 0,
+	ReceivedOn timestamp NOT NULL DEFAULT now(),
+	SentOn timestamp NOT NULL DEFAULT now(),
+	IncidentID bigint NOT NULL DEFAULT 0,
+	Deleted boolean NOT NULL DEFAULT false
+);
+CREATE TABLE Attachment_Email (
+	AttachmentID bigint NOT NULL,
+	EmailID bigint NOT NULL
+);
+CREATE TABLE EmailTemplate (
+	EmailTemplateID bigserial PRIMARY KEY,
+	EmailTemplateName varchar(255) NULL,
+	Subject varchar(1024) NULL,
+	ToAddress varchar(1024) NULL,
+	CcAddress varchar(1024) NULL,
+	BccAddress varchar(1024) NULL,
+	Body text NULL,
+	Deleted boolean NOT NULL DEFAULT false
+);
+CREATE TABLE EmailNotification (
+	EmailNotificationID bigserial PRIMARY KEY,
+	EmailNotificationName varchar(255) NULL,
+	Description text NULL,
+	IncidentCreatedEmailTemplateID bigint NULL,
+	IncidentUpdatedEmailTemplateID bigint NULL,
+	NotificationRecipients2 text NULL,
+	Deleted boolean NOT NULL DEFAULT false
+);
+CREATE TABLE NotificationRule (
+	NotificationRuleID bigint NOT NULL PRIMARY KEY,
+	NotificationRuleName varchar(255) NULL
+);
+CREATE TABLE NotificationRecipient (
+	NotificationRecipientID bigserial PRIMARY KEY,
+	EmailNotificationID bigint NULL,
+	NotificationRuleID bigint NULL,
+	UserToNotify int NOT NULL DEFAULT 0
+);
 
 -- Documents
 -- A namespace is a Document without ParentDocumentID; DocumentTypeID: 1 document, 2 namespace, 3 WYSIWYG.
@@ -558,8 +641,59 @@ CREATE TABLE Category_DocumentTemplate (
 );
 
 -- Reports
+-- A report is found by its Title (the report name); the report files of the instance folder are listed apart.
+CREATE TABLE Report (
+	ReportID bigserial PRIMARY KEY,
+	Deleted boolean NOT NULL DEFAULT false,
+	CreatedOn timestamp NOT NULL DEFAULT now(),
+	CreatedBy bigint NULL,
+	ModifiedOn timestamp NOT NULL DEFAULT now(),
+	ModifiedBy bigint NULL,
+	Title varchar(255) NULL,
+	Data text NULL
+);
+CREATE TABLE ReportHistory (
+	ReportHistoryID bigserial PRIMARY KEY,
+	ReportID bigint NOT NULL REFERENCES Report (ReportID),
+	ModifiedOn timestamp NOT NULL DEFAULT now(),
+	CreatedBy bigint NULL,
+	Title varchar(255) NULL,
+	Data text NULL
+);
 
 -- Languages and settings
+CREATE TABLE Language (
+	LanguageID bigserial PRIMARY KEY,
+	LanguageName varchar(255) NOT NULL,
+	Deleted boolean NOT NULL DEFAULT false,
+	CreatedOn timestamp NOT NULL DEFAULT now(),
+	ModifiedOn timestamp NOT NULL DEFAULT now(),
+	CreatedBy bigint NULL,
+	ModifiedBy bigint NULL
+);
+CREATE TABLE LanguageLabel (
+	LanguageLabelID bigserial PRIMARY KEY,
+	LanguageID bigint NOT NULL REFERENCES Language (LanguageID),
+	LabelGuid varchar(50) NOT NULL,
+	LabelValue text NULL
+);
+CREATE TABLE PredefinedView (
+	PredefinedViewID bigserial PRIMARY KEY,
+	ViewName varchar(255) NULL,
+	ViewValue text NULL,
+	ViewVisibility int NOT NULL DEFAULT 0,
+	Deleted boolean NOT NULL DEFAULT false,
+	CreatedOn timestamp NOT NULL DEFAULT now(),
+	ModifiedOn timestamp NOT NULL DEFAULT now(),
+	CreatedBy bigint NULL,
+	ModifiedBy bigint NULL
+);
+CREATE TABLE UserPreference (
+	UserPreferenceID bigserial PRIMARY KEY,
+	PreferenceName varchar(255) NOT NULL,
+	PreferenceValue text NULL,
+	UserID bigint NULL
+);
 CREATE TABLE Options (
 	OptionID bigint NOT NULL PRIMARY KEY,
 	OptionValue text NULL

@@ -269,6 +269,14 @@ INSERT INTO WorkOrderStatus (WorkOrderStatusName) VALUES ('In progress');
 INSERT INTO WorkOrderStatus (WorkOrderStatusName) VALUES ('Completed');
 
 -- E-mail
+-- E-mail account 1 is the default one (option 13, OptionsService.DefaultEmailAccount); it can't be deleted.
+-- Option 21 lets users ask for a password reset mail.
+INSERT INTO EmailAccount (EmailAccountName, SenderEmailAddress) VALUES ('Help desk', 'helpdesk@localhost');
+INSERT INTO Options (OptionID, OptionValue) VALUES (13, '1'), (21, 'True');
+INSERT INTO NotificationRule (NotificationRuleID, NotificationRuleName) VALUES
+	(1, 'IncidentCreated'), (2, 'IncidentAssigneeChanged'), (3, 'IncidentBusinessUnitChanged'), (4, 'IncidentUpdated'),
+	(5, 'IncidentStatusNew'), (6, 'IncidentStatusInProgress'), (7, 'IncidentStatusWaiting'), (8, 'IncidentStatusResolved'),
+	(9, 'IncidentStatusCompleted'), (10, 'IncidentStatusClosed');
 
 -- Documents
 -- Status 1 is the default one; namespace 1 is the default namespace (option 11, OptionsService.DefaultNamespace).

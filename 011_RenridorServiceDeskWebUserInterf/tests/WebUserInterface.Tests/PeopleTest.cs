@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Npgsql;
+using NUnit.Framework;
+
+namespace WebUserInterface.Tests
+{
+    /// <summary>
+    /// A3 (forgotten and reset password), A6 (accounts through their templates, contacts), A7 (roles
+    /// decide what a caller may do), on a new help desk whose administrator is logged in.
+    /// </summary>
+    [TestFixture]
+    public class PeopleTest
+    {
+        private string _shadow;
+        private readonly CookieContainer _cookies = new CookieContainer();
+
+        [OneTimeSetUp]
+        public void SignUpAndLogIn()
+        {
+            _shadow = "pp" + DateTime.UtcNow.Ticks;
+            Call("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, HttpStatusCode.Created, _cookies);
+            Call("POST", _shadow + "/api/login", new { Username = "admin", Password = "password" }, HttpStatusCode.Created, _cookies);
+        }
+
+        private static JObject Call(string method, string path, object body, HttpStatusCode expected, CookieContainer cookies)
+        {
+            JObject json;
+            HttpStatusCode status = WebApplication.Send(method, path, body, cookies, out json);
+            Assert.AreEqual(expected, status, method + " " + path + ": " + json);
+            return json;
+        }
+
+        private JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
+        {
+            return Call(method, _shadow + "/api/" + path, body, expected, _cookies);
+        }
+
+        [Test]
+        public void AccountMadeFromTemplateIsReadUpdatedDeletedAndRestored()
+        {
+            var none = new object[0];
+            long template = (long)Api("POST", "accounttemplate", new { Name = "Customers", BusinessUnitName = "New customer", Members = none, Roles = none, Categories = none }, HttpStatusCode.Created)["ID"];
+            long id = (long)Api("POST", "account/template/" + template, new { Name = "ACME", Members = none, Categories = none }, HttpStatusCode.Created)["ID"];
+            Assert.AreEqual("ACME", (string)Api("GET", "account/" + id)["Name"]);
+
+            Api("PUT", "account/" + id, new { Name = "ACME Ltd", Members = none, Categories = none });
+            Api("DELETE", "account/" + id);
+            Assert.IsNotEmpty(Api("GET", "account/" + id)["Errors"]);
+            Assert.IsFalse(Api("GET", "accounts")["Items"].Any(item => (string)item["Name"] == "ACME Ltd"));
+
+            Api("PUT", "account/" + id + "/deleted", new { });
+            Assert.AreEqual("ACME Ltd", (string)Api("GET", "account/" + id)["Name"]);
+        }
+
+        [Test]
+        public void ContactWithoutUserNameIsRefused()
+        {
+            var none = new object[0];
+            long template = (long)Api("POST", "contacttemplate", new { Name = "Web contacts", Accounts = none, Categories = none }, HttpStatusCode.Created)["ID"];
+            JObject json = Api("POST", "contact/template/" + template, new { FirstName = "Ann", Password = "", Categories = none }, HttpStatusCode.BadRequest);
+            StringAssert.Contains("The user name is required.", json["Errors"][0].ToString());
+        }
+
+        [Test]
+        public void CallerWithoutPermissionIsForbidden()
+        {
+            Call("GET", _shadow + "/api/users", null, HttpStatusCode.Forbidden, new CookieContainer());
+        }
+
+        [Test]
+        public void ForgottenPasswordMailGivesTheLinkThatResetsThePassword()
+        {
+            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            {
+                connection.Open();
+                // Option 21 turns the reset password mail on.
+                new NpgsqlCommand("DELETE FROM Options WHERE OptionID = 21; INSERT INTO Options (OptionID, OptionValue) VALUES (21, 'True')", connection).ExecuteNonQuery();
+            }
+            var anonymous = new CookieContainer();
+            string[] mailsBefore = Directory.GetFiles(WebApplication.MailFolder);
+            Call("POST", _shadow + "/api/forgottenpassword", new { Email = "admin@admin" }, HttpStatusCode.Created, anonymous);
+
+            string mail = Directory.GetFiles(WebApplication.MailFolder).Except(mailsBefore).Select(File.ReadAllText).Single(text => text.Contains("admin@admin"));
+            string guid = Regex.Match(mail, "resetpassword/([0-9a-fA-F-]{36})").Groups[1].Value;
+            Call("PUT", _shadow + "/api/resetpassword/" + guid, new { Password = "secret", RepeatPassword = "secret" }, HttpStatusCode.OK, anonymous);
+            Call("POST", _shadow + "/api/login", new { Username = "admin", Password = "secret" }, HttpStatusCode.Created, anonymous);
+            // The link is used up.
+            Call("PUT", _shadow + "/api/resetpassword/" + guid, new { Password = "other", RepeatPassword = "other" }, HttpStatusCode.BadRequest, new CookieContainer());
+        }
+    }
+}
