@@ -2,7 +2,7 @@ namespace Renridor.ServiceDesk.Chat.Transcript
 {
     using System;
     using System.Text;
-    using Iesi.Collections.Generic;
+    using System.Collections.Generic;
     using Renridor.ServiceDesk.HelpDesk;
     using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
     using Renridor.ServiceDesk.Infrastructure.Domain;
@@ -14,7 +14,7 @@ namespace Renridor.ServiceDesk.Chat.Transcript
         /// A set, so adding the same message twice keeps one copy; iteration order is not
         /// guaranteed to be chronological.
         /// </summary>
-        private ISet<Message> _messages = new HashedSet<Message>();
+        private ISet<Message> _messages = new HashSet<Message>();
         private bool _hiddenTranscript = false;
 
         public bool HiddenTranscript
@@ -23,7 +23,7 @@ namespace Renridor.ServiceDesk.Chat.Transcript
             set { _hiddenTranscript = value; }
         }
 
-        public Iesi.Collections.Generic.ISet<Message> Messages
+        public ISet<Message> Messages
         {
             get { return _messages; }
             protected set { _messages = value; }

@@ -16,7 +16,7 @@ namespace Renridor.ServiceDesk.Chat.Transcript
         /// HQL queries; property names refer to the mapped ChatTranscript entity.
         /// </summary>
         private const string _findAllChats = "FROM ChatTranscript";
-        private const string _findAllVisibleChats = "FROM ChatTranscript WHERE HiddenChat=false";
+        private const string _findAllVisibleChats = "FROM ChatTranscript WHERE HiddenTranscript=false";
 
         /// <summary>
         /// DISTINCT is required because the join yields one row per matching message, which would
@@ -51,7 +51,7 @@ namespace Renridor.ServiceDesk.Chat.Transcript
             JOIN
                 transcript.Messages message 
             WHERE 
-                message.MessageBody LIKE :search_term AND HiddenChat=false";
+                message.MessageBody LIKE :search_term AND transcript.HiddenTranscript=false";
 
 
         public ChatTranscriptRepository(IDataRepository dataRepository)

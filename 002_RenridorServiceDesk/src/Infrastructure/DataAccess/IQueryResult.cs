@@ -41,5 +41,10 @@ namespace Renridor.ServiceDesk.Infrastructure.DataAccess
             : base(items.Cast<T>())
         {
         }
+
+        public IEnumerable<T> GetItems()
+        {
+            return this;
+        }
     }
 }

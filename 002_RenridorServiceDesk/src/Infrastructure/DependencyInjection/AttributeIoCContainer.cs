@@ -241,7 +241,9 @@ namespace Renridor.ServiceDesk.Infrastructure.DependencyInjection
                 ConstructorInfo[] constructors = registration.Type.GetConstructors();
                 if (constructors.Length == 0)
                     constructors = registration.Type.GetConstructors(BindingFlags.NonPublic | BindingFlags.Instance);
-                ConstructorInfo constructor = constructors.OrderByDescending(c => c.GetParameters().Length).First();
+                // The largest constructor whose parameters the container can give.
+                ConstructorInfo constructor = constructors.OrderByDescending(c => c.GetParameters().Length)
+                    .First(c => c.GetParameters().All(p => FindRegistrationOrNull(p.ParameterType) != null));
                 return constructor.Invoke(ResolveArguments(constructor));
             }
             catch (TargetInvocationException e)

@@ -1,18 +1,12 @@
 using System;
 using Renridor.ServiceDesk.HelpDesk;
-using Renridor.ServiceDesk.HelpDesk.Access;
 using Renridor.ServiceDesk.HelpDesk.Configuration;
-using Renridor.ServiceDesk.HelpDesk.Imports;
-using Renridor.ServiceDesk.HelpDesk.Messaging;
-using Renridor.ServiceDesk.HelpDesk.Notifications;
-using Renridor.ServiceDesk.HelpDesk.SystemStatus;
 using Renridor.ServiceDesk.Infrastructure;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Localization;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations.PageDefinitions;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {

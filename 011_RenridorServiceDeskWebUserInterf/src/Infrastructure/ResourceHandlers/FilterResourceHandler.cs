@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Renridor.ServiceDesk.HelpDesk;
-using Renridor.ServiceDesk.HelpDesk.Communication;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;

@@ -7,25 +7,14 @@ using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
-using Renridor.ServiceDesk.Infrastructure.Exceptions;
 using Renridor.ServiceDesk.Infrastructure.PFileSystemStorage;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.Annotations;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.RepresentationStrategies.FromRepresentationToModel;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.RepresentationStrategies.FromRepresentationToModel.Abstracts;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.Results;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResultStrategies;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.SearchOptions;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using System.Net;
-using Renridor.ServiceDesk.Infrastructure.Templates;
-using Renridor.ServiceDesk.Infrastructure.Util;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.Security;
 using System.IO;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.Routing;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {

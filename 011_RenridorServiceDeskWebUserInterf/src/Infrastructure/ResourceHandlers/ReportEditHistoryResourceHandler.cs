@@ -3,6 +3,7 @@ using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.HelpDesk.Documents;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
+using Renridor.ServiceDesk.Infrastructure.Localization;
 using Renridor.ServiceDesk.WebUserInterface.Desktops;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Localization;
-using Renridor.ServiceDesk.Infrastructure.ResourceLocator;
 using Renridor.ServiceDesk.WebUserInterface.Desktops;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations.Dtos;
 using System.IO;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 

@@ -8,11 +8,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;
 using System.Web.SessionState;
-using BaseService = Renridor.ServiceDesk.WebUserInterface.Infrastructure.Services.BaseService;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.WebUserInterface.Desktops;
 using Renridor.ServiceDesk.Infrastructure.Localization;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.Services;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {

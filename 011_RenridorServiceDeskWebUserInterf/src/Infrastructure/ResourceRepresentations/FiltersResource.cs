@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Renridor.ServiceDesk.HelpDesk;
-using Renridor.ServiceDesk.HelpDesk.CompositionSpecifications;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;

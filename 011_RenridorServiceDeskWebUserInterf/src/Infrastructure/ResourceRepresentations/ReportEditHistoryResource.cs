@@ -2,12 +2,10 @@ using System;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
-using Renridor.ServiceDesk.Infrastructure.Exceptions;
 using Renridor.ServiceDesk.HelpDesk.Documents;
 using Renridor.ServiceDesk.WebUserInterface.Desktops;
 using Renridor.ServiceDesk.Infrastructure.Localization;
 using Renridor.ServiceDesk.HelpDesk.Reports;
-using System.Web.Script.Serialization;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
 {

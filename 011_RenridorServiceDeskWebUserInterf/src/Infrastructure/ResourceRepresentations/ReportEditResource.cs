@@ -5,13 +5,11 @@ using Renridor.ServiceDesk.HelpDesk.Reports;
 using Renridor.ServiceDesk.Infrastructure;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.Domain;
-using Renridor.ServiceDesk.Infrastructure.Build;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
-using Renridor.ServiceDesk.WebUserInterface.Controls.Resource.Form.Get;
-using Renridor.ServiceDesk.WebUserInterface.Controls.Resource.Form.Post.FormData;
 using Renridor.ServiceDesk.WebUserInterface.Desktops;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure;
+using Renridor.ServiceDesk.Infrastructure.Localization;
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
 {
 
@@ -86,7 +84,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         protected virtual void Initialise( Report entity )
         {
 
-            SSLabels = Localization.LanguageLabelsContainer.GetJsonText( typeof( ReportLabels ) );
+            SSLabels = LanguageLabelsContainer.GetJsonText( typeof( ReportLabels ) );
 
             ID.Value = entity.ID;
             if ( entity.IsNew == false )

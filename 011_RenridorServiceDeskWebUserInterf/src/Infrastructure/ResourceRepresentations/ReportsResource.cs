@@ -3,6 +3,7 @@ using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using System.Web;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.Domain;
+using Renridor.ServiceDesk.Infrastructure.Localization;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
 {

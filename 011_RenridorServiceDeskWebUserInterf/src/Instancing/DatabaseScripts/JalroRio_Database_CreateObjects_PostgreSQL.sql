@@ -688,6 +688,23 @@ CREATE TABLE PredefinedView (
 	CreatedBy bigint NULL,
 	ModifiedBy bigint NULL
 );
+CREATE TABLE ImportUsersFromActiveDirectorySchema (
+	SchemaID bigserial PRIMARY KEY,
+	SchemaName varchar(255) NULL,
+	LdapPath varchar(1024) NULL,
+	Username varchar(255) NULL,
+	Password varchar(255) NULL,
+	LdapFilter text NULL,
+	Translation text NULL,
+	Enabled boolean NOT NULL DEFAULT false,
+	SynchronisedOn timestamp NOT NULL DEFAULT now(),
+	UserTemplateID bigint NULL,
+	Deleted boolean NOT NULL DEFAULT false,
+	CreatedOn timestamp NOT NULL DEFAULT now(),
+	ModifiedOn timestamp NOT NULL DEFAULT now(),
+	CreatedBy bigint NULL,
+	ModifiedBy bigint NULL
+);
 CREATE TABLE UserPreference (
 	UserPreferenceID bigserial PRIMARY KEY,
 	PreferenceName varchar(255) NOT NULL,
@@ -729,4 +746,10 @@ CREATE TABLE Tags_UserTagEntity (
 	UserID bigint NOT NULL,
 	IsPublic boolean NOT NULL,
 	TimeStamp timestamp NOT NULL
+);
+
+-- Widgets
+CREATE TABLE Widget (
+	WidgetID bigserial PRIMARY KEY,
+	PlaceHolderValue text NULL
 );

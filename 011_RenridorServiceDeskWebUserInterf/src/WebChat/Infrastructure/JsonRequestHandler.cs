@@ -2,6 +2,7 @@ using System.Web;
 using System.Web.SessionState;
 using Newtonsoft.Json;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure;
+using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.HelpDesk;
 
@@ -32,6 +33,21 @@ namespace WebChat.Infrastructure
         }
 
         public void ProcessRequest(HttpContext context)
+        {
+            // Global starts the unit of work only for pages, so a chat request opens its own.
+            IUnitOfWork unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
+            unitOfWork.Start();
+            try
+            {
+                ProcessJsonRequest(context);
+            }
+            finally
+            {
+                unitOfWork.Finish();
+            }
+        }
+
+        private void ProcessJsonRequest(HttpContext context)
         {
             bool authenticated;
             // The visitor is signed in, or treated as anonymous, before any subclass code runs, so

@@ -1,0 +1,199 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using Npgsql;
+using NUnit.Framework;
+
+namespace WebUserInterface.Tests
+{
+    /// <summary>
+    /// A new help desk whose administrator (user 2) is logged in.
+    /// </summary>
+    public abstract class AdminFixture
+    {
+        protected string _shadow;
+        protected readonly CookieContainer _cookies = new CookieContainer();
+
+        [OneTimeSetUp]
+        public void SignUpAndLogIn()
+        {
+            _shadow = "ad" + DateTime.UtcNow.Ticks;
+            Assert.AreEqual(HttpStatusCode.Created, Raw("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }));
+            Assert.AreEqual(HttpStatusCode.Created, Raw("POST", _shadow + "/api/login", new { Username = "admin", Password = "password" }));
+        }
+
+        protected JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
+        {
+            JObject json;
+            HttpStatusCode status = WebApplication.Send(method, _shadow + "/api/" + path, body, _cookies, out json);
+            Assert.AreEqual(expected, status, method + " " + path + ": " + json);
+            return json;
+        }
+
+        private HttpStatusCode Raw(string method, string path, object body)
+        {
+            JObject json;
+            return WebApplication.Send(method, path, body, _cookies, out json);
+        }
+
+        /// <summary>
+        /// Sends a request under the help desk's api (or to an absolute URL), with an uploaded file
+        /// when data is given, and gives the status and the bytes of the answer.
+        /// </summary>
+        protected HttpStatusCode File(string method, string path, string fileName, byte[] data, out byte[] answer)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(path.StartsWith("http") ? path : WebApplication.Url + _shadow + "/api/" + path);
+            request.Method = method;
+            request.CookieContainer = _cookies;
+            if (data != null)
+            {
+                string boundary = "b" + Guid.NewGuid().ToString("N");
+                request.ContentType = "multipart/form-data; boundary=" + boundary;
+                byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"file\"; filename=\"" + fileName + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+                byte[] tail = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
+                using (Stream stream = request.GetRequestStream())
+                {
+                    stream.Write(head, 0, head.Length);
+                    stream.Write(data, 0, data.Length);
+                    stream.Write(tail, 0, tail.Length);
+                }
+            }
+            HttpWebResponse response;
+            try { response = (HttpWebResponse)request.GetResponse(); }
+            catch (WebException e) when (e.Response != null) { response = (HttpWebResponse)e.Response; }
+            using (response)
+            using (var memory = new MemoryStream())
+            {
+                response.GetResponseStream().CopyTo(memory);
+                answer = memory.ToArray();
+                return response.StatusCode;
+            }
+        }
+
+        protected NpgsqlConnection Database()
+        {
+            var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower());
+            connection.Open();
+            return connection;
+        }
+    }
+
+    /// <summary>
+    /// A6 (contact import), A8 (languages), A9 (logs, dev tools), A10 (filters, preferences), A14
+    /// (attachments).
+    /// </summary>
+    [TestFixture]
+    public class AdminTest : AdminFixture
+    {
+        [Test]
+        public void LanguageImportedFromXmlIsExportedAsCsvWithTheSameLabels()
+        {
+            byte[] answer;
+            Assert.AreEqual(HttpStatusCode.OK, File("GET", "languageembedded?fileformat=XML", null, null, out answer));
+            XElement language = XElement.Parse(Encoding.UTF8.GetString(answer));
+            language.SetAttributeValue("name", "Pirate");
+            foreach (XElement value in language.Descendants("value")) value.Value = "Arr " + value.Value;
+            Assert.AreEqual(HttpStatusCode.Created, File("POST", "language?fileformat=XML", "Pirate.xml", Encoding.UTF8.GetBytes(language.ToString()), out answer), Encoding.UTF8.GetString(answer));
+
+            Assert.AreEqual(HttpStatusCode.OK, File("GET", "language/Pirate?fileformat=CSV", null, null, out answer));
+            string csv = Encoding.UTF8.GetString(answer);
+            var labels = language.Elements("label").Select(l => "\"Pirate\",\"" + l.Element("guid").Value + "\",\"" + l.Element("value").Value.Replace("\"", "\"\"") + "\"").ToList();
+            Assert.IsNotEmpty(labels);
+            Assert.IsEmpty(labels.Where(l => !csv.Contains(l)));
+            Assert.AreEqual(labels.Count, csv.Split(new[] { "\"Pirate\"," }, StringSplitOptions.None).Length - 1);
+        }
+
+        [Test]
+        public void LogIsListedAndDownloaded()
+        {
+            JObject logs = Api("GET", "logs");
+            string url = (string)logs["Items"][0]["URL"];
+            byte[] answer;
+            Assert.AreEqual(HttpStatusCode.OK, File("GET", url, null, null, out answer));
+            Assert.AreEqual((long)logs["Items"][0]["Size"], answer.Length, 0.0, url);
+        }
+
+        [Test]
+        public void DevToolsAnswersTheConnectionFailure()
+        {
+            JObject json;
+            WebApplication.Send("POST", _shadow + "/api/devtools", new { ExecuteCustomScript = true }, _cookies, out json);
+            StringAssert.Contains("Failed to execute custom script from file on server.", json.ToString());
+        }
+
+        [Test]
+        public void FilterAndPreferenceAreSavedAndRead()
+        {
+            long id = (long)Api("POST", "filter", new { Name = "Mine", Value = "/incidents?status=1", Public = false }, HttpStatusCode.Created)["ID"];
+            Assert.AreEqual("/incidents?status=1", (string)Api("GET", "filter/" + id + "/iperson/2")["Value"]);
+
+            JObject json;
+            WebApplication.Send("POST", _shadow + "/api/personpreference/iperson/2", new { Data = new { PersonID = "2", Desktop = "incidents" } }, _cookies, out json);
+            Assert.AreEqual("incidents", (string)Api("GET", "personpreference/" + json["_doc"] + "/iperson/2")["Data"]["Desktop"]);
+        }
+
+        [Test]
+        public void AttachmentIsDownloadedByteForByte()
+        {
+            byte[] data = Enumerable.Range(0, 600).Select(i => (byte)(i * 7)).ToArray();
+            byte[] answer;
+            Assert.AreEqual(HttpStatusCode.Created, File("POST", "attachment", "data.bin", data, out answer));
+            string guid = (string)JObject.Parse(Encoding.UTF8.GetString(answer))["GUID"];
+            Assert.AreEqual(HttpStatusCode.OK, File("GET", "attachment/" + guid, null, null, out answer));
+            CollectionAssert.AreEqual(data, answer);
+        }
+
+        [Test]
+        public void CsvOfTwoContactsIsImported()
+        {
+            long template = (long)Api("POST", "contacttemplate", new { Name = "Imported", Accounts = new object[0], Categories = new object[0] }, HttpStatusCode.Created)["ID"];
+            JObject json;
+            HttpStatusCode status = WebApplication.Send("POST", _shadow + "/api/importcontactsfromfile", new
+            {
+                Translation = "Username=Login\nFirstName=Given\nEmail=Mail",
+                File = "Login,Given,Mail\r\nann.i,Ann,ann.i@example.org\r\nbob.i,\"Bob, Jr\",bob.i@example.org\r\n",
+                ContactTemplate = new { ID = template }
+            }, _cookies, out json);
+            Assert.Less((int)status, 300, json?.ToString());
+            using (NpgsqlConnection connection = Database())
+            {
+                var command = new NpgsqlCommand("SELECT FirstName FROM Users WHERE UserType = 'ContactUser' AND UserName IN ('ann.i', 'bob.i') ORDER BY UserName", connection);
+                using (var reader = command.ExecuteReader())
+                {
+                    Assert.IsTrue(reader.Read() && reader.GetString(0) == "Ann");
+                    Assert.IsTrue(reader.Read() && reader.GetString(0) == "Bob, Jr");
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// A9 (settings). Saving settings replaces the help desk's URLs, so it has a help desk of its own.
+    /// </summary>
+    [TestFixture]
+    public class SettingsTest : AdminFixture
+    {
+        [Test]
+        public void SettingsAreSavedAndABadInstanceUrlIsRefused()
+        {
+            JObject settings = Api("GET", "settings");
+            settings["HelpDeskTitle"] = "Desk " + _shadow;
+            settings["Instances"] = new JArray("ftp://127.0.0.1/desk");
+            StringAssert.Contains("ftp://127.0.0.1/desk", (string)Api("PUT", "settings", settings, HttpStatusCode.BadRequest)["Errors"][0]);
+            Assert.AreNotEqual("Desk " + _shadow, (string)Api("GET", "settings")["HelpDeskTitle"]);
+
+            // Afterwards the help desk answers only under the saved URL, so its database is read.
+            settings["Instances"] = new JArray("http://settings.invalid/");
+            Api("PUT", "settings", settings);
+            using (NpgsqlConnection connection = Database())
+            {
+                Assert.AreEqual("Desk " + _shadow, new NpgsqlCommand("SELECT OptionValue FROM Options WHERE OptionID = 1", connection).ExecuteScalar());
+                Assert.AreEqual("http://settings.invalid", new NpgsqlCommand("SELECT Url FROM InstanceConfiguration", connection).ExecuteScalar());
+            }
+        }
+    }
+}

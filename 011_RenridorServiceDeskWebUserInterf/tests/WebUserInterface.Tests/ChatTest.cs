@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using System.Net;
+using Newtonsoft.Json.Linq;
+using Npgsql;
+using NUnit.Framework;
+
+namespace WebUserInterface.Tests
+{
+    /// <summary>
+    /// A15: web chat of a new help desk through its .ashx handlers, as the chat pages' scripts call them.
+    /// </summary>
+    [TestFixture]
+    public class ChatTest
+    {
+        private string _shadow;
+
+        [OneTimeSetUp]
+        public void SignUp()
+        {
+            _shadow = "ch" + DateTime.UtcNow.Ticks;
+            JObject json;
+            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, null, out json), json?.ToString());
+        }
+
+        private JToken[] Chat(string handler, string query = "")
+        {
+            using (var client = new WebClient())
+                return JArray.Parse(client.DownloadString(WebApplication.Url + _shadow + "/" + handler + query)).ToArray();
+        }
+
+        private static JToken Single(JToken[] messages, string objectType)
+        {
+            return messages.Single(m => (string)m["ObjectType"] == objectType);
+        }
+
+        private string EnterVisitor(string supporter)
+        {
+            JToken login = Single(Chat("EnterChatRoom.ashx"), "LoginResult");
+            Assert.AreEqual(supporter, (string)login["ConnectedSessionId"]);
+            return (string)login["SessionId"];
+        }
+
+        [Test]
+        public void SupporterAndVisitorExchangeMessagesThatTheInstanceKeeps()
+        {
+            string supporter = (string)Single(Chat("EnterSupporterRoom.ashx"), "LoginResult")["SessionId"];
+            string visitor = EnterVisitor(supporter);
+
+            Chat("SendMessage.ashx", "?originatingSessionId=" + visitor + "&targetSessionId=" + supporter + "&message=Printer%20on%20fire");
+            Assert.AreEqual("Printer on fire", (string)Single(Chat("ProcessRequest.ashx", "?sessionId=" + supporter), "ChatMessage")["Message"]);
+            Chat("SendMessage.ashx", "?originatingSessionId=" + supporter + "&targetSessionId=" + visitor + "&message=Unplug%20it");
+            Assert.AreEqual("Unplug it", (string)Single(Chat("ProcessRequest.ashx", "?sessionId=" + visitor), "ChatMessage")["Message"]);
+
+            long transcript = (long)Chat("getChatTranscriptId.ashx", "?sessionId=" + supporter + "&connectedSessionId=" + visitor).Single();
+            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            {
+                connection.Open();
+                var command = new NpgsqlCommand("SELECT string_agg(MessageBody, '|' ORDER BY MessageID) FROM ChatMessage WHERE ChatTranscriptID = @id", connection);
+                command.Parameters.AddWithValue("id", transcript);
+                Assert.AreEqual("Printer on fire|Unplug it", command.ExecuteScalar());
+            }
+        }
+
+        [Test]
+        public void MessageToUnknownSessionIsNotDelivered()
+        {
+            string visitor = EnterVisitor((string)Single(Chat("EnterSupporterRoom.ashx"), "LoginResult")["SessionId"]);
+
+            JToken[] answer = Chat("SendMessage.ashx", "?originatingSessionId=" + visitor + "&targetSessionId=12345&message=Hello");
+
+            Assert.AreEqual("Other user has gone offline. Message will not be delivered", (string)Single(answer, "ChatMessage")["Message"]);
+        }
+    }
+}

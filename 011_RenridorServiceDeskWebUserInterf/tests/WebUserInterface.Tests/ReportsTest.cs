@@ -1,0 +1,89 @@
+using System;
+using System.Linq;
+using System.Net;
+using Newtonsoft.Json.Linq;
+using Npgsql;
+using NUnit.Framework;
+
+namespace WebUserInterface.Tests
+{
+    /// <summary>
+    /// A13: reports of a new help desk, run and edited by its administrator.
+    /// </summary>
+    [TestFixture]
+    public class ReportsTest
+    {
+        private string _shadow;
+        private readonly CookieContainer _cookies = new CookieContainer();
+
+        [OneTimeSetUp]
+        public void SignUpAndLogIn()
+        {
+            _shadow = "rp" + DateTime.UtcNow.Ticks;
+            Api("POST", "../api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, HttpStatusCode.Created);
+            Api("POST", "login", new { Username = "admin", Password = "password" }, HttpStatusCode.Created);
+        }
+
+        private JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
+        {
+            JObject json;
+            HttpStatusCode status = WebApplication.Send(method, path.StartsWith("../") ? path.Substring(3) : _shadow + "/api/" + path, body, _cookies, out json);
+            Assert.AreEqual(expected, status, method + " " + path + ": " + json);
+            return json;
+        }
+
+        /// <summary>
+        /// Runs a report and gives its data with the result of its server-side JavaScript.
+        /// </summary>
+        private JObject Run(string report, HttpStatusCode expected = HttpStatusCode.OK)
+        {
+            JObject json = Api("GET", "report/" + report, null, expected);
+            return expected == HttpStatusCode.OK ? JObject.Parse((string)json["Data"]) : json;
+        }
+
+        /// <summary>
+        /// Creates a report edit and gives its guid (also its name).
+        /// </summary>
+        private string Create(string serverSideJavaScript)
+        {
+            var report = new JObject { ["Deleted"] = false, ["ServerSideJavaScriptCode"] = serverSideJavaScript, ["ClientSideJavaScriptCode"] = "" };
+            JObject json = Api("POST", "reportedit", new { Data = report.ToString() }, HttpStatusCode.Created);
+            return (string)JObject.Parse((string)json["Data"])["Guid"];
+        }
+
+        [Test]
+        public void ShippedReportCountsTheIncidentsInTheDatabase()
+        {
+            Assert.That(Api("GET", "reports")["Items"].Select(i => (string)i["URL"]), Has.Some.EndsWith("report/incidentcount"));
+            long before = (long)Run("incidentcount")["JsonResult"];
+            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            {
+                connection.Open();
+                var command = new NpgsqlCommand("INSERT INTO Incident (Title) VALUES (@title), (@title)", connection);
+                command.Parameters.AddWithValue("title", "Printer out of toner");
+                command.ExecuteNonQuery();
+            }
+            Assert.AreEqual(before + 2, (long)Run("incidentcount")["JsonResult"]);
+        }
+
+        [Test]
+        public void ReportEditSavedTwiceHasTwoHistoryEntries()
+        {
+            string guid = Create("1 + 1;");
+            JObject report = JObject.Parse((string)Api("GET", "reportedit/" + guid)["Data"]);
+            report["ServerSideJavaScriptCode"] = "2 + 2;";
+            Api("PUT", "reportedit/" + guid, new { Data = report.ToString() });
+
+            Assert.AreEqual(2, Api("GET", "reportedithistories?report.id=" + guid)["Items"].Count());
+            Assert.AreEqual(4, (long)Run(guid)["JsonResult"]);
+        }
+
+        [Test]
+        public void ScriptWithSyntaxErrorAnswersTheProductsError()
+        {
+            string guid = Create("var n = ;");
+            JObject json = Run(guid, HttpStatusCode.InternalServerError);
+            StringAssert.StartsWith("Error occured during request.", (string)json["Errors"][0]);
+        }
+    }
+}
