@@ -19,7 +19,7 @@ namespace Renridor.ServiceDesk.HelpDesk
         public virtual Guid GUID { get; set; }
         public virtual string Name { get; set; }
         public virtual byte[] Data { get; set; }
-        public virtual long Length { get; set; }
+        public virtual int Length { get; set; }
         public virtual DateTime ReceivedOn { get; set; }
     }
 

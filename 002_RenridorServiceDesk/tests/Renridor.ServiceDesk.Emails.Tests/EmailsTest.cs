@@ -40,7 +40,7 @@ namespace Renridor.ServiceDesk.Emails.Tests
         [OneTimeSetUp]
         public void CreateInstanceDatabase()
         {
-            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_emails_tests", "CREATE DATABASE renridor_emails_tests");
+            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_emails_tests WITH (FORCE)", "CREATE DATABASE renridor_emails_tests");
             Execute(new TestInstance().ConnectionString, new[] { "CreateObjects", "FullTextSearchIndexing", "Initialize" }
                 .Select(part => File.ReadAllText(Path.Combine(TestContext.CurrentContext.TestDirectory, "JalroRio_Database_" + part + "_PostgreSQL.sql"))).ToArray());
         }

@@ -36,7 +36,7 @@ namespace Renridor.ServiceDesk.People.Tests
         [OneTimeSetUp]
         public void CreateInstanceDatabase()
         {
-            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_people_tests", "CREATE DATABASE renridor_people_tests");
+            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_people_tests WITH (FORCE)", "CREATE DATABASE renridor_people_tests");
             Execute(new TestInstance().ConnectionString, new[] { "CreateObjects", "FullTextSearchIndexing", "Initialize" }
                 .Select(part => File.ReadAllText(Path.Combine(TestContext.CurrentContext.TestDirectory, "JalroRio_Database_" + part + "_PostgreSQL.sql"))).ToArray());
         }

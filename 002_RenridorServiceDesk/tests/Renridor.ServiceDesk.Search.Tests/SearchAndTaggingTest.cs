@@ -44,7 +44,7 @@ namespace Renridor.ServiceDesk.Search.Tests
             string script;
             using (StreamReader reader = new StreamReader(GetType().Assembly.GetManifestResourceStream("CreateObjects.sql")))
                 script = reader.ReadToEnd();
-            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_search_tests", "CREATE DATABASE renridor_search_tests");
+            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_search_tests WITH (FORCE)", "CREATE DATABASE renridor_search_tests");
             Execute(new TestInstance().ConnectionString, script);
         }
 

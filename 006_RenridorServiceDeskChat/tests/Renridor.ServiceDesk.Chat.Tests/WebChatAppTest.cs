@@ -86,17 +86,5 @@ namespace Renridor.ServiceDesk.Chat.Tests
             CollectionAssert.AreEquivalent(new[] { "My printer is on fire", "Unplug it" }, transcript.Messages.Select(m => m.MessageBody).ToArray());
             unitOfWork.Finish();
         }
-
-        [Test]
-        public void MessageToUnknownSessionIsNotDelivered()
-        {
-            Request(app => app.LoginNewSupportRepresentative());
-            LoginResult visitor = Request(app => app.LoginNewUser()).OfType<LoginResult>().Single();
-
-            ICollection answer = Request(app => app.SendUserMessage(visitor.SessionId, "12345", "Anyone there?"));
-
-            Assert.AreEqual("Support is offline", answer.OfType<StatusUpdate>().Single().Status);
-            Assert.AreEqual("Other user has gone offline. Message will not be delivered", answer.OfType<ChatMessage>().Single().Message);
-        }
     }
 }

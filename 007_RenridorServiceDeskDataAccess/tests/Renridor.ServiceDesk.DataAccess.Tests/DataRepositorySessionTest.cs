@@ -34,7 +34,7 @@ namespace Renridor.ServiceDesk.DataAccess.Tests
         [OneTimeSetUp]
         public void CreateDatabase()
         {
-            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_dataaccess_tests", "CREATE DATABASE renridor_dataaccess_tests");
+            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_dataaccess_tests WITH (FORCE)", "CREATE DATABASE renridor_dataaccess_tests");
             Execute(new TestInstance().ConnectionString, "CREATE TABLE Items (ItemID bigserial PRIMARY KEY, Name varchar(100), Deleted boolean NOT NULL)");
         }
 

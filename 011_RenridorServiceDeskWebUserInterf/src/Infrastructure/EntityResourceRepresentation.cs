@@ -37,6 +37,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
             {
                return this._representedEntity;
             }
+            protected set
+            {
+                this._representedEntity = value;
+            }
         }
     }
 }

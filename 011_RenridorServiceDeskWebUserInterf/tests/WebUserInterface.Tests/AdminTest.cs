@@ -114,7 +114,9 @@ namespace WebUserInterface.Tests
             string url = (string)logs["Items"][0]["URL"];
             byte[] answer;
             Assert.AreEqual(HttpStatusCode.OK, File("GET", url, null, null, out answer));
-            Assert.AreEqual((long)logs["Items"][0]["Size"], answer.Length, 0.0, url);
+            StringAssert.EndsWith("/" + logs["Items"][0]["FileName"], url);
+            // The log grows while the application runs, so only its start is compared.
+            Assert.GreaterOrEqual(answer.Length, (long)logs["Items"][0]["FileSize"], url);
         }
 
         [Test]

@@ -31,6 +31,7 @@ namespace Renridor.ServiceDesk.HelpDesk
         public virtual bool ReceiveEmails { get; set; }
         public virtual BusinessUnit PrimaryBusinessUnit { get; set; }
         public virtual CountryRegion CountryRegion { get; set; }
+        public virtual Language Language { get; set; }
 
         public virtual IList<BusinessUnit> BusinessUnits
         {

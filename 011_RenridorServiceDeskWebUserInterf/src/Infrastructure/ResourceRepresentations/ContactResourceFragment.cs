@@ -5,7 +5,6 @@ using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
-using Renridor.ServiceDesk.HelpDesk.Commands;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
 {

@@ -5,7 +5,6 @@ using Renridor.ServiceDesk.Infrastructure.Core.Json;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
-using Renridor.ServiceDesk.WebUserInterface.Core;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using Convert = System.Convert;

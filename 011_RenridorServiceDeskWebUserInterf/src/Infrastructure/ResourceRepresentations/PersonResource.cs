@@ -6,7 +6,6 @@ using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
-using Renridor.ServiceDesk.Infrastructure.Security;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
