@@ -90,6 +90,7 @@ namespace Renridor.ServiceDesk.HelpDesk
         public virtual string PostalCode { get; set; }
         public virtual string Note { get; set; }
         public virtual CountryRegion CountryRegion { get; set; }
+        public virtual Language Language { get; set; }
         public virtual EmailAccount EmailAccount { get; set; }
         public virtual EmailNotification EmailNotification { get; set; }
         public virtual bool AssignableTeam { get; set; }

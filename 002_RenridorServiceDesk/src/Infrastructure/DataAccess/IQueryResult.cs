@@ -7,6 +7,8 @@ namespace Renridor.ServiceDesk.Infrastructure.DataAccess
     public interface IQueryResult : IEnumerable
     {
         int Count { get; }
+
+        IEnumerable GetItems();
     }
 
     /// <summary>
@@ -30,6 +32,11 @@ namespace Renridor.ServiceDesk.Infrastructure.DataAccess
         {
             return _list.GetEnumerator();
         }
+
+        public IEnumerable GetItems()
+        {
+            return _list;
+        }
     }
 
     /// <summary>
@@ -43,6 +50,11 @@ namespace Renridor.ServiceDesk.Infrastructure.DataAccess
         }
 
         public IEnumerable<T> GetItems()
+        {
+            return this;
+        }
+
+        IEnumerable IQueryResult.GetItems()
         {
             return this;
         }

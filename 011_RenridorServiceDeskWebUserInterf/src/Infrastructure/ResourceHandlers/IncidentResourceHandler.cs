@@ -6,7 +6,6 @@ using Renridor.ServiceDesk.HelpDesk.Emails;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
-using Renridor.ServiceDesk.Infrastructure.DependencyInjection.AopInterception;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.Infrastructure.Localization;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;

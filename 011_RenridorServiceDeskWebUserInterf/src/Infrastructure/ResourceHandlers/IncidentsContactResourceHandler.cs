@@ -45,7 +45,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 // with AccountNotFoundOrDeleted, not an exception.
                 if (account == null || account.Deleted || account.BusinessUnitType != BusinessUnitType.Organization)
                 {
-                    ResourceNotFoundLabels errorLabels = ResourceNotFoundLabels.AccountNotFoundOrDeleted;
+                    Renridor.ServiceDesk.Infrastructure.Domain.ILabel errorLabels = ResourceNotFoundLabels.AccountNotFoundOrDeleted;
                     var errorResource = new ExtendedResRep(new IncidentContactsResource());
                     errorResource.Errors = new string[] { errorLabels.ToString() };
                     return errorResource;
@@ -75,7 +75,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 var account = repository.GetByID(resourceURI.GetLongUriVariableValue("AccountID"));
                 if (account == null || account.Deleted || account.BusinessUnitType != BusinessUnitType.Organization)
                 {
-                    ResourceNotFoundLabels errorLabels = ResourceNotFoundLabels.AccountNotFoundOrDeleted;
+                    Renridor.ServiceDesk.Infrastructure.Domain.ILabel errorLabels = ResourceNotFoundLabels.AccountNotFoundOrDeleted;
                     var errorResource = new ExtendedResRep(new IncidentContactsResource());
                     errorResource.Errors = new string[] { errorLabels.ToString() };
                     return errorResource;

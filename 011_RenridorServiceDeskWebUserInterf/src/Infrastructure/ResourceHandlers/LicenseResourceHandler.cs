@@ -12,7 +12,6 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 	using Renridor.ServiceDesk.Infrastructure.Localization;
 	using Renridor.ServiceDesk.HelpDesk;
 	using Renridor.ServiceDesk.HelpDesk.Authorization;
-	using Renridor.ServiceDesk.Security;
 
 	using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 

@@ -5,7 +5,6 @@ using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Domain;
-using Renridor.ServiceDesk.HelpDesk.Localization;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 using System.Collections.Generic;
 using Renridor.ServiceDesk.HelpDesk.Emails;
@@ -80,7 +79,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             OriginRepository repo = IoC.Container.Resolve<OriginRepository>();
             IDataRepository dataRep = IoC.Container.Resolve<IDataRepository>();
 
-            if (requestedResource.IsResourceType<OriginByIdResourceURI>())
+            if (requestedResource.IsResourceType(typeof(OriginByIdResourceURI)))
             {
                 Int64 Id = requestedResource.GetResource<OriginByIdResourceURI>().GetLongUriVariableValue("ID");
 
@@ -103,7 +102,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                     transaction.Commit();
                 }
             }
-            else if (requestedResource.IsResourceType<OriginByIdDeletedResourceURI>())
+            else if (requestedResource.IsResourceType(typeof(OriginByIdDeletedResourceURI)))
             {
                 // The deleted URI may carry several IDs; each one is restored in its own
                 // transaction, so earlier ones stay restored if a later one fails.

@@ -1,6 +1,5 @@
 using System;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
-using Renridor.ServiceDesk.Origins;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers

@@ -8,10 +8,7 @@ using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.Infrastructure.Localization;
 using UrlRewritingNet.Web;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations.IncidentHistoryItems;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
-using Renridor.ServiceDesk.WebUserInterface.Security;
-using Resources.Aspx;
 using HttpRequest = System.Web.HttpRequest;
 using HttpSessionState = System.Web.SessionState.HttpSessionState;
 

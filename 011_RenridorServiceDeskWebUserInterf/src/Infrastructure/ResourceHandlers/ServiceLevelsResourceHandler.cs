@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations.LinkedResources;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers

@@ -5,12 +5,10 @@ using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Domain;
-using Renridor.ServiceDesk.HelpDesk.Localization;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.Localization;
 using Renridor.ServiceDesk.Infrastructure.Csv;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.Attributes;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {

@@ -9,15 +9,7 @@ using Renridor.ServiceDesk.Automation.Tagging;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Csv;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.Annotations;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.RepresentationStrategies.FromRepresentationToModel;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.RepresentationStrategies.FromRepresentationToModel.Abstracts;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.Results;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResultStrategies;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.Routing;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.Security;
-using Renridor.ServiceDesk.WebUserInterface.Infrastructure.SearchOptions;
 
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers;
 

@@ -1,8 +1,6 @@
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
-using Renridor.ServiceDesk.WebUserInterface.Logging;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
-using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions.History;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {

@@ -11,14 +11,11 @@ using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 using Renridor.ServiceDesk.Infrastructure;
-using Renridor.ServiceDesk.HelpDesk.Tagging;
 using Renridor.ServiceDesk.Infrastructure.Core.Json;
 using Renridor.ServiceDesk.Automation.Tagging;
-using Renridor.ServiceDesk.HelpDesk.Localization;
 using System.Data;
 using System.IO;
 using Renridor.ServiceDesk.Infrastructure.Csv;
-using Renridor.ServiceDesk.Domain;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {
@@ -214,7 +211,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 {
                     dataRow["Status"] = workOrder.Data.Status.Name;
                 }
-                WorkOrderPriority wop = workOrder.Data.Priority;
+                Priority wop = workOrder.Data.Priority;
                 // Priority is written as its numeric enum value, not its name.
                 dataRow["Priority"] = (long)workOrder.Data.Priority;
                 if (workOrder.Data.Account != null)

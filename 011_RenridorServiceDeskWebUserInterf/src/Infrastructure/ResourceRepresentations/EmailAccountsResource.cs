@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
-using Renridor.ServiceDesk.Infrastructure.DynamicQuerying;
 using Renridor.ServiceDesk.HelpDesk.Emails;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations

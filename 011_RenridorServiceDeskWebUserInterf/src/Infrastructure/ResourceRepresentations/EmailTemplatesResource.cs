@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.HelpDesk.Emails;
-using Renridor.ServiceDesk.Infrastructure.Configuration;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;

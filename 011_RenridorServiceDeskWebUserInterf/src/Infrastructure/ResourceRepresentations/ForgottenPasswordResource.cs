@@ -2,12 +2,10 @@ using Renridor.ServiceDesk.Infrastructure;
 using System.Web;
 using Renridor.ServiceDesk.Infrastructure.Core;
 
-using Renridor.ServiceDesk.HelpDesk.Auth;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.Infrastructure.Localization;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
-using Renridor.ServiceDesk.Automation.Mail;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
 {

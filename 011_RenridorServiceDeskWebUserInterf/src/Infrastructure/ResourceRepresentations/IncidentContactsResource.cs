@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Renridor.ServiceDesk.Infrastructure.Configuration;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure;

@@ -3,9 +3,7 @@ using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
-using Renridor.ServiceDesk.Infrastructure.Membership;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
-using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions.History;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
 {

@@ -3,9 +3,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
     using System.Linq;
     using WebUserInterface.ResourceDefinitions;
     using HelpDesk;
-    using Infrastructure.Core;
-    using Infrastructure.DependencyInjection;
-    using Infrastructure.Domain;
+    using Renridor.ServiceDesk.Infrastructure.Core;
+    using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
+    using Renridor.ServiceDesk.Infrastructure.Domain;
 
     /// <summary>
     /// Read-only snapshot of one incident history entry, where every linked entity is turned into a

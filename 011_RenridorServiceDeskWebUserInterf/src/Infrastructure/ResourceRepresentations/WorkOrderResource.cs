@@ -5,11 +5,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
     using System.Web.UI;
     using System.Linq;
     using HelpDesk;
-    using HelpDesk.CompositionSpecifications;
-    using Infrastructure.Core;
-    using Infrastructure.DependencyInjection;
-    using Infrastructure.Domain;
-    using Infrastructure.Environment;
+    using Renridor.ServiceDesk.Infrastructure.Core;
+    using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
+    using Renridor.ServiceDesk.Infrastructure.Domain;
+    using Renridor.ServiceDesk.Infrastructure.Environment;
     using ResourceDefinitions;
 
     /// <summary>
