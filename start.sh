@@ -20,7 +20,7 @@ if [ "$1" = stop ]; then
     [ -f "$RUN/nginx.pid" ] && nginx -c "$RUN/nginx.conf" -s stop 2>/dev/null || true
     # PostgreSQL is stopped only when this script started it (tests may share the cluster of tests/pg.sh).
     if [ -f "$RUN/pg.started" ]; then
-        runuser -u postgres -- $PG_CTL -D "$PGDATA" -w stop >/dev/null || true
+        runuser -u postgres -- $PG_CTL -D "$(cat "$RUN/pg.started")" -w stop >/dev/null || true
         rm -f "$RUN/pg.started"
     fi
     exit 0
@@ -37,7 +37,7 @@ mkdir -p "$RUN" "$MAIL_DIR"
 
 if ! runuser -u postgres -- $PG_CTL -D "$PGDATA" status >/dev/null 2>&1; then
     sh "$ROOT/tests/pg.sh" >/dev/null
-    touch "$RUN/pg.started"
+    echo "$PGDATA" > "$RUN/pg.started"
 fi
 
 if ! { [ -f "$RUN/smtp.pid" ] && kill -0 "$(cat "$RUN/smtp.pid")" 2>/dev/null; }; then
@@ -74,6 +74,12 @@ events {}
 http {
     access_log $RUN/nginx-access.log;
     client_max_body_size 50m;
+    # Mono's FastCGI server now and then ends a request without an answer; nginx then asks it once more
+    # (GET and other idempotent requests only).
+    upstream mono {
+        server 127.0.0.1:$FASTCGI_PORT;
+        server 127.0.0.1:$FASTCGI_PORT backup;
+    }
     server {
         listen 127.0.0.1:$HTTP_PORT;
         root $WEBROOT;
@@ -81,7 +87,8 @@ http {
             include /etc/nginx/fastcgi_params;
             fastcgi_param PATH_INFO "";
             fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
-            fastcgi_pass 127.0.0.1:$FASTCGI_PORT;
+            fastcgi_next_upstream error timeout invalid_header;
+            fastcgi_pass mono;
         }
     }
 }

@@ -16,6 +16,6 @@ if [ ! -f "$PGDATA/PG_VERSION" ]; then
 fi
 if ! $AS $BIN/pg_ctl -D "$PGDATA" status >/dev/null 2>&1; then
     $AS $BIN/pg_ctl -D "$PGDATA" -l "$PGDATA/server.log" -w \
-        -o "-h 127.0.0.1 -p $PGPORT -k /tmp" start >/dev/null
+        -o "-h 127.0.0.1 -p $PGPORT -k /tmp -N 300" start >/dev/null
 fi
 $BIN/pg_isready -h 127.0.0.1 -p "$PGPORT"

@@ -36,12 +36,14 @@ namespace NHibernate.Search.Event
 
         public void OnPostInsert(PostInsertEvent @event)
         {
-            Index(@event.Persister, @event.Id, @event.State);
+            // A new entity has no document to replace yet (Lucene.Net 4.8 beta under Mono fails when
+            // hundreds of replacements by id are committed one by one, e.g. a language's labels).
+            Index(@event.Persister, @event.Id, @event.State, false);
         }
 
         public void OnPostUpdate(PostUpdateEvent @event)
         {
-            Index(@event.Persister, @event.Id, @event.State);
+            Index(@event.Persister, @event.Id, @event.State, true);
         }
 
         public void OnPostDelete(PostDeleteEvent @event)
@@ -69,7 +71,7 @@ namespace NHibernate.Search.Event
             return Task.CompletedTask;
         }
 
-        void Index(IEntityPersister persister, object id, object[] state)
+        void Index(IEntityPersister persister, object id, object[] state, bool replace)
         {
             Document document = new Document();
             document.Add(new StringField(IdField, id.ToString(), Field.Store.YES));
@@ -82,7 +84,10 @@ namespace NHibernate.Search.Event
             }
 
             IndexWriter writer = GetWriter(persister.EntityName);
-            writer.UpdateDocument(new Term(IdField, id.ToString()), document);
+            if (replace)
+                writer.UpdateDocument(new Term(IdField, id.ToString()), document);
+            else
+                writer.AddDocument(document);
             writer.Commit();
         }
 

@@ -23,7 +23,8 @@ namespace UrlRewritingNet.Web
         public void Init(HttpApplication application)
         {
             LoadRules();
-            application.BeginRequest += OnBeginRequest;
+            // After BeginRequest, so that Global's unit of work for pages still finds the instance by its path.
+            application.PostAuthorizeRequest += OnPostAuthorizeRequest;
             application.PostMapRequestHandler += OnPostMapRequestHandler;
         }
 
@@ -61,7 +62,7 @@ namespace UrlRewritingNet.Web
             }
         }
 
-        private static void OnBeginRequest(object sender, EventArgs e)
+        private static void OnPostAuthorizeRequest(object sender, EventArgs e)
         {
             HttpContext context = ((HttpApplication)sender).Context;
             HttpRequest request = context.Request;

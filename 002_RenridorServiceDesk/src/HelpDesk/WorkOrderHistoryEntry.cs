@@ -14,6 +14,11 @@ namespace Renridor.ServiceDesk.HelpDesk
     [Component]
     public class WorkOrderHistoryEntry : EntityBase
     {
+        public WorkOrderHistoryEntry()
+        {
+            Data = new WorkOrderData();
+        }
+
         public virtual WorkOrder WorkOrder { get; set; }
         public virtual WorkOrderData Data { get; protected set; }
         public virtual DateTime CreatedOn { get; set; }

@@ -64,7 +64,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
 					string requestBody = ReadHttpRequestData();
 					handlerResult = _handlerInvoker.InvokeResourceHandler(GetHttpMethod(context), requestBody, requestedResource.Resource, true);
 					Renridor.ServiceDesk.Infrastructure.Core.Logger.Debug(this, "HTTP handler returned a result");
-					if (handlerResult.HttpStatusCode == HttpStatusCode.OK)
+					// A file the handler wrote itself (Response.End, which does not abort here under Mono) leaves no JSON to cache.
+					if (handlerResult.HttpStatusCode == HttpStatusCode.OK && handlerResult.JsonResourceRepresentation != null)
 					{
 						UriCacheDependency.PutResourceHandlerResult(context, handlerResult, requestedResource.Resource);
 					}
@@ -148,7 +149,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
 
 		private string ReadHttpRequestData()
 		{
-			using (System.IO.StreamReader streamReader = new System.IO.StreamReader(HttpContext.Current.Request.InputStream))
+			// The stream stays open: Mono reads Request.Files from it afterwards.
+			using (System.IO.StreamReader streamReader = new System.IO.StreamReader(HttpContext.Current.Request.InputStream, System.Text.Encoding.UTF8, true, 1024, true))
 			{
 				return streamReader.ReadToEnd();
 			}

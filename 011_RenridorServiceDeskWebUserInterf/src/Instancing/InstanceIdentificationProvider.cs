@@ -73,7 +73,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
         public string ExtractPathAndQuery(string url)
         {
             Uri uri;
-            if (!Uri.TryCreate(url, UriKind.Absolute, out uri))
+            // Mono takes a path such as "/incidents?x" for an absolute file URI.
+            if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || uri.IsFile)
                 return null;
 
             string pathAndQuery = uri.PathAndQuery;

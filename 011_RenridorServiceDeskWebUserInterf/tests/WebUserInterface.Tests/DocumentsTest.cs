@@ -90,7 +90,7 @@ namespace WebUserInterface.Tests
             Assert.AreEqual("Printer FAQ", (string)Api("GET", "documenttemplate/" + id)["Name"]);
 
             Api("DELETE", "documenttemplate/" + id);
-            Assert.IsNotEmpty(Api("GET", "documenttemplate/" + id)["Errors"]);
+            Assert.IsNotEmpty(Api("GET", "documenttemplate/" + id, null, HttpStatusCode.NotFound)["Errors"]);
             Assert.IsEmpty(Api("GET", "documenttemplate/" + id + "/deleted")["Errors"]);
         }
     }

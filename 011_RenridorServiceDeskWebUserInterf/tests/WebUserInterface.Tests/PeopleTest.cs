@@ -50,7 +50,7 @@ namespace WebUserInterface.Tests
 
             Api("PUT", "account/" + id, new { Name = "ACME Ltd", Members = none, Categories = none });
             Api("DELETE", "account/" + id);
-            Assert.IsNotEmpty(Api("GET", "account/" + id)["Errors"]);
+            Assert.IsNotEmpty(Api("GET", "account/" + id, null, HttpStatusCode.NotFound)["Errors"]);
             Assert.IsFalse(Api("GET", "accounts")["Items"].Any(item => (string)item["Name"] == "ACME Ltd"));
 
             Api("PUT", "account/" + id + "/deleted", new { });
@@ -70,6 +70,15 @@ namespace WebUserInterface.Tests
         public void CallerWithoutPermissionIsForbidden()
         {
             Call("GET", _shadow + "/api/users", null, HttpStatusCode.Forbidden, new CookieContainer());
+            // The administrator gets it, as CSV too, and again on a second call.
+            for (int i = 0; i < 2; i++)
+            {
+                var request = (HttpWebRequest)WebRequest.Create(WebApplication.Url + _shadow + "/api/users?fileformat=csv");
+                request.CookieContainer = _cookies;
+                using (WebResponse response = request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                    StringAssert.Contains("\"admin\",\"admin@admin\"", reader.ReadToEnd());
+            }
         }
 
         [Test]

@@ -55,15 +55,16 @@ namespace WebUserInterface.Tests
         public void ShippedReportCountsTheIncidentsInTheDatabase()
         {
             Assert.That(Api("GET", "reports")["Items"].Select(i => (string)i["URL"]), Has.Some.EndsWith("report/incidentcount"));
-            long before = (long)Run("incidentcount")["JsonResult"];
+            long count;
             using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
             {
                 connection.Open();
-                var command = new NpgsqlCommand("INSERT INTO Incident (Title) VALUES (@title), (@title)", connection);
+                var command = new NpgsqlCommand("INSERT INTO Incident (Title) VALUES (@title), (@title); SELECT count(*) FROM Incident WHERE NOT Deleted", connection);
                 command.Parameters.AddWithValue("title", "Printer out of toner");
-                command.ExecuteNonQuery();
+                count = (long)command.ExecuteScalar();
             }
-            Assert.AreEqual(before + 2, (long)Run("incidentcount")["JsonResult"]);
+            // Run once only: the application keeps a GET's answer until a change comes through its API (UriCacheDependency).
+            Assert.AreEqual(count, (long)Run("incidentcount")["JsonResult"]);
         }
 
         [Test]

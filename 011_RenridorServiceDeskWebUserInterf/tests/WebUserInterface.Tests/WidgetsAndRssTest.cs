@@ -8,7 +8,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A16, A17: the widget script, the widget placeholder on a page, and the RSS feed of a new help desk.
+    /// A16, A17, A18: the widget script, the widget placeholder on a page, the RSS feed and the scheduler's trigger of a new help desk.
     /// </summary>
     [TestFixture]
     public class WidgetsAndRssTest
@@ -36,17 +36,41 @@ namespace WebUserInterface.Tests
             Assert.AreEqual("", Get(_shadow + "/widgets/3.js"));
         }
 
+        private NpgsqlConnection Connect()
+        {
+            var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower());
+            connection.Open();
+            return connection;
+        }
+
         [Test]
         public void ExamplePageShowsTheStoredWidget()
         {
-            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            using (NpgsqlConnection connection = Connect())
             {
-                connection.Open();
                 var command = new NpgsqlCommand("INSERT INTO Widget (WidgetID, PlaceHolderValue) VALUES (1, @value)", connection);
                 command.Parameters.AddWithValue("value", "<b>Ask us</b>");
                 command.ExecuteNonQuery();
             }
             StringAssert.Contains("<span><b>Ask us</b></span>", Get(_shadow + "/widget.aspx"));
+        }
+
+        /// <summary>
+        /// A18: the trigger's address runs the enabled scheduler, whose escalation raises a late incident's priority.
+        /// </summary>
+        [Test]
+        public void SchedulerTriggerEscalatesAnIncidentPastItsEscalationTime()
+        {
+            using (NpgsqlConnection connection = Connect())
+            {
+                var command = new NpgsqlCommand("INSERT INTO Options (OptionID, OptionValue) VALUES (15, 'True');" +
+                    "INSERT INTO PriorityEscalationTime (ServiceLevelID, PriorityID, Hours, Minutes) VALUES (1, 3, 1, 0);" +
+                    "INSERT INTO Incident (Title, ServiceLevelID, ModifiedOn) VALUES ('late', 1, @late)", connection);
+                command.Parameters.AddWithValue("late", DateTime.Now.AddHours(-2));
+                command.ExecuteNonQuery();
+                Get(_shadow + "/schedulertrigger");
+                Assert.AreEqual(4, new NpgsqlCommand("SELECT PriorityID FROM Incident WHERE Title = 'late'", connection).ExecuteScalar());
+            }
         }
 
         [Test]

@@ -296,9 +296,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 				ServiceLevelAgreement.Value = new ServiceLevelAgreementResource();
 			}
 
-			// Unlike the other links, the service level is assumed always present; a null one
-			// throws here.
-			if (entity.Data.ServiceLevel.Deleted)
+			// A new incident has no service level yet: it gets an empty resource, as a missing
+			// agreement does.
+			if (entity.Data.ServiceLevel == null)
+			{
+				ServiceLevel.Value = new ServiceLevelResource();
+			}
+			else if (entity.Data.ServiceLevel.Deleted)
 			{
 				ServiceLevel.Value = new ServiceLevelResource(new ServiceLevelByIdDeletedResourceURI(entity.Data.ServiceLevel.ID));
 			}

@@ -130,7 +130,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 
             // Priority is sent both as its numeric value and as its display label.
             Priority.Value = new PriorityFragment((long)entity.Data.Priority, PriorityLabels.GetLabel(entity.Data.Priority).ToString());
-            Status.Value = new StatusFragment(entity.Data.Status.ID, entity.Data.Status.Name);
+            Status.Value = entity.Data.Status != null ? new StatusFragment(entity.Data.Status.ID, entity.Data.Status.Name) : new StatusFragment();
 
             // Description is already set above, so this branch assigns the same encoded value
             // again.

@@ -315,9 +315,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
                 (long)entity.Data.Priority,
                 PriorityLabels.GetLabel(entity.Data.Priority).ToString());
 
-            // Status is dereferenced without a null check, so every entity passed in must have a
-            // status.
-            Status.Value = new StatusFragment(entity.Data.Status.ID, entity.Data.Status.Name);
+            // A new work order has no status yet: it gets an empty fragment.
+            Status.Value = entity.Data.Status != null ? new StatusFragment(entity.Data.Status.ID, entity.Data.Status.Name) : new StatusFragment();
             IsDeleted.Value = entity.Deleted;
             // This repeats the encoding already applied to Description, so the result is
             // unchanged.

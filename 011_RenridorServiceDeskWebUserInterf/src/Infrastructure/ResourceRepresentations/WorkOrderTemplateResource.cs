@@ -219,8 +219,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             }
             IsDeleted.Value = entity.Deleted;
 
-            // Status is read without a null check, so every template passed here needs a status.
-            Status.Value = new StatusFragment(entity.Data.Status.ID, entity.Data.Status.Name);
+            // A new template has no status yet: it gets an empty fragment.
+            Status.Value = entity.Data.Status != null ? new StatusFragment(entity.Data.Status.ID, entity.Data.Status.Name) : new StatusFragment();
 
 
             Priority.Value = new PriorityFragment((long)entity.Data.Priority,

@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using Newtonsoft.Json.Linq;
+using Npgsql;
+using NUnit.Framework;
+
+namespace WebUserInterface.Tests
+{
+    /// <summary>
+    /// A7 (e-mail catalogues), A12 (received e-mails) and the template of a notification mail, on a
+    /// new help desk whose administrator is logged in.
+    /// </summary>
+    [TestFixture]
+    public class EmailsTest
+    {
+        private string _shadow;
+        private readonly CookieContainer _cookies = new CookieContainer();
+
+        [OneTimeSetUp]
+        public void SignUpAndLogIn()
+        {
+            _shadow = "em" + DateTime.UtcNow.Ticks;
+            JObject json;
+            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, null, out json), json?.ToString());
+            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", _shadow + "/api/login", new { Username = "admin", Password = "password" }, _cookies, out json), json?.ToString());
+        }
+
+        private JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
+        {
+            JObject json;
+            HttpStatusCode status = WebApplication.Send(method, _shadow + "/api/" + path, body, _cookies, out json);
+            Assert.AreEqual(expected, status, method + " " + path + ": " + json?["Errors"]);
+            return json;
+        }
+
+        private object Sql(string sql, params object[] namesAndValues)
+        {
+            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            {
+                connection.Open();
+                var command = new NpgsqlCommand(sql, connection);
+                for (int i = 0; i < namesAndValues.Length; i += 2)
+                    command.Parameters.AddWithValue((string)namesAndValues[i], namesAndValues[i + 1]);
+                return command.ExecuteScalar();
+            }
+        }
+
+        private long CreateTemplate(string name, string subject, string body)
+        {
+            return (long)Api("POST", "emailtemplate", new { Name = name, Subject = subject, To = "", Cc = "", Bcc = "", Body = body }, HttpStatusCode.Created)["ID"];
+        }
+
+        [Test]
+        public void EmailTemplateIsCreatedReadUpdatedAndDeleted()
+        {
+            long id = CreateTemplate("Welcome", "Hello", "Welcome aboard");
+            Assert.AreEqual("Welcome aboard", (string)Api("GET", "emailtemplate/" + id)["Body"]);
+
+            Api("PUT", "emailtemplate/" + id, new { Name = "Greeting", Subject = "Hi", To = "", Cc = "", Bcc = "", Body = "Glad you came" });
+            Assert.AreEqual("Greeting", (string)Api("GET", "emailtemplates")["Items"].Single(item => (long)item["ID"] == id)["Name"]);
+
+            Api("DELETE", "emailtemplate/" + id);
+            Assert.IsNotEmpty(Api("GET", "emailtemplate/" + id, null, HttpStatusCode.NotFound)["Errors"]);
+            Assert.AreEqual("Glad you came", (string)Api("GET", "emailtemplates/deleted")["Items"].Single(item => (long)item["ID"] == id)["Body"]);
+        }
+
+        [Test]
+        public void DefaultEmailAccountCannotBeDeleted()
+        {
+            JObject json = Api("DELETE", "emailaccount/1", null, HttpStatusCode.BadRequest);
+            StringAssert.Contains("The default e-mail account cannot be deleted.", json["Errors"][0].ToString());
+            Assert.AreEqual("Help desk", (string)Api("GET", "emailaccount/1")["Name"]);
+        }
+
+        [Test]
+        public void ReceivedEmailIsReadDeletedAndRestored()
+        {
+            long id = (long)Sql("INSERT INTO Email (EmailAccountID, FromEmail, FromName, Subject, RawEmail) VALUES (1, @from, @name, @subject, @raw) RETURNING EmailID",
+                "from", "ann@example.org", "name", "Ann", "subject", "Printer <jam>", "raw", "Subject: Printer <jam>\r\n\r\nIt jams.");
+
+            Assert.AreEqual("Printer &lt;jam&gt;", (string)Api("GET", "emails")["Items"].Single(item => (long)item["ID"] == id)["Subject"]);
+            JObject email = Api("GET", "email/" + id);
+            Assert.AreEqual("ann@example.org", (string)email["FromEmail"]);
+            Assert.AreEqual(1, (long)email["EmailAccountID"]);
+
+            Api("DELETE", "email/" + id);
+            Assert.IsNotEmpty(Api("GET", "email/" + id, null, HttpStatusCode.NotFound)["Errors"]);
+            Assert.IsFalse(Api("GET", "emails")["Items"].Any(item => (long)item["ID"] == id));
+
+            Api("PUT", "email/" + id + "/deleted", new { });
+            Assert.AreEqual("Ann", (string)Api("GET", "email/" + id)["FromName"]);
+        }
+
+        [Test]
+        public void PasswordResetMailCarriesTheTemplateText()
+        {
+            long template = CreateTemplate("Reset", "Your new password", "Follow this link to choose it:");
+            // Option 9 points the instance's mail at this run's SMTP sink, option 18 names the reset template.
+            Sql("DELETE FROM Options WHERE OptionID IN (9, 18); INSERT INTO Options (OptionID, OptionValue) VALUES (9, @smtp), (18, @template)",
+                "smtp", "127.0.0.1:" + (Environment.GetEnvironmentVariable("SMTP_PORT") ?? "25"), "template", template.ToString());
+            string[] mailsBefore = Directory.GetFiles(WebApplication.MailFolder);
+
+            JObject json;
+            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", _shadow + "/api/forgottenpassword", new { Email = "admin@admin" }, new CookieContainer(), out json), json?.ToString());
+
+            string mail = Directory.GetFiles(WebApplication.MailFolder).Except(mailsBefore).Select(File.ReadAllText).Single(text => text.Contains("admin@admin"));
+            StringAssert.Contains("Subject: Your new password", mail);
+            StringAssert.Contains("Follow this link to choose it:", mail);
+        }
+    }
+}

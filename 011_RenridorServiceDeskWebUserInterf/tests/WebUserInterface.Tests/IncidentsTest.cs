@@ -1,0 +1,122 @@
+using System;
+using System.Linq;
+using System.Net;
+using Newtonsoft.Json.Linq;
+using Npgsql;
+using NUnit.Framework;
+
+namespace WebUserInterface.Tests
+{
+    /// <summary>
+    /// A4, A7, A9: incidents, their catalogues and templates, and the licence of a new help desk
+    /// whose administrator is logged in. No licence key can be made, so incidents are read from rows
+    /// the test puts into the instance database.
+    /// </summary>
+    [TestFixture]
+    public class IncidentsTest
+    {
+        private string _shadow;
+        private long _incident;
+        private readonly CookieContainer _cookies = new CookieContainer();
+
+        [OneTimeSetUp]
+        public void SignUpAndLogIn()
+        {
+            _shadow = "in" + DateTime.UtcNow.Ticks;
+            JObject json;
+            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, null, out json), json?.ToString());
+            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", _shadow + "/api/login", new { Username = "admin", Password = "password" }, _cookies, out json), json?.ToString());
+
+            // An incident with one history entry, put in before any list is read (the API keeps its answers until it saves).
+            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            {
+                connection.Open();
+                var command = new NpgsqlCommand("INSERT INTO Incident (Title, Description, CreatedBy, ModifiedBy, ContactID, ServiceLevelID) VALUES (@title, @description, 2, 2, 2, 1) RETURNING IncidentID", connection);
+                command.Parameters.AddWithValue("title", "Screen flickers");
+                command.Parameters.AddWithValue("description", "Since Monday");
+                _incident = (long)command.ExecuteScalar();
+                command = new NpgsqlCommand("INSERT INTO IncidentHistory (IncidentID, Title, Description, CreatedBy, ModifiedBy) VALUES (@id, @title, @description, 2, 2)", connection);
+                command.Parameters.AddWithValue("id", _incident);
+                command.Parameters.AddWithValue("title", "Screen");
+                command.Parameters.AddWithValue("description", "Since Monday");
+                command.ExecuteNonQuery();
+            }
+        }
+
+        private JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
+        {
+            JObject json;
+            Assert.AreEqual(expected, WebApplication.Send(method, _shadow + "/api/" + path, body, _cookies, out json), method + " " + path + ": " + json);
+            return json;
+        }
+
+        private static string Error(JObject json)
+        {
+            return (string)json["Errors"].Single();
+        }
+
+        [Test]
+        public void CategoryIsCreatedReadUpdatedDeletedAndRestored()
+        {
+            long id = (long)Api("POST", "category", new { Name = "Printers" }, HttpStatusCode.Created)["ID"];
+            Api("PUT", "category/" + id, new { Name = "Laser printers" });
+            Assert.AreEqual("Laser printers", (string)Api("GET", "category/" + id)["Name"]);
+
+            Api("DELETE", "category/" + id);
+            Assert.IsFalse(Api("GET", "categories")["Items"].Any(c => (long)c["ID"] == id));
+            Assert.IsTrue(Api("GET", "categories/deleted")["Items"].Any(c => (long)c["ID"] == id));
+
+            Api("PUT", "category/" + id + "/deleted", new { Name = "Laser printers" });
+            Assert.AreEqual("Laser printers", (string)Api("GET", "categories")["Items"].Single(c => (long)c["ID"] == id)["Name"]);
+        }
+
+        [Test]
+        public void IncidentTemplateIsSavedAndRead()
+        {
+            long id = (long)Api("POST", "incidenttemplate", new { Name = "Printer jam", Title = "Printer jammed" }, HttpStatusCode.Created)["ID"];
+
+            JObject template = Api("GET", "incidenttemplate/" + id);
+            Assert.AreEqual("Printer jam", (string)template["Name"]);
+            Assert.AreEqual("Printer jammed", (string)template["Title"]);
+        }
+
+        [Test]
+        public void IncidentCreateIsRefusedToAUserNamedInNoLicence()
+        {
+            long template = (long)Api("POST", "incidenttemplate", new { Name = "Blank" }, HttpStatusCode.Created)["ID"];
+
+            JObject json = Api("POST", "incident/template/" + template, new { Title = "Printer on fire" }, HttpStatusCode.BadRequest);
+
+            StringAssert.Contains("Only users named in the licence can save incidents.", Error(json));
+            Assert.IsEmpty(Api("GET", "incidents")["Items"].Where(i => (string)i["Title"] == "Printer on fire"));
+        }
+
+        [Test]
+        public void LicenceKeyIsRefusedAsInvalid()
+        {
+            JObject json = Api("PUT", "license", new { LicenseKeys = new[] { new { Key = "ABCD-EFGH-IJKL" } }, NamedUsers = new object[0] }, HttpStatusCode.BadRequest);
+
+            StringAssert.Contains("The licence key is not valid.", Error(json));
+            Assert.IsEmpty(Api("GET", "license")["LicenseKeys"]);
+        }
+
+        [Test]
+        public void ServiceLevelWithAWorkingHourOutOfTheDayIsRejected()
+        {
+            JObject json = Api("POST", "servicelevel", new { Name = "Night", MondayWorkingHours = new { StartTimeHours = 25, EndTimeHours = 26, Active = true } }, HttpStatusCode.BadRequest);
+
+            StringAssert.Contains("Working hours must be from 0 to 23", Error(json));
+            Assert.IsFalse(Api("GET", "servicelevels")["Items"].Any(s => (string)s["Name"] == "Night"));
+        }
+
+        [Test]
+        public void IncidentOfTheDatabaseIsListedReadWithItsHistoryAndShownToItsContact()
+        {
+            Assert.AreEqual("Screen flickers", (string)Api("GET", "incidents")["Items"].Single(i => (long)i["ID"] == _incident)["Title"]);
+            // A saved incident tells its description through the conversation built from its history.
+            Assert.AreEqual("Since Monday", (string)Api("GET", "incident/" + _incident)["Conversation"]["Items"].Single()["Description"]);
+            Assert.AreEqual("Screen", (string)Api("GET", "incidenthistories?incident.id=" + _incident)["Items"].Single()["Title"]);
+            Assert.AreEqual("Screen flickers", (string)Api("GET", "incidentcontact/" + _incident)["Title"]);
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Linq;
+using System.Net;
+using Newtonsoft.Json.Linq;
+using Npgsql;
+using NUnit.Framework;
+
+namespace WebUserInterface.Tests
+{
+    /// <summary>
+    /// A5: work orders, their templates and histories on a new help desk whose administrator is logged
+    /// in; saving a work order stays behind the named-licence check.
+    /// </summary>
+    [TestFixture]
+    public class WorkOrdersTest
+    {
+        private string _shadow;
+        private readonly CookieContainer _cookies = new CookieContainer();
+
+        [OneTimeSetUp]
+        public void SignUpAndLogIn()
+        {
+            _shadow = "wo" + DateTime.UtcNow.Ticks;
+            JObject json;
+            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, null, out json), json?.ToString());
+            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", _shadow + "/api/login", new { Username = "admin", Password = "password" }, _cookies, out json), json?.ToString());
+        }
+
+        private JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
+        {
+            JObject json;
+            Assert.AreEqual(expected, WebApplication.Send(method, _shadow + "/api/" + path, body, _cookies, out json), method + " " + path + ": " + json);
+            return json;
+        }
+
+        private static object Template(string name, string deadline)
+        {
+            var none = new object[0];
+            return new { Name = name, Title = "Replace toner", Deadline = deadline, Status = new { ID = 1 }, Priority = new { ID = 4 }, Attachments = none, Categories = none };
+        }
+
+        [Test]
+        public void TemplateIsCreatedReadUpdatedAndDeleted()
+        {
+            long id = (long)Api("POST", "workordertemplate", Template("Printers", "2027-01-31 10:00"), HttpStatusCode.Created)["ID"];
+            JObject read = Api("GET", "workordertemplate/" + id);
+            Assert.AreEqual("Printers", (string)read["Name"]);
+            Assert.AreEqual(4, (long)read["Priority"]["ID"]);
+
+            Api("PUT", "workordertemplate/" + id, Template("Copiers", ""));
+            Assert.AreEqual("Copiers", (string)Api("GET", "workordertemplate/" + id)["Name"]);
+
+            Api("DELETE", "workordertemplate/" + id);
+            Assert.IsNotEmpty(Api("GET", "workordertemplate/" + id, null, HttpStatusCode.NotFound)["Errors"]);
+            Assert.IsFalse(Api("GET", "workordertemplates")["Items"].Any(item => (long)item["ID"] == id));
+        }
+
+        [Test]
+        public void TemplateWithBadDeadlineIsRefused()
+        {
+            JObject json = Api("POST", "workordertemplate", Template("Printers", "31st of Never"), HttpStatusCode.BadRequest);
+            Assert.IsNotEmpty(json["Errors"]);
+        }
+
+        [Test]
+        public void WorkOrderCreateAnswersTheNamedLicenceRefusal()
+        {
+            long template = (long)Api("POST", "workordertemplate", Template("Printers", ""), HttpStatusCode.Created)["ID"];
+            JObject json = Api("POST", "workorder/template/" + template, Template("Printers", ""), HttpStatusCode.BadRequest);
+            StringAssert.Contains("Only users named in the licence can save work orders.", json["Errors"][0].ToString());
+        }
+
+        [Test]
+        public void StoredWorkOrderIsListedWithItsHistory()
+        {
+            long id, entry;
+            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            {
+                connection.Open();
+                var command = new NpgsqlCommand("INSERT INTO WorkOrder (WorkOrderTitle, WorkOrderStatusID, CreatedBy, ModifiedBy) VALUES (@title, 1, 2, 2) RETURNING WorkOrderID", connection);
+                command.Parameters.AddWithValue("title", "Fix the printer");
+                id = (long)command.ExecuteScalar();
+                command = new NpgsqlCommand("INSERT INTO WorkOrderHistory (WorkOrderID, WorkOrderTitle, WorkOrderStatusID, CreatedBy, ModifiedBy) VALUES (@id, @title, 1, 2, 2) RETURNING WorkOrderHistoryID", connection);
+                command.Parameters.AddWithValue("id", id);
+                command.Parameters.AddWithValue("title", "Fix the printer");
+                entry = (long)command.ExecuteScalar();
+            }
+
+            Assert.AreEqual("Fix the printer", (string)Api("GET", "workorders")["Items"].Single(item => (long)item["ID"] == id)["Title"]);
+            Assert.AreEqual(entry, (long)Api("GET", "workorder/" + id + "/history")["Items"].Single()["ID"]);
+            Assert.AreEqual("Fix the printer", (string)Api("GET", "workorderhistory/" + entry)["Title"]);
+        }
+    }
+}
