@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using Npgsql;
 using NUnit.Framework;
+using Renridor.ServiceDesk.Tests;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.HelpDesk.Configuration;
 using Renridor.ServiceDesk.HelpDesk.Emails;
@@ -16,22 +17,6 @@ using Renridor.ServiceDesk.Infrastructure.Domain;
 
 namespace Renridor.ServiceDesk.Emails.Tests
 {
-    /// <summary>
-    /// A help-desk instance made by the web application's PostgreSQL scripts, on the server that
-    /// tests/pg.sh starts (127.0.0.1, port PGPORT or 5433).
-    /// </summary>
-    [Component(Scope = ObjectScope.Singleton)]
-    public class TestInstance : IGatherInstanceInfo, IPostgresServerInfoProvider, IRequestLanguageImport
-    {
-        public static readonly string Server = "Host=127.0.0.1;Port=" + (System.Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;";
-
-        public string DatabaseName { get { return "renridor_emails_tests"; } }
-        public string DataFolder { get { return Path.Combine(Path.GetTempPath(), DatabaseName) + "/"; } }
-        public string ConnectionString { get { return Server + "Database=" + DatabaseName; } }
-        public bool PostgresServerEnabled { get { return true; } }
-        public void ImportIfNeeded(string instanceLanguageDataDirectory) { }
-    }
-
     [TestFixture]
     public class EmailsTest
     {
@@ -40,21 +25,8 @@ namespace Renridor.ServiceDesk.Emails.Tests
         [OneTimeSetUp]
         public void CreateInstanceDatabase()
         {
-            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_emails_tests WITH (FORCE)", "CREATE DATABASE renridor_emails_tests");
-            Execute(new TestInstance().ConnectionString, new[] { "CreateObjects", "FullTextSearchIndexing", "Initialize" }
+            TestInstance.Create(new[] { "CreateObjects", "FullTextSearchIndexing", "Initialize" }
                 .Select(part => File.ReadAllText(Path.Combine(TestContext.CurrentContext.TestDirectory, "JalroRio_Database_" + part + "_PostgreSQL.sql"))).ToArray());
-        }
-
-        static void Execute(string connectionString, params string[] commands)
-        {
-            using (NpgsqlConnection connection = new NpgsqlConnection(connectionString))
-            {
-                connection.Open();
-                foreach (string sql in commands)
-                {
-                    using (NpgsqlCommand command = new NpgsqlCommand(sql, connection)) command.ExecuteNonQuery();
-                }
-            }
         }
 
         [SetUp]
@@ -88,7 +60,7 @@ namespace Renridor.ServiceDesk.Emails.Tests
                 repository.Add(template);
                 OptionsService options = IoC.Container.Resolve<OptionsService>();
                 options.ResetPasswordEmailTemplate = template.ID;
-                Execute(new TestInstance().ConnectionString, "UPDATE Options SET OptionValue = '127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "' WHERE OptionID = 9");
+                TestInstance.Execute(new TestInstance().ConnectionString, "UPDATE Options SET OptionValue = '127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "' WHERE OptionID = 9");
                 transaction.Commit();
             }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Npgsql;
 using NUnit.Framework;
+using Renridor.ServiceDesk.Tests;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.HelpDesk.Authorization;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
@@ -12,22 +13,6 @@ using Renridor.ServiceDesk.Infrastructure.Net;
 
 namespace Renridor.ServiceDesk.People.Tests
 {
-    /// <summary>
-    /// A help-desk instance made by the web application's PostgreSQL scripts, on the server that
-    /// tests/pg.sh starts (127.0.0.1, port PGPORT or 5433).
-    /// </summary>
-    [Component(Scope = ObjectScope.Singleton)]
-    public class TestInstance : IGatherInstanceInfo, IPostgresServerInfoProvider, IRequestLanguageImport
-    {
-        public static readonly string Server = "Host=127.0.0.1;Port=" + (System.Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;";
-
-        public string DatabaseName { get { return "renridor_people_tests"; } }
-        public string DataFolder { get { return Path.Combine(Path.GetTempPath(), DatabaseName) + "/"; } }
-        public string ConnectionString { get { return Server + "Database=" + DatabaseName; } }
-        public bool PostgresServerEnabled { get { return true; } }
-        public void ImportIfNeeded(string instanceLanguageDataDirectory) { }
-    }
-
     [TestFixture]
     public class PeopleTest
     {
@@ -36,21 +21,8 @@ namespace Renridor.ServiceDesk.People.Tests
         [OneTimeSetUp]
         public void CreateInstanceDatabase()
         {
-            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_people_tests WITH (FORCE)", "CREATE DATABASE renridor_people_tests");
-            Execute(new TestInstance().ConnectionString, new[] { "CreateObjects", "FullTextSearchIndexing", "Initialize" }
+            TestInstance.Create(new[] { "CreateObjects", "FullTextSearchIndexing", "Initialize" }
                 .Select(part => File.ReadAllText(Path.Combine(TestContext.CurrentContext.TestDirectory, "JalroRio_Database_" + part + "_PostgreSQL.sql"))).ToArray());
-        }
-
-        static void Execute(string connectionString, params string[] commands)
-        {
-            using (NpgsqlConnection connection = new NpgsqlConnection(connectionString))
-            {
-                connection.Open();
-                foreach (string sql in commands)
-                {
-                    using (NpgsqlCommand command = new NpgsqlCommand(sql, connection)) command.ExecuteNonQuery();
-                }
-            }
         }
 
         [SetUp]

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Npgsql;
 using NUnit.Framework;
+using Renridor.ServiceDesk.Tests;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.HelpDesk.Emails;
 using Renridor.ServiceDesk.HelpDesk.Scheduler;
@@ -14,22 +15,6 @@ using Renridor.ServiceDesk.Infrastructure.Domain;
 
 namespace Renridor.ServiceDesk.Scheduler.Tests
 {
-    /// <summary>
-    /// A help-desk instance made by the web application's PostgreSQL scripts, on the server that
-    /// tests/pg.sh starts (127.0.0.1, port PGPORT or 5433).
-    /// </summary>
-    [Component(Scope = ObjectScope.Singleton)]
-    public class TestInstance : IGatherInstanceInfo, IPostgresServerInfoProvider, IRequestLanguageImport
-    {
-        public static readonly string Server = "Host=127.0.0.1;Port=" + (System.Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;";
-
-        public string DatabaseName { get { return "renridor_scheduler_tests"; } }
-        public string DataFolder { get { return Path.Combine(Path.GetTempPath(), DatabaseName) + "/"; } }
-        public string ConnectionString { get { return Server + "Database=" + DatabaseName; } }
-        public bool PostgresServerEnabled { get { return true; } }
-        public void ImportIfNeeded(string instanceLanguageDataDirectory) { }
-    }
-
     [TestFixture]
     public class SchedulerTest
     {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Npgsql;
 using NUnit.Framework;
+using Renridor.ServiceDesk.Tests;
 using Renridor.ServiceDesk.Application.Search;
 using Renridor.ServiceDesk.Automation.Tagging;
 using Renridor.ServiceDesk.HelpDesk;
@@ -13,25 +14,6 @@ using Renridor.ServiceDesk.Infrastructure.Domain;
 
 namespace Renridor.ServiceDesk.Search.Tests
 {
-    /// <summary>
-    /// The test help-desk instance: its own database on the PostgreSQL server that tests/pg.sh starts
-    /// (127.0.0.1, port PGPORT or 5433, user postgres).
-    /// </summary>
-    [Component(Scope = ObjectScope.Singleton)]
-    public class TestInstance : IGatherInstanceInfo, IPostgresServerInfoProvider, IRequestLanguageImport
-    {
-        public static readonly string Server = "Host=127.0.0.1;Port=" + (System.Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;";
-
-        public string DatabaseName { get { return "renridor_search_tests"; } }
-        public string DataFolder { get { return Path.Combine(Path.GetTempPath(), DatabaseName) + "/"; } }
-        public string ConnectionString { get { return Server + "Database=" + DatabaseName; } }
-        public bool PostgresServerEnabled { get { return true; } }
-
-        public void ImportIfNeeded(string instanceLanguageDataDirectory)
-        {
-        }
-    }
-
     [TestFixture]
     public class SearchAndTaggingTest
     {
@@ -44,18 +26,7 @@ namespace Renridor.ServiceDesk.Search.Tests
             string script;
             using (StreamReader reader = new StreamReader(GetType().Assembly.GetManifestResourceStream("CreateObjects.sql")))
                 script = reader.ReadToEnd();
-            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_search_tests WITH (FORCE)", "CREATE DATABASE renridor_search_tests");
-            Execute(new TestInstance().ConnectionString, script);
-        }
-
-        static void Execute(string connectionString, params string[] commands)
-        {
-            using (NpgsqlConnection connection = new NpgsqlConnection(connectionString))
-            {
-                connection.Open();
-                foreach (string sql in commands)
-                    using (NpgsqlCommand command = new NpgsqlCommand(sql, connection)) command.ExecuteNonQuery();
-            }
+            TestInstance.Create(script);
         }
 
         static T InUnitOfWork<T>(Func<T> work)

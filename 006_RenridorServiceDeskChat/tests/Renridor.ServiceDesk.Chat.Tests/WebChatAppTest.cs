@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Npgsql;
 using NUnit.Framework;
+using Renridor.ServiceDesk.Tests;
 using Renridor.ServiceDesk.Chat.Transcript;
 using Renridor.ServiceDesk.Chat.TransferObjects;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
@@ -10,25 +11,6 @@ using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 
 namespace Renridor.ServiceDesk.Chat.Tests
 {
-    /// <summary>
-    /// A help-desk instance database made by the web application's PostgreSQL script, on the server
-    /// of tests/pg.sh (127.0.0.1, port PGPORT or 5433, user postgres).
-    /// </summary>
-    [Component(Scope = ObjectScope.Singleton)]
-    public class TestInstance : IGatherInstanceInfo, IPostgresServerInfoProvider, IRequestLanguageImport
-    {
-        public static readonly string Server = "Host=127.0.0.1;Port=" + (System.Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;";
-
-        public string DatabaseName { get { return "renridor_chat_tests"; } }
-        public string DataFolder { get { return Path.Combine(Path.GetTempPath(), DatabaseName) + "/"; } }
-        public string ConnectionString { get { return Server + "Database=" + DatabaseName; } }
-        public bool PostgresServerEnabled { get { return true; } }
-
-        public void ImportIfNeeded(string instanceLanguageDataDirectory)
-        {
-        }
-    }
-
     [TestFixture]
     public class WebChatAppTest
     {
@@ -37,20 +19,7 @@ namespace Renridor.ServiceDesk.Chat.Tests
         {
             string script = Path.Combine(TestContext.CurrentContext.TestDirectory,
                 "../../../../../../011_RenridorServiceDeskWebUserInterf/src/Instancing/DatabaseScripts/JalroRio_Database_CreateObjects_PostgreSQL.sql");
-            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_chat_tests WITH (FORCE)", "CREATE DATABASE renridor_chat_tests");
-            Execute(new TestInstance().ConnectionString, File.ReadAllText(script));
-        }
-
-        static void Execute(string connectionString, params string[] commands)
-        {
-            using (NpgsqlConnection connection = new NpgsqlConnection(connectionString))
-            {
-                connection.Open();
-                foreach (string sql in commands)
-                {
-                    using (NpgsqlCommand command = new NpgsqlCommand(sql, connection)) command.ExecuteNonQuery();
-                }
-            }
+            TestInstance.Create(File.ReadAllText(script));
         }
 
         /// <summary>

@@ -2,52 +2,19 @@ using System;
 using System.IO;
 using Npgsql;
 using NUnit.Framework;
+using Renridor.ServiceDesk.Tests;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 
 namespace Renridor.ServiceDesk.DataAccess.Tests
 {
-    /// <summary>
-    /// The test help-desk instance: its own database on the PostgreSQL server that tests/pg.sh starts
-    /// (127.0.0.1, port PGPORT or 5433, user postgres).
-    /// </summary>
-    [Component(Scope = ObjectScope.Singleton)]
-    public class TestInstance : IGatherInstanceInfo, IPostgresServerInfoProvider, IRequestLanguageImport
-    {
-        public static readonly string Server = "Host=127.0.0.1;Port=" + (System.Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;";
-        public static string ImportedLanguages;
-
-        public string DatabaseName { get { return "renridor_dataaccess_tests"; } }
-        public string DataFolder { get { return Path.Combine(Path.GetTempPath(), DatabaseName) + "/"; } }
-        public string ConnectionString { get { return Server + "Database=" + DatabaseName; } }
-        public bool PostgresServerEnabled { get { return true; } }
-
-        public void ImportIfNeeded(string instanceLanguageDataDirectory)
-        {
-            ImportedLanguages = instanceLanguageDataDirectory;
-        }
-    }
-
     [TestFixture]
     public class DataRepositorySessionTest
     {
         [OneTimeSetUp]
         public void CreateDatabase()
         {
-            Execute(TestInstance.Server + "Database=postgres", "DROP DATABASE IF EXISTS renridor_dataaccess_tests WITH (FORCE)", "CREATE DATABASE renridor_dataaccess_tests");
-            Execute(new TestInstance().ConnectionString, "CREATE TABLE Items (ItemID bigserial PRIMARY KEY, Name varchar(100), Deleted boolean NOT NULL)");
-        }
-
-        static void Execute(string connectionString, params string[] commands)
-        {
-            using (NpgsqlConnection connection = new NpgsqlConnection(connectionString))
-            {
-                connection.Open();
-                foreach (string sql in commands)
-                {
-                    using (NpgsqlCommand command = new NpgsqlCommand(sql, connection)) command.ExecuteNonQuery();
-                }
-            }
+            TestInstance.Create("CREATE TABLE Items (ItemID bigserial PRIMARY KEY, Name varchar(100), Deleted boolean NOT NULL)");
         }
 
         static DataRepositorySession StartUnitOfWork()
