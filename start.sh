@@ -77,8 +77,8 @@ http {
     # Mono's FastCGI server now and then ends a request without an answer; nginx then asks it once more
     # (GET and other idempotent requests only).
     upstream mono {
-        server 127.0.0.1:$FASTCGI_PORT;
-        server 127.0.0.1:$FASTCGI_PORT backup;
+        server 127.0.0.1:$FASTCGI_PORT max_fails=0;
+        server 127.0.0.1:$FASTCGI_PORT max_fails=0 backup;
     }
     server {
         listen 127.0.0.1:$HTTP_PORT;

@@ -11,31 +11,8 @@ namespace WebUserInterface.Tests
     /// A11: the knowledge base of a new help desk, as its administrator uses it.
     /// </summary>
     [TestFixture]
-    public class DocumentsTest
+    public class DocumentsTest : AdminFixture
     {
-        private string _shadow;
-        private readonly CookieContainer _cookies = new CookieContainer();
-
-        [OneTimeSetUp]
-        public void SignUpAndLogIn()
-        {
-            _shadow = "kb" + DateTime.UtcNow.Ticks;
-            Call("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, HttpStatusCode.Created);
-            Call("POST", _shadow + "/api/login", new { Username = "admin", Password = "password" }, HttpStatusCode.Created);
-        }
-
-        private JObject Call(string method, string path, object body, HttpStatusCode expected)
-        {
-            JObject json;
-            HttpStatusCode status = WebApplication.Send(method, path, body, _cookies, out json);
-            Assert.AreEqual(expected, status, method + " " + path + ": " + json);
-            return json;
-        }
-
-        private JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
-        {
-            return Call(method, _shadow + "/api/" + path, body, expected);
-        }
 
         /// <summary>
         /// The /documentedit URIs that create documents have no handler, so the documents are put
@@ -44,9 +21,8 @@ namespace WebUserInterface.Tests
         /// </summary>
         private long InsertDocument(long namespaceId, string title)
         {
-            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            using (var connection = Database())
             {
-                connection.Open();
                 var grant = new NpgsqlCommand("UPDATE Permission SET CanPut = true WHERE Resource = @resource", connection);
                 grant.Parameters.AddWithValue("resource", "/document/{DocumentID}/namespace/{NamespaceID}");
                 grant.ExecuteNonQuery();

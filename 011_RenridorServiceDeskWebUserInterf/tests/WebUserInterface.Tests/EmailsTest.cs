@@ -13,33 +13,13 @@ namespace WebUserInterface.Tests
     /// new help desk whose administrator is logged in.
     /// </summary>
     [TestFixture]
-    public class EmailsTest
+    public class EmailsTest : AdminFixture
     {
-        private string _shadow;
-        private readonly CookieContainer _cookies = new CookieContainer();
-
-        [OneTimeSetUp]
-        public void SignUpAndLogIn()
-        {
-            _shadow = "em" + DateTime.UtcNow.Ticks;
-            JObject json;
-            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, null, out json), json?.ToString());
-            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", _shadow + "/api/login", new { Username = "admin", Password = "password" }, _cookies, out json), json?.ToString());
-        }
-
-        private JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
-        {
-            JObject json;
-            HttpStatusCode status = WebApplication.Send(method, _shadow + "/api/" + path, body, _cookies, out json);
-            Assert.AreEqual(expected, status, method + " " + path + ": " + json?["Errors"]);
-            return json;
-        }
 
         private object Sql(string sql, params object[] namesAndValues)
         {
-            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            using (var connection = Database())
             {
-                connection.Open();
                 var command = new NpgsqlCommand(sql, connection);
                 for (int i = 0; i < namesAndValues.Length; i += 2)
                     command.Parameters.AddWithValue((string)namesAndValues[i], namesAndValues[i + 1]);
@@ -105,7 +85,7 @@ namespace WebUserInterface.Tests
             JObject json;
             Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", _shadow + "/api/forgottenpassword", new { Email = "admin@admin" }, new CookieContainer(), out json), json?.ToString());
 
-            string mail = Directory.GetFiles(WebApplication.MailFolder).Except(mailsBefore).Select(File.ReadAllText).Single(text => text.Contains("admin@admin"));
+            string mail = Directory.GetFiles(WebApplication.MailFolder).Except(mailsBefore).Select(System.IO.File.ReadAllText).Single(text => text.Contains("admin@admin"));
             StringAssert.Contains("Subject: Your new password", mail);
             StringAssert.Contains("Follow this link to choose it:", mail);
         }

@@ -13,24 +13,16 @@ namespace WebUserInterface.Tests
     /// the test puts into the instance database.
     /// </summary>
     [TestFixture]
-    public class IncidentsTest
+    public class IncidentsTest : AdminFixture
     {
-        private string _shadow;
         private long _incident;
-        private readonly CookieContainer _cookies = new CookieContainer();
 
         [OneTimeSetUp]
-        public void SignUpAndLogIn()
+        public void PutInAnIncident()
         {
-            _shadow = "in" + DateTime.UtcNow.Ticks;
-            JObject json;
-            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, null, out json), json?.ToString());
-            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", _shadow + "/api/login", new { Username = "admin", Password = "password" }, _cookies, out json), json?.ToString());
-
             // An incident with one history entry, put in before any list is read (the API keeps its answers until it saves).
-            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            using (var connection = Database())
             {
-                connection.Open();
                 var command = new NpgsqlCommand("INSERT INTO Incident (Title, Description, CreatedBy, ModifiedBy, ContactID, ServiceLevelID) VALUES (@title, @description, 2, 2, 2, 1) RETURNING IncidentID", connection);
                 command.Parameters.AddWithValue("title", "Screen flickers");
                 command.Parameters.AddWithValue("description", "Since Monday");
@@ -41,13 +33,6 @@ namespace WebUserInterface.Tests
                 command.Parameters.AddWithValue("description", "Since Monday");
                 command.ExecuteNonQuery();
             }
-        }
-
-        private JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
-        {
-            JObject json;
-            Assert.AreEqual(expected, WebApplication.Send(method, _shadow + "/api/" + path, body, _cookies, out json), method + " " + path + ": " + json);
-            return json;
         }
 
         private static string Error(JObject json)

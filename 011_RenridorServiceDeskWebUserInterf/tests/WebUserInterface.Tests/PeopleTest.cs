@@ -58,6 +58,41 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void EachOtherFamilyIsMadeReadUpdatedListedDeletedAndRestored()
+        {
+            var none = new object[0];
+            var ids = new System.Collections.Generic.Dictionary<string, long>();
+            // Users, contacts and teams are made only from a template ({name} is the ID of the one made before).
+            var families = new (string One, string Many, string Create, string Key, Func<string, object> Body)[]
+            {
+                ("usertemplate", "usertemplates", "usertemplate", "Name", n => new { Name = n, Accounts = none, Teams = none, Categories = none }),
+                ("user", "users", "user/template/{usertemplate}", "UserName", n => new { UserName = n, Email = n + "@example.org", Password = "pw", Categories = none }),
+                ("contacttemplate", "contacttemplates", "contacttemplate", "Name", n => new { Name = n, Accounts = none, Categories = none }),
+                ("contact", "contacts", "contact/template/{contacttemplate}", "UserName", n => new { UserName = n, Email = n + "@example.org", Password = "pw", Categories = none }),
+                ("teamtemplate", "teamtemplates", "teamtemplate", "Name", n => new { Name = n, BusinessUnitName = "Team", Members = none, Roles = none, Categories = none }),
+                ("team", "teams", "team/template/{teamtemplate}", "Name", n => new { Name = n, Members = none, Roles = none, Categories = none }),
+                ("role", "roles", "role", "Name", n => new { Name = n, Accounts = none, Teams = none, Resources = none, UserDefinedResources = none }),
+            };
+            foreach (var f in families)
+            {
+                string create = Regex.Replace(f.Create, "{(\\w+)}", m => ids[m.Groups[1].Value].ToString());
+                long id = ids[f.One] = (long)Api("POST", create, f.Body(f.One + "1"), HttpStatusCode.Created)["ID"];
+                string path = f.One + "/" + id;
+                Assert.AreEqual(f.One + "1", (string)Api("GET", path)[f.Key]);
+                Api("PUT", path, f.Body(f.One + "2"));
+                Func<bool> listed = () => Api("GET", f.Many)["Items"].Any(item => (string)item[f.Key] == f.One + "2");
+                Assert.IsTrue(listed(), f.Many);
+                Api("DELETE", path);
+                Assert.IsFalse(listed(), f.Many);
+                Api("PUT", path + "/deleted", new { });
+                Assert.AreEqual(f.One + "2", (string)Api("GET", path)[f.Key]);
+            }
+            // A visitor (anonymous role) registers as a contact through the contact template.
+            Call("POST", _shadow + "/api/registercontact/" + ids["contacttemplate"], new { UserName = "visitor", Password = "pw", RepeatPassword = "pw", Email = "v@example.org", RepeatEmail = "v@example.org" }, HttpStatusCode.Created, new CookieContainer());
+            Assert.IsTrue(Api("GET", "contacts")["Items"].Any(item => (string)item["UserName"] == "visitor"));
+        }
+
+        [Test]
         public void ContactWithoutUserNameIsRefused()
         {
             var none = new object[0];

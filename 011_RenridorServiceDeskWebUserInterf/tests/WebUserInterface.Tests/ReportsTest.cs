@@ -11,26 +11,8 @@ namespace WebUserInterface.Tests
     /// A13: reports of a new help desk, run and edited by its administrator.
     /// </summary>
     [TestFixture]
-    public class ReportsTest
+    public class ReportsTest : AdminFixture
     {
-        private string _shadow;
-        private readonly CookieContainer _cookies = new CookieContainer();
-
-        [OneTimeSetUp]
-        public void SignUpAndLogIn()
-        {
-            _shadow = "rp" + DateTime.UtcNow.Ticks;
-            Api("POST", "../api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, HttpStatusCode.Created);
-            Api("POST", "login", new { Username = "admin", Password = "password" }, HttpStatusCode.Created);
-        }
-
-        private JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
-        {
-            JObject json;
-            HttpStatusCode status = WebApplication.Send(method, path.StartsWith("../") ? path.Substring(3) : _shadow + "/api/" + path, body, _cookies, out json);
-            Assert.AreEqual(expected, status, method + " " + path + ": " + json);
-            return json;
-        }
 
         /// <summary>
         /// Runs a report and gives its data with the result of its server-side JavaScript.
@@ -56,9 +38,8 @@ namespace WebUserInterface.Tests
         {
             Assert.That(Api("GET", "reports")["Items"].Select(i => (string)i["URL"]), Has.Some.EndsWith("report/incidentcount"));
             long count;
-            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            using (var connection = Database())
             {
-                connection.Open();
                 var command = new NpgsqlCommand("INSERT INTO Incident (Title) VALUES (@title), (@title); SELECT count(*) FROM Incident WHERE NOT Deleted", connection);
                 command.Parameters.AddWithValue("title", "Printer out of toner");
                 count = (long)command.ExecuteScalar();

@@ -12,26 +12,8 @@ namespace WebUserInterface.Tests
     /// in; saving a work order stays behind the named-licence check.
     /// </summary>
     [TestFixture]
-    public class WorkOrdersTest
+    public class WorkOrdersTest : AdminFixture
     {
-        private string _shadow;
-        private readonly CookieContainer _cookies = new CookieContainer();
-
-        [OneTimeSetUp]
-        public void SignUpAndLogIn()
-        {
-            _shadow = "wo" + DateTime.UtcNow.Ticks;
-            JObject json;
-            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, null, out json), json?.ToString());
-            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", _shadow + "/api/login", new { Username = "admin", Password = "password" }, _cookies, out json), json?.ToString());
-        }
-
-        private JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
-        {
-            JObject json;
-            Assert.AreEqual(expected, WebApplication.Send(method, _shadow + "/api/" + path, body, _cookies, out json), method + " " + path + ": " + json);
-            return json;
-        }
 
         private static object Template(string name, string deadline)
         {
@@ -74,9 +56,8 @@ namespace WebUserInterface.Tests
         public void StoredWorkOrderIsListedWithItsHistory()
         {
             long id, entry;
-            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            using (var connection = Database())
             {
-                connection.Open();
                 var command = new NpgsqlCommand("INSERT INTO WorkOrder (WorkOrderTitle, WorkOrderStatusID, CreatedBy, ModifiedBy) VALUES (@title, 1, 2, 2) RETURNING WorkOrderID", connection);
                 command.Parameters.AddWithValue("title", "Fix the printer");
                 id = (long)command.ExecuteScalar();
