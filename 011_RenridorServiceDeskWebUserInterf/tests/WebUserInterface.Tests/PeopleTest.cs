@@ -14,30 +14,14 @@ namespace WebUserInterface.Tests
     /// decide what a caller may do), on a new help desk whose administrator is logged in.
     /// </summary>
     [TestFixture]
-    public class PeopleTest
+    public class PeopleTest : AdminFixture
     {
-        private string _shadow;
-        private readonly CookieContainer _cookies = new CookieContainer();
-
-        [OneTimeSetUp]
-        public void SignUpAndLogIn()
-        {
-            _shadow = "pp" + DateTime.UtcNow.Ticks;
-            Call("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, HttpStatusCode.Created, _cookies);
-            Call("POST", _shadow + "/api/login", new { Username = "admin", Password = "password" }, HttpStatusCode.Created, _cookies);
-        }
-
         private static JObject Call(string method, string path, object body, HttpStatusCode expected, CookieContainer cookies)
         {
             JObject json;
             HttpStatusCode status = WebApplication.Send(method, path, body, cookies, out json);
             Assert.AreEqual(expected, status, method + " " + path + ": " + json);
             return json;
-        }
-
-        private JObject Api(string method, string path, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
-        {
-            return Call(method, _shadow + "/api/" + path, body, expected, _cookies);
         }
 
         [Test]
@@ -119,9 +103,8 @@ namespace WebUserInterface.Tests
         [Test]
         public void ForgottenPasswordMailGivesTheLinkThatResetsThePassword()
         {
-            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower()))
+            using (var connection = Database())
             {
-                connection.Open();
                 // Option 21 turns the reset password mail on.
                 new NpgsqlCommand("DELETE FROM Options WHERE OptionID = 21; INSERT INTO Options (OptionID, OptionValue) VALUES (21, 'True')", connection).ExecuteNonQuery();
             }
@@ -129,7 +112,7 @@ namespace WebUserInterface.Tests
             string[] mailsBefore = Directory.GetFiles(WebApplication.MailFolder);
             Call("POST", _shadow + "/api/forgottenpassword", new { Email = "admin@admin" }, HttpStatusCode.Created, anonymous);
 
-            string mail = Directory.GetFiles(WebApplication.MailFolder).Except(mailsBefore).Select(File.ReadAllText).Single(text => text.Contains("admin@admin"));
+            string mail = Directory.GetFiles(WebApplication.MailFolder).Except(mailsBefore).Select(System.IO.File.ReadAllText).Single(text => text.Contains("admin@admin"));
             string guid = Regex.Match(mail, "resetpassword/([0-9a-fA-F-]{36})").Groups[1].Value;
             Call("PUT", _shadow + "/api/resetpassword/" + guid, new { Password = "secret", RepeatPassword = "secret" }, HttpStatusCode.OK, anonymous);
             Call("POST", _shadow + "/api/login", new { Username = "admin", Password = "secret" }, HttpStatusCode.Created, anonymous);

@@ -11,18 +11,8 @@ namespace WebUserInterface.Tests
     /// A16, A17, A18: the widget script, the widget placeholder on a page, the RSS feed and the scheduler's trigger of a new help desk.
     /// </summary>
     [TestFixture]
-    public class WidgetsAndRssTest
+    public class WidgetsAndRssTest : AdminFixture
     {
-        private string _shadow;
-
-        [OneTimeSetUp]
-        public void SignUp()
-        {
-            _shadow = "w" + DateTime.UtcNow.Ticks;
-            JObject json;
-            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, null, out json), json?.ToString());
-        }
-
         private static string Get(string path)
         {
             using (var client = new WebClient())
@@ -36,17 +26,10 @@ namespace WebUserInterface.Tests
             Assert.AreEqual("", Get(_shadow + "/widgets/3.js"));
         }
 
-        private NpgsqlConnection Connect()
-        {
-            var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + (Environment.GetEnvironmentVariable("PGPORT") ?? "5433") + ";Username=postgres;Database=" + _shadow.ToLower());
-            connection.Open();
-            return connection;
-        }
-
         [Test]
         public void ExamplePageShowsTheStoredWidget()
         {
-            using (NpgsqlConnection connection = Connect())
+            using (NpgsqlConnection connection = Database())
             {
                 var command = new NpgsqlCommand("INSERT INTO Widget (WidgetID, PlaceHolderValue) VALUES (1, @value)", connection);
                 command.Parameters.AddWithValue("value", "<b>Ask us</b>");
@@ -61,7 +44,7 @@ namespace WebUserInterface.Tests
         [Test]
         public void SchedulerTriggerEscalatesAnIncidentPastItsEscalationTime()
         {
-            using (NpgsqlConnection connection = Connect())
+            using (NpgsqlConnection connection = Database())
             {
                 var command = new NpgsqlCommand("INSERT INTO Options (OptionID, OptionValue) VALUES (15, 'True');" +
                     "INSERT INTO PriorityEscalationTime (ServiceLevelID, PriorityID, Hours, Minutes) VALUES (1, 3, 1, 0);" +
