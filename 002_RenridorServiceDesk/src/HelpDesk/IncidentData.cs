@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Renridor.ServiceDesk.HelpDesk.ServiceLevelManagement;
 
 namespace Renridor.ServiceDesk.HelpDesk
@@ -6,10 +5,8 @@ namespace Renridor.ServiceDesk.HelpDesk
     /// <summary>
     /// What an incident says; an incident template and each incident history entry hold one too.
     /// </summary>
-    public class IncidentData
+    public class IncidentData : CategorisedData
     {
-        private IList<Category> _categories = new List<Category>();
-        private ICollection<Attachment> _attachments = new List<Attachment>();
 
         public IncidentData()
         {
@@ -35,31 +32,6 @@ namespace Renridor.ServiceDesk.HelpDesk
         public virtual ServiceLevel ServiceLevel { get; set; }
         public virtual ServiceLevelAgreement ServiceLevelAgreement { get; set; }
 
-        public virtual IEnumerable<Category> Categories
-        {
-            get { return _categories; }
-        }
-
-        public virtual ICollection<Attachment> Attachments
-        {
-            get { return _attachments; }
-        }
-
-        public virtual void AddCategory(Category category)
-        {
-            _categories.Add(category);
-        }
-
-        public virtual void ClearCategories()
-        {
-            _categories.Clear();
-        }
-
-        public virtual void AddAttachment(Attachment attachment)
-        {
-            _attachments.Add(attachment);
-        }
-
         /// <summary>
         /// Takes every value of the other data, with lists of its own.
         /// </summary>
@@ -82,8 +54,7 @@ namespace Renridor.ServiceDesk.HelpDesk
             Service = source.Service;
             ServiceLevel = source.ServiceLevel;
             ServiceLevelAgreement = source.ServiceLevelAgreement;
-            _categories = new List<Category>(source.Categories);
-            _attachments = new List<Attachment>(source.Attachments);
+            CopyListsFrom(source);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace Renridor.ServiceDesk.HelpDesk
 {
@@ -7,10 +6,8 @@ namespace Renridor.ServiceDesk.HelpDesk
     /// What a work order says; a work order template and each work order history entry hold one
     /// too.
     /// </summary>
-    public class WorkOrderData
+    public class WorkOrderData : CategorisedData
     {
-        private IList<Category> _categories = new List<Category>();
-        private ICollection<Attachment> _attachments = new List<Attachment>();
 
         public WorkOrderData()
         {
@@ -29,31 +26,6 @@ namespace Renridor.ServiceDesk.HelpDesk
         public virtual BusinessUnit Team { get; set; }
         public virtual Incident AttachedToIncident { get; set; }
 
-        public virtual IEnumerable<Category> Categories
-        {
-            get { return _categories; }
-        }
-
-        public virtual ICollection<Attachment> Attachments
-        {
-            get { return _attachments; }
-        }
-
-        public virtual void AddCategory(Category category)
-        {
-            _categories.Add(category);
-        }
-
-        public virtual void ClearCategories()
-        {
-            _categories.Clear();
-        }
-
-        public virtual void AddAttachment(Attachment attachment)
-        {
-            _attachments.Add(attachment);
-        }
-
         /// <summary>
         /// Takes every value of the other data, with lists of its own.
         /// </summary>
@@ -70,8 +42,7 @@ namespace Renridor.ServiceDesk.HelpDesk
             Account = source.Account;
             Team = source.Team;
             AttachedToIncident = source.AttachedToIncident;
-            _categories = new List<Category>(source.Categories);
-            _attachments = new List<Attachment>(source.Attachments);
+            CopyListsFrom(source);
         }
     }
 }

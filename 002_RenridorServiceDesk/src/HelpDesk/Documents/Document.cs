@@ -41,10 +41,8 @@ namespace Renridor.ServiceDesk.HelpDesk.Documents
     /// <summary>
     /// What a document says; a document template and each document history entry hold one too.
     /// </summary>
-    public class DocumentData
+    public class DocumentData : CategorisedData
     {
-        private IList<Category> _categories = new List<Category>();
-        private ICollection<Attachment> _attachments = new List<Attachment>();
 
         /// <summary>
         /// New data has an unsaved status with ID 0, which the forms show as "none chosen".
@@ -60,31 +58,6 @@ namespace Renridor.ServiceDesk.HelpDesk.Documents
         public virtual DocumentStatus Status { get; set; }
         public virtual Document Parent { get; set; }
 
-        public virtual IEnumerable<Category> Categories
-        {
-            get { return _categories; }
-        }
-
-        public virtual ICollection<Attachment> Attachments
-        {
-            get { return _attachments; }
-        }
-
-        public virtual void AddCategory(Category category)
-        {
-            _categories.Add(category);
-        }
-
-        public virtual void ClearCategories()
-        {
-            _categories.Clear();
-        }
-
-        public virtual void AddAttachment(Attachment attachment)
-        {
-            _attachments.Add(attachment);
-        }
-
         /// <summary>
         /// Takes every value of the other data, with lists of its own.
         /// </summary>
@@ -95,8 +68,7 @@ namespace Renridor.ServiceDesk.HelpDesk.Documents
             DocumentType = source.DocumentType;
             Status = source.Status;
             Parent = source.Parent;
-            _categories = new List<Category>(source.Categories);
-            _attachments = new List<Attachment>(source.Attachments);
+            CopyListsFrom(source);
         }
     }
 
