@@ -5,10 +5,15 @@ set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1
 
+# One install step before any test starts: the test assemblies run at once, and the packages that start.sh,
+# tests/pg.sh, slapd.sh and dovecot.sh install when missing would otherwise be installed at the same moment.
 need=()
-command -v mono >/dev/null || need+=(mono-complete)
-command -v xvfb-run >/dev/null || need+=(xvfb xauth)
+for package in mono-complete xvfb xauth mono-fastcgi-server4 nginx-light postgresql python3 slapd ldap-utils \
+    dovecot-pop3d dovecot-imapd; do
+  dpkg -s $package >/dev/null 2>&1 || need+=($package)
+done
 if [ ${#need[@]} -gt 0 ]; then
+  echo "slapd slapd/no_configuration boolean true" | debconf-set-selections
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
 fi
