@@ -258,3 +258,23 @@ CREATE TABLE [dbo].[Attachment_Document] (
 	[DocumentID] bigint NOT NULL
 )
 GO
+CREATE TABLE [dbo].[Tags] (
+	[TagID] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+	[Name] nvarchar(255) NOT NULL,
+	[CreatedOn] datetime NOT NULL DEFAULT getdate()
+)
+GO
+CREATE TABLE [dbo].[EntityInfo] (
+	[EntityInfoID] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+	[EntityType] int NOT NULL,
+	[EntityID] bigint NOT NULL
+)
+GO
+CREATE TABLE [dbo].[Tags_UserTagEntity] (
+	[TagID] bigint NOT NULL REFERENCES [dbo].[Tags] ([TagID]),
+	[EntityInfoID] bigint NOT NULL REFERENCES [dbo].[EntityInfo] ([EntityInfoID]),
+	[UserID] bigint NOT NULL,
+	[IsPublic] bit NOT NULL DEFAULT 0,
+	[TimeStamp] datetime NOT NULL
+)
+GO
