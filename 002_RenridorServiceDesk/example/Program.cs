@@ -29,9 +29,9 @@ namespace Renridor.ServiceDeskExample
     }
 
     /// <summary>
-    /// Adds two incidents to the help desk, tags them as the administrator (a public and a private tag)
-    /// and as the system user (a public tag), and prints what each of the two finds by a plain word,
-    /// tag: and mytag:. Argument: the help desk's connection string.
+    /// Tags incidents 1 and 2 of the help desk as the administrator (a public and a private tag) and as
+    /// the system user (a public tag), and prints what each of the two finds by a plain word, tag: and
+    /// mytag:. Argument: the help desk's connection string.
     /// </summary>
     static class Program
     {
@@ -50,18 +50,10 @@ namespace Renridor.ServiceDeskExample
 
             using (ITransaction transaction = unitOfWork.BeginTransaction())
             {
-                Incident printer = new Incident();
-                printer.Data.Title = "Printer jams";
-                printer.Data.Description = "Paper stuck in tray two";
-                Incident mail = new Incident();
-                mail.Data.Title = "Mail server down";
-                mail.Data.Description = "No mail since noon";
-                IoC.Container.Resolve<IDataRepository>().Add(printer);
-                IoC.Container.Resolve<IDataRepository>().Add(mail);
-
+                IncidentRepository incidents = IoC.Container.Resolve<IncidentRepository>();
                 TaggingService tagging = IoC.Container.Resolve<TaggingService>();
-                tagging.Tag(printer, EntityType.Incident, admin, new[] { "hardware" }, new[] { "follow-up" });
-                tagging.Tag(mail, EntityType.Incident, system, new[] { "urgent" });
+                tagging.Tag(incidents.GetByID(1), EntityType.Incident, admin, new[] { "hardware" }, new[] { "follow-up" });
+                tagging.Tag(incidents.GetByID(2), EntityType.Incident, system, new[] { "urgent" });
                 transaction.Commit();
             }
 
