@@ -16,6 +16,10 @@ namespace Renridor.ServiceDesk.HelpDesk
         private string _password;
         private UserData _data = new UserData();
 
+        protected User()
+        {
+        }
+
         protected User(string userType)
         {
             UserType = userType;
