@@ -32,7 +32,7 @@ namespace Renridor.ServiceDesk.Tests
             string json = Json.JsonConvert.SerializeObject(part);
             Assert.AreEqual("{\"ID\":5,\"Name\":\"a<b\",\"Items\":[{\"ID\":null,\"Name\":null,\"Items\":null}]}", json);
 
-            PartResource read = (PartResource)Json.JsonConvert.DeserializeObject("{\"ID\":7,\"Name\":\"x\",\"Items\":[{\"Name\":\"y\"}],}", typeof(PartResource));
+            PartResource read = (PartResource)Json.JsonConvert.DeserializeObject("{\"ID\":7,\"Name\":\"x\",\"Items\":[{\"Name\":\"y\"}]}", typeof(PartResource));
             Assert.AreEqual(7, read.ID.Value);
             Assert.AreEqual("x", read.Name.Value);
             Assert.AreEqual("y", read.Items.Value[0].Name.Value);
