@@ -18,30 +18,8 @@ using Renridor.ServiceDesk.Infrastructure.Domain;
 namespace Renridor.ServiceDesk.Emails.Tests
 {
     [TestFixture]
-    public class EmailsTest
+    public class EmailsTest : InstanceTest
     {
-        IUnitOfWork _unitOfWork;
-
-        [OneTimeSetUp]
-        public void CreateInstanceDatabase()
-        {
-            TestInstance.Create(new[] { "CreateObjects", "FullTextSearchIndexing", "Initialize" }
-                .Select(part => File.ReadAllText(Path.Combine(TestContext.CurrentContext.TestDirectory, "JalroRio_Database_" + part + "_PostgreSQL.sql"))).ToArray());
-        }
-
-        [SetUp]
-        public void StartUnitOfWork()
-        {
-            _unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
-            _unitOfWork.Start();
-        }
-
-        [TearDown]
-        public void FinishUnitOfWork()
-        {
-            _unitOfWork.Finish();
-        }
-
         [Test]
         public void PasswordResetMailGoesThroughTheInstanceSmtpServerWithTheTemplateText()
         {

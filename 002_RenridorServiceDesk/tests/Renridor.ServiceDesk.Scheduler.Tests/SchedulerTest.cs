@@ -16,17 +16,11 @@ using Renridor.ServiceDesk.Infrastructure.Domain;
 namespace Renridor.ServiceDesk.Scheduler.Tests
 {
     [TestFixture]
-    public class SchedulerTest
+    public class SchedulerTest : InstanceTest
     {
-        IUnitOfWork _unitOfWork;
-
         [OneTimeSetUp]
-        public void CreateInstanceDatabaseAndMailbox()
+        public void CreateMailbox()
         {
-            Execute("DROP DATABASE IF EXISTS renridor_scheduler_tests WITH (FORCE)", "CREATE DATABASE renridor_scheduler_tests");
-            Execute(new[] { "CreateObjects", "FullTextSearchIndexing", "Initialize" }
-                .Select(part => File.ReadAllText(Path.Combine(TestContext.CurrentContext.TestDirectory, "JalroRio_Database_" + part + "_PostgreSQL.sql"))).ToArray());
-
             // The mailbox of the e-mail account: two mails, the second with an attachment.
             string one = Path.GetTempFileName(), two = Path.GetTempFileName();
             File.WriteAllText(one, "From: Ann <ann@example.com>\r\nSubject: Printer\r\nMessage-ID: <one@example.com>\r\n\r\nIt jams.\r\n");
@@ -40,7 +34,7 @@ namespace Renridor.ServiceDesk.Scheduler.Tests
 
         static void Execute(params string[] commands)
         {
-            Execute(commands[0].StartsWith("DROP") ? TestInstance.Server + "Database=postgres" : new TestInstance().ConnectionString, null, commands);
+            Execute(new TestInstance().ConnectionString, null, commands);
         }
 
         static void Execute(string connectionString, object parameter, params string[] commands)
@@ -60,17 +54,9 @@ namespace Renridor.ServiceDesk.Scheduler.Tests
         }
 
         [SetUp]
-        public void StartUnitOfWork()
+        public void AuthenticateAsSystemUser()
         {
-            _unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
-            _unitOfWork.Start();
             IoC.Container.Resolve<IdentityContext>().AuthenticateAsSystemUser();
-        }
-
-        [TearDown]
-        public void FinishUnitOfWork()
-        {
-            _unitOfWork.Finish();
         }
 
         T Add<T>(Action<T> set) where T : IEntity

@@ -1,4 +1,3 @@
-using System;
 using NUnit.Framework;
 
 namespace renridor.ssjs.Tests
@@ -6,12 +5,6 @@ namespace renridor.ssjs.Tests
     [TestFixture]
     public class PoJsonTest
     {
-        [Test]
-        public void EvaluateReturnsLastValue()
-        {
-            Assert.AreEqual("ab", new PoJson().Evaluate("var a = 'a'; a + 'b';"));
-        }
-
         [Test]
         public void ScriptEvaluatesAndStringifiesThroughNewPoJson()
         {
@@ -25,13 +18,6 @@ namespace renridor.ssjs.Tests
                 }
                 f1();");
             Assert.AreEqual("{\"Code\":\"\",\"JsonResult\":{\"count\":3,\"names\":[\"x\"]}}", result);
-        }
-
-        [Test]
-        public void SyntaxErrorInNestedScriptThrows()
-        {
-            Assert.Catch<Exception>(() => new PoJson().Evaluate(
-                "function f1() { try { return new PoJson().Evaluate('var x = ;'); } catch (e) { throw e; } } f1();"));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
@@ -9,8 +8,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A7 (e-mail catalogues), A12 (received e-mails) and the template of a notification mail, on a
-    /// new help desk whose administrator is logged in.
+    /// A7 (e-mail catalogues) and A12 (received e-mails), on a new help desk whose administrator is logged in.
     /// </summary>
     [TestFixture]
     public class EmailsTest : AdminFixture
@@ -71,23 +69,6 @@ namespace WebUserInterface.Tests
 
             Api("PUT", "email/" + id + "/deleted", new { });
             Assert.AreEqual("Ann", (string)Api("GET", "email/" + id)["FromName"]);
-        }
-
-        [Test]
-        public void PasswordResetMailCarriesTheTemplateText()
-        {
-            long template = CreateTemplate("Reset", "Your new password", "Follow this link to choose it:");
-            // Option 9 points the instance's mail at this run's SMTP sink, option 18 names the reset template.
-            Sql("DELETE FROM Options WHERE OptionID IN (9, 18); INSERT INTO Options (OptionID, OptionValue) VALUES (9, @smtp), (18, @template)",
-                "smtp", "127.0.0.1:" + (Environment.GetEnvironmentVariable("SMTP_PORT") ?? "25"), "template", template.ToString());
-            string[] mailsBefore = Directory.GetFiles(WebApplication.MailFolder);
-
-            JObject json;
-            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", _shadow + "/api/forgottenpassword", new { Email = "admin@admin" }, new CookieContainer(), out json), json?.ToString());
-
-            string mail = Directory.GetFiles(WebApplication.MailFolder).Except(mailsBefore).Select(System.IO.File.ReadAllText).Single(text => text.Contains("admin@admin"));
-            StringAssert.Contains("Subject: Your new password", mail);
-            StringAssert.Contains("Follow this link to choose it:", mail);
         }
     }
 }
