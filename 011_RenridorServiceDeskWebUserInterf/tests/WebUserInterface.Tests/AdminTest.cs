@@ -11,7 +11,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A6 (contact import), A8 (languages), A9 (logs, dev tools), A10 (filters, preferences), A14
+    /// A6 (contact import), A7 (service level agreements), A8 (languages), A9 (logs, dev tools), A10 (filters, preferences), A14
     /// (attachments).
     /// </summary>
     [TestFixture]
@@ -77,6 +77,16 @@ namespace WebUserInterface.Tests
             string guid = (string)JObject.Parse(Encoding.UTF8.GetString(answer))["GUID"];
             Assert.AreEqual(HttpStatusCode.OK, File("GET", "attachment/" + guid, null, null, out answer));
             CollectionAssert.AreEqual(data, answer);
+        }
+
+        [Test]
+        public void DeletedServiceLevelAgreementMovesToTheDeletedList()
+        {
+            long id = (long)Api("POST", "servicelevelagreement", new { Name = "Gold", ServiceLevel = new { ID = 1 }, Accounts = new object[0] }, HttpStatusCode.Created)["ID"];
+            Assert.IsTrue(Api("GET", "servicelevelagreements")["Items"].Any(a => (long)a["ID"] == id));
+            Api("DELETE", "servicelevelagreement/" + id);
+            Assert.IsFalse(Api("GET", "servicelevelagreements")["Items"].Any(a => (long)a["ID"] == id));
+            Assert.IsTrue(Api("GET", "servicelevelagreements/deleted")["Items"].Any(a => (long)a["ID"] == id));
         }
 
         [Test]

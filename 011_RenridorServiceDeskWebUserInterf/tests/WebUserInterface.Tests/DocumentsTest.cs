@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
-using Npgsql;
 using NUnit.Framework;
 
 namespace WebUserInterface.Tests
@@ -15,37 +14,30 @@ namespace WebUserInterface.Tests
     {
 
         /// <summary>
-        /// The /documentedit URIs that create documents have no handler, so the documents are put
-        /// into the instance's database; the same goes for the right to PUT a document, which the
-        /// resource definition does not offer to the administrators.
+        /// As a client creates a document: the form the template gives within the namespace, posted back with a title.
         /// </summary>
-        private long InsertDocument(long namespaceId, string title)
+        private long CreateDocument(long namespaceId, long templateId, string title)
         {
-            using (var connection = Database())
-            {
-                var grant = new NpgsqlCommand("UPDATE Permission SET CanPut = true WHERE Resource = @resource", connection);
-                grant.Parameters.AddWithValue("resource", "/document/{DocumentID}/namespace/{NamespaceID}");
-                grant.ExecuteNonQuery();
-                var command = new NpgsqlCommand("INSERT INTO Document (Title, DocumentTypeID, DocumentStatusID, ParentDocumentID) VALUES (@title, 1, 1, @parent) RETURNING ID", connection);
-                command.Parameters.AddWithValue("title", title);
-                command.Parameters.AddWithValue("parent", namespaceId);
-                return (long)command.ExecuteScalar();
-            }
+            string form = "documentedit/namespace/" + namespaceId + "/template/" + templateId;
+            JObject document = Api("GET", form);
+            document["Title"] = title;
+            return (long)Api("POST", form, document, HttpStatusCode.Created)["ID"];
         }
 
         [Test]
         public void NamespaceWithTwoDocumentsKeepsTheirHistoryAndIsNotDeletedWhileNotEmpty()
         {
             long ns = (long)Api("POST", "namespace", new { Title = "Printers", Body = "All about printers" }, HttpStatusCode.Created)["ID"];
-            long toner = InsertDocument(ns, "Toner");
-            InsertDocument(ns, "Paper jam");
+            long template = (long)Api("POST", "documenttemplate", new { Name = "Article", Title = "", Body = "", StatusID = 1 }, HttpStatusCode.Created)["ID"];
+            long toner = CreateDocument(ns, template, "Toner");
+            CreateDocument(ns, template, "Paper jam");
             Assert.AreEqual(2, Api("GET", "documents/namespace/" + ns)["Items"].Count());
 
             string document = "document/" + toner + "/namespace/" + ns;
-            Api("PUT", document, new { Title = "Toner", Body = "Shake the cartridge.", StatusID = 1 });
-            Api("PUT", document, new { Title = "Toner", Body = "Order a new cartridge.", StatusID = 1 });
+            Api("PUT", "documentedit/" + toner + "/namespace/" + ns, new { Title = "Toner", Body = "Shake the cartridge.", Type = new { ID = 1 }, NamespaceID = ns });
+            Api("PUT", "documentedit/" + toner + "/namespace/" + ns, new { Title = "Toner", Body = "Order a new cartridge.", Type = new { ID = 1 }, NamespaceID = ns });
             JToken[] versions = Api("GET", "documenthistories/" + document)["Items"].ToArray();
-            Assert.AreEqual(2, versions.Length);
+            Assert.AreEqual(3, versions.Length);
 
             // The older version (the list is newest first) is copied back into the document.
             Api("PUT", "documenthistory/" + (long)versions[1]["ID"] + "/" + document, new { });

@@ -8,7 +8,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A16, A17, A18: the widget script, the widget placeholder on a page, the RSS feed and the scheduler's trigger of a new help desk.
+    /// A16, A17, A18: the widget script, the widget placeholder on a page, the RSS feed, the scheduler's trigger and /scheduler of a new help desk.
     /// </summary>
     [TestFixture]
     public class WidgetsAndRssTest : AdminFixture
@@ -53,6 +53,26 @@ namespace WebUserInterface.Tests
                 command.ExecuteNonQuery();
                 Get(_shadow + "/schedulertrigger");
                 Assert.AreEqual(4, new NpgsqlCommand("SELECT PriorityID FROM Incident WHERE Title = 'late'", connection).ExecuteScalar());
+            }
+        }
+
+        /// <summary>
+        /// A18: /scheduler runs only the tasks picked: escalation when asked, nothing when nothing is.
+        /// </summary>
+        [Test]
+        public void SchedulerRunsThePickedEscalation()
+        {
+            using (NpgsqlConnection connection = Database())
+            {
+                var command = new NpgsqlCommand("INSERT INTO PriorityEscalationTime (ServiceLevelID, PriorityID, Hours, Minutes) VALUES (1, 2, 1, 0);" +
+                    "INSERT INTO Incident (Title, PriorityID, ServiceLevelID, ModifiedOn) VALUES ('low', 2, 1, @late)", connection);
+                command.Parameters.AddWithValue("late", DateTime.Now.AddHours(-2));
+                command.ExecuteNonQuery();
+                var priority = new NpgsqlCommand("SELECT PriorityID FROM Incident WHERE Title = 'low'", connection);
+                Api("PUT", "scheduler", new { RunPriorityEscalation = false });
+                Assert.AreEqual(2, priority.ExecuteScalar());
+                Assert.IsFalse((bool)Api("PUT", "scheduler", new { RunPriorityEscalation = true })["IsCurrentlyExecuting"]);
+                Assert.AreEqual(3, priority.ExecuteScalar());
             }
         }
 

@@ -42,6 +42,14 @@ namespace Renridor.ServiceDesk.HelpDesk.Scheduler
         /// </summary>
         public virtual void Run()
         {
+            Run(true, true, true, true);
+        }
+
+        /// <summary>
+        /// Runs only the tasks whose flag is set (the scheduler page's choice), one run at a time as Run().
+        /// </summary>
+        public virtual void Run(bool indexAllData, bool emailAutomation, bool priorityEscalation, bool activeDirectorySynchronization)
+        {
             lock (_runLock)
             {
                 if (_isRunning) throw new InvalidOperationException("The scheduler is already running.");
@@ -49,10 +57,10 @@ namespace Renridor.ServiceDesk.HelpDesk.Scheduler
             }
             try
             {
-                IndexAllData();
-                RunEmailAutomation();
-                RunPriorityEscalation();
-                SynchronizeWithActiveDirectory();
+                if (indexAllData) IndexAllData();
+                if (emailAutomation) RunEmailAutomation();
+                if (priorityEscalation) RunPriorityEscalation();
+                if (activeDirectorySynchronization) SynchronizeWithActiveDirectory();
             }
             finally
             {
