@@ -46,12 +46,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             if (requestedResource.IsResourceType(typeof(DocumentEditNamespaceNameDocumentNameResourceURI)))
             {
                 var uri = requestedResource.GetResource<DocumentEditNamespaceNameDocumentNameResourceURI>();
-                var namespaceId = uri.GetLongUriVariableValue("NamespaceID");
-                var documentId = uri.GetLongUriVariableValue("DocumentID");
-                var namespaceEntity = queryRepository.FindNamespaceByID(namespaceId);
-                var document = queryRepository.FindByNamespaceAndDocumentOrReturnDefault(namespaceId, documentId);
-                // As for /document: the namespace default returned for an unknown document is refused.
-                if (document == null || document.Deleted || documentId != document.ID || namespaceEntity.Deleted)
+                if (FindDocument(uri) == null)
                 {
                     return new ExtendedResRep(new DocumentEditResource()) { Errors = new[] { ResourceNotFoundLabels.DocumentEditNotFoundOrDeleted.ToString() } };
                 }
@@ -115,6 +110,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             {
                 var uri = requestedResource.GetResource<DocumentEditNamespaceNameDocumentNameDeletedResourceURI>();
                 var document = queryRepository.FindDeletedByNamespaceAndDocument(uri.GetLongUriVariableValue("NamespaceID"), uri.GetLongUriVariableValue("DocumentID"));
+                if (document == null || !document.Deleted)
+                {
+                    return new ExtendedResRep { Errors = new[] { ResourceNotFoundLabels.DocumentEditNotFoundOrUnDeleted.ToString() } };
+                }
                 using (var transaction = unitOfWork.BeginTransaction())
                 {
                     document.Deleted = false;
@@ -127,7 +126,11 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 var uri = requestedResource.GetResource<DocumentEditNamespaceNameDocumentNameResourceURI>();
                 using (var transaction = unitOfWork.BeginTransaction())
                 {
-                    var document = queryRepository.FindByNamespaceAndDocumentOrReturnDefault(uri.GetLongUriVariableValue("NamespaceID"), uri.GetLongUriVariableValue("DocumentID"));
+                    var document = FindDocument(uri);
+                    if (document == null)
+                    {
+                        return new ExtendedResRep { Errors = new[] { ResourceNotFoundLabels.DocumentEditNotFoundOrDeleted.ToString() } };
+                    }
                     data.CopyTo(document);
 
                     ValidationResult result = document.ValidateForCheckin();
@@ -145,10 +148,25 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
         [ResourceDeleteHandler]
         public object DeleteHandler()
         {
-            var uri = IoC.Container.Resolve<RequestedResource>().GetResource<DocumentEditNamespaceNameDocumentNameResourceURI>();
-            var document = IoC.Container.Resolve<DocumentRepository>().FindByNamespaceAndDocumentOrReturnDefault(
-                uri.GetLongUriVariableValue("NamespaceID"), uri.GetLongUriVariableValue("DocumentID"));
+            var document = FindDocument(IoC.Container.Resolve<RequestedResource>().GetResource<DocumentEditNamespaceNameDocumentNameResourceURI>());
+            if (document == null)
+            {
+                return new ExtendedResRep { Errors = new[] { ResourceNotFoundLabels.DocumentEditNotFoundOrDeleted.ToString() } };
+            }
             return DefaultDeleteHandler<Document>(document.ID);
+        }
+
+        /// <summary>
+        /// The undeleted document of the URI in its undeleted namespace, or null: as for /document, the
+        /// namespace that the lookup returns for an unknown document is refused.
+        /// </summary>
+        private static Document FindDocument(DocumentEditNamespaceNameDocumentNameResourceURI uri)
+        {
+            var queryRepository = IoC.Container.Resolve<DocumentRepository>();
+            var documentId = uri.GetLongUriVariableValue("DocumentID");
+            var namespaceEntity = queryRepository.FindNamespaceByID(uri.GetLongUriVariableValue("NamespaceID"));
+            var document = queryRepository.FindByNamespaceAndDocumentOrReturnDefault(uri.GetLongUriVariableValue("NamespaceID"), documentId);
+            return document == null || document.Deleted || documentId != document.ID || namespaceEntity.Deleted ? null : document;
         }
     }
 }
