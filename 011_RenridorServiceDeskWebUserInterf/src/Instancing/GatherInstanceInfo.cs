@@ -1,4 +1,5 @@
 using System;
+using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 
@@ -25,6 +26,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
 
             _databaseName = helpdeskInstanceInfo.Database;
             _dataFolder = AppDomain.CurrentDomain.BaseDirectory + "instances\\" + _databaseName + "\\";
+            Logger.ConfigureInstanceLog(_dataFolder + "logs\\" + _databaseName + ".log");
             DatabaseVersion = helpdeskInstanceInfo.DatabaseVersion.ToString();
 		}
 

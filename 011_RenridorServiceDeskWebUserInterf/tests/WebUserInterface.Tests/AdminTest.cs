@@ -47,6 +47,8 @@ namespace WebUserInterface.Tests
             StringAssert.EndsWith("/" + logs["Items"][0]["FileName"], url);
             // The log grows while the application runs, so only its start is compared.
             Assert.GreaterOrEqual(answer.Length, (long)logs["Items"][0]["FileSize"], url);
+            // The desk's own lines go to its own logs folder.
+            CollectionAssert.Contains(logs["Items"].Select(i => (string)i["FileName"]), _shadow.ToLower() + ".log");
         }
 
         [Test]

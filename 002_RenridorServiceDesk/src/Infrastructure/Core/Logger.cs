@@ -1,9 +1,13 @@
 using System;
+using System.Configuration;
 using System.Linq;
 using System.Reflection;
+using System.Xml;
 using log4net;
 using log4net.Appender;
 using log4net.Config;
+using log4net.Core;
+using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 
 namespace Renridor.ServiceDesk.Infrastructure.Core
 {
@@ -30,6 +34,19 @@ namespace Renridor.ServiceDesk.Infrastructure.Core
                 FileAppender appender = LogManager.GetRepository(typeof(Logger).Assembly).GetAppenders().OfType<FileAppender>().FirstOrDefault();
                 return appender == null ? "" : appender.File.Replace('/', '\\');
             }
+        }
+
+        /// <summary>
+        /// Writes the lines of the help-desk instance the current request is addressed to into the given
+        /// file, through the appenders of the log4net section; the other lines stay in the configured file.
+        /// </summary>
+        public static void ConfigureInstanceLog(string file)
+        {
+            string instance = AttributeIoCContainer.InstanceKey();
+            if (LoggerManager.RepositorySelector.ExistsRepository(instance)) return;
+            var section = (XmlElement)((XmlElement)ConfigurationManager.GetSection("log4net")).CloneNode(true);
+            foreach (XmlElement appenderFile in section.SelectNodes("appender/file")) appenderFile.SetAttribute("value", file);
+            XmlConfigurator.Configure(LogManager.CreateRepository(instance), section);
         }
 
         public static void Debug(object source, string format, params object[] args)
@@ -78,7 +95,9 @@ namespace Renridor.ServiceDesk.Infrastructure.Core
 
         private static ILog For(object source)
         {
-            return LogManager.GetLogger(typeof(Logger).Assembly, source as Type ?? (source == null ? typeof(Logger) : source.GetType()));
+            Type type = source as Type ?? (source == null ? typeof(Logger) : source.GetType());
+            string instance = AttributeIoCContainer.InstanceKey();
+            return LoggerManager.RepositorySelector.ExistsRepository(instance) ? LogManager.GetLogger(instance, type) : LogManager.GetLogger(typeof(Logger).Assembly, type);
         }
 
         /// <summary>
