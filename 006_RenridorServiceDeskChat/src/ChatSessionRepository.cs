@@ -5,7 +5,7 @@ using Renridor.ServiceDesk.Infrastructure.Environment;
 
 namespace Renridor.ServiceDesk.Chat
 {
-    [Component(Scope = ObjectScope.Singleton)]
+    [Component(Scope = ObjectScope.Instance)]
     public class ChatSessionRepository
     {
         private static readonly TimeSpan _sessionExpirationTime = TimeSpan.FromSeconds(15);

@@ -5,7 +5,7 @@ using Renridor.ServiceDesk.Infrastructure.Domain;
 
 namespace Renridor.ServiceDesk.Chat.Transcript
 {
-    [Component(Scope = ObjectScope.Singleton)]
+    [Component(Scope = ObjectScope.Instance)]
     public class TranscriptAssociationKeeper
     {
         private readonly Dictionary<string, long> _chatTranscriptAssociations = new Dictionary<string, long>();

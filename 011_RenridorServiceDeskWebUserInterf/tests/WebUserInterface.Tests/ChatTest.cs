@@ -18,15 +18,21 @@ namespace WebUserInterface.Tests
         [OneTimeSetUp]
         public void SignUp()
         {
-            _shadow = "ch" + DateTime.UtcNow.Ticks;
-            JObject json;
-            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", "api/instance", new { HelpDeskName = _shadow, FullName = "Owner", Email = _shadow + "@example.org" }, null, out json), json?.ToString());
+            _shadow = SignUpDesk();
         }
 
-        private JToken[] Chat(string handler, string query = "")
+        private static string SignUpDesk()
+        {
+            string shadow = "ch" + DateTime.UtcNow.Ticks;
+            JObject json;
+            Assert.AreEqual(HttpStatusCode.Created, WebApplication.Send("POST", "api/instance", new { HelpDeskName = shadow, FullName = "Owner", Email = shadow + "@example.org" }, null, out json), json?.ToString());
+            return shadow;
+        }
+
+        private JToken[] Chat(string handler, string query = "", string shadow = null)
         {
             using (var client = new WebClient())
-                return JArray.Parse(client.DownloadString(WebApplication.Url + _shadow + "/" + handler + query)).ToArray();
+                return JArray.Parse(client.DownloadString(WebApplication.Url + (shadow ?? _shadow) + "/" + handler + query)).ToArray();
         }
 
         private static JToken Single(JToken[] messages, string objectType)
@@ -60,6 +66,13 @@ namespace WebUserInterface.Tests
                 command.Parameters.AddWithValue("id", transcript);
                 Assert.AreEqual("Printer on fire|Unplug it", command.ExecuteScalar());
             }
+        }
+
+        [Test]
+        public void VisitorIsNotConnectedToAnotherDesksSupporter()
+        {
+            string supporter = (string)Single(Chat("EnterSupporterRoom.ashx", "", SignUpDesk()), "LoginResult")["SessionId"];
+            Assert.AreNotEqual(supporter, (string)Single(Chat("EnterChatRoom.ashx"), "LoginResult")["ConnectedSessionId"]);
         }
 
         [Test]
