@@ -8,7 +8,6 @@ using Renridor.ServiceDesk.Tests;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.HelpDesk.Emails;
 using Renridor.ServiceDesk.HelpDesk.Scheduler;
-using Renridor.ServiceDesk.HelpDesk.ServiceLevelManagement;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
@@ -34,21 +33,13 @@ namespace Renridor.ServiceDesk.Scheduler.Tests
 
         static void Execute(params string[] commands)
         {
-            Execute(new TestInstance().ConnectionString, null, commands);
-        }
-
-        static void Execute(string connectionString, object parameter, params string[] commands)
-        {
-            using (NpgsqlConnection connection = new NpgsqlConnection(connectionString))
+            using (NpgsqlConnection connection = new NpgsqlConnection(new TestInstance().ConnectionString))
             {
                 connection.Open();
                 foreach (string sql in commands)
                 {
                     using (NpgsqlCommand command = new NpgsqlCommand(sql, connection))
-                    {
-                        if (parameter != null) command.Parameters.AddWithValue("p", parameter);
                         command.ExecuteNonQuery();
-                    }
                 }
             }
         }
@@ -119,28 +110,6 @@ namespace Renridor.ServiceDesk.Scheduler.Tests
             Assert.Throws<InvalidOperationException>(scheduler.Run);
             Assert.IsTrue(scheduler.RunningInside);
             Assert.IsFalse(scheduler.IsRunning);
-        }
-
-        [Test]
-        public void OpenIncidentPastItsEscalationTimeGetsTheNextPriority()
-        {
-            Execute("UPDATE EmailAccount SET UseEmailDownloadProtocol = 0");
-            ServiceLevel serviceLevel = Add<ServiceLevel>(s => s.Name = "Fast");
-            Add<PriorityEscalationTime>(e => { e.ServiceLevel = serviceLevel; e.Priority = Priority.Medium; e.Hours = 1; });
-            Incident late = Add<Incident>(i => { i.Data.Title = "late"; i.Data.ServiceLevel = serviceLevel; });
-            Incident recent = Add<Incident>(i => { i.Data.Title = "recent"; i.Data.ServiceLevel = serviceLevel; });
-            Incident resolved = Add<Incident>(i => { i.Data.Title = "resolved"; i.Data.Status = Status.Resolved; i.Data.ServiceLevel = serviceLevel; });
-            Execute(new TestInstance().ConnectionString, DateTime.Now.AddHours(-2), "UPDATE Incident SET ModifiedOn = @p WHERE Title <> 'recent'");
-            _unitOfWork.Finish();
-            _unitOfWork.Start();
-            IoC.Container.Resolve<IdentityContext>().AuthenticateAsSystemUser();
-
-            IoC.Container.Resolve<SchedulerService>().Run();
-
-            IncidentRepository incidents = IoC.Container.Resolve<IncidentRepository>();
-            Assert.AreEqual(Priority.High, incidents.GetByID(late.ID).Data.Priority);
-            Assert.AreEqual(Priority.Medium, incidents.GetByID(recent.ID).Data.Priority);
-            Assert.AreEqual(Priority.Medium, incidents.GetByID(resolved.ID).Data.Priority);
         }
     }
 }

@@ -39,7 +39,8 @@ namespace WebUserInterface.Tests
         }
 
         /// <summary>
-        /// A18: the trigger's address runs the enabled scheduler, whose escalation raises a late incident's priority.
+        /// A18: the trigger's address runs the enabled scheduler, whose escalation raises a late open incident's
+        /// priority, and neither a recent nor a resolved one's.
         /// </summary>
         [Test]
         public void SchedulerTriggerEscalatesAnIncidentPastItsEscalationTime()
@@ -48,11 +49,13 @@ namespace WebUserInterface.Tests
             {
                 var command = new NpgsqlCommand("INSERT INTO Options (OptionID, OptionValue) VALUES (15, 'True');" +
                     "INSERT INTO PriorityEscalationTime (ServiceLevelID, PriorityID, Hours, Minutes) VALUES (1, 3, 1, 0);" +
-                    "INSERT INTO Incident (Title, ServiceLevelID, ModifiedOn) VALUES ('late', 1, @late)", connection);
+                    "INSERT INTO Incident (Title, ServiceLevelID, ModifiedOn, IncidentStatusID) VALUES ('late', 1, @late, 1), " +
+                    "('recent', 1, now(), 1), ('resolved', 1, @late, 3)", connection);
                 command.Parameters.AddWithValue("late", DateTime.Now.AddHours(-2));
                 command.ExecuteNonQuery();
                 Get(_shadow + "/schedulertrigger");
-                Assert.AreEqual(4, new NpgsqlCommand("SELECT PriorityID FROM Incident WHERE Title = 'late'", connection).ExecuteScalar());
+                var priorities = new NpgsqlCommand("SELECT string_agg(Title || PriorityID, ' ' ORDER BY Title) FROM Incident WHERE Title IN ('late', 'recent', 'resolved')", connection);
+                Assert.AreEqual("late4 recent3 resolved3", priorities.ExecuteScalar());
             }
         }
 
