@@ -272,8 +272,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
                 throw new Exception("No valid database server has been found.");
 
             // An existing database name is never re-initialised. It is reported as AlreadyExists
-            // with the URL of the instance for the current request, and that lookup throws if no
-            // such instance is cached.
+            // with the URL of the instance for the current request, or with no URL when the
+            // request belongs to no instance (a sign-up at the root).
             if (!_databaseExplorer.DatabaseExists(server, database))
             {
                 _databaseExplorer.CreateDatabase(server, database);
@@ -297,7 +297,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
             }
 
             var instanceByNameItIsAlreadyPresent = GetInstance(IoC.Container.Resolve<InstanceIdentificationProvider>());
-            url = instanceByNameItIsAlreadyPresent.FullUrl;
+            url = instanceByNameItIsAlreadyPresent?.FullUrl;
             return CreateInstanceResponse.AlreadyExists;
         }
         
@@ -405,6 +405,14 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
                     HelpdeskOwnerInfo ownerInfo = SaveOwnerInfo(ownerName, ownerEmail, connection);
                     HelpdeskInstanceInfo newInstance = new HelpdeskInstanceInfo(url, shadow, database, HelpdeskDatabaseVersion.CurrentVersion, connectionString, ownerInfo, null);
                     AddInstance(newInstance);
+
+                    // A new help desk gets its URL as option 2 (HelpDeskUrl), where its mailed links start.
+                    if (isBeingCreated)
+                        using (IDbCommand command = _databaseExplorer.GetSqlCommand(String.Format("INSERT INTO Options (OptionID, OptionValue) VALUES (2, {0})", _databaseExplorer.NamedParameterList("optionvalue")), connection))
+                        {
+                            command.Parameters.Add(_databaseExplorer.CreateSqlParameter("optionvalue", DbType.String, newInstance.FullUrl));
+                            command.ExecuteNonQuery();
+                        }
 
                     if (!String.IsNullOrEmpty(instanceUrl) && instanceUrl != url)
                     {

@@ -31,6 +31,10 @@ namespace WebUserInterface.Tests
             long template = (long)Api("POST", "accounttemplate", new { Name = "Customers", BusinessUnitName = "New customer", Members = none, Roles = none, Categories = none }, HttpStatusCode.Created)["ID"];
             long id = (long)Api("POST", "account/template/" + template, new { Name = "ACME", Members = none, Categories = none }, HttpStatusCode.Created)["ID"];
             Assert.AreEqual("ACME", (string)Api("GET", "account/" + id)["Name"]);
+            // The seeded anonymous contact is read through the seeded account "Anonymous".
+            long anonymous = (long)Api("GET", "accounts")["Items"].Single(item => (string)item["Name"] == "Anonymous")["ID"];
+            JToken contact = Api("GET", "contacts/account/" + anonymous)["Items"].Single(item => (string)item["UserName"] == "anonymous");
+            Assert.AreEqual("anonymous", (string)Api("GET", "contact/" + contact["ID"] + "/account/" + anonymous)["UserName"]);
 
             Api("PUT", "account/" + id, new { Name = "ACME Ltd", Members = none, Categories = none });
             Api("DELETE", "account/" + id);
@@ -86,6 +90,17 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void AdministratorsTokenStaysOutOfTemplateForms()
+        {
+            var none = new object[0];
+            long template = 0;
+            // Contact and user templates share their IDs: one takes the administrator's ID (2) unless that is taken.
+            while (template < 2)
+                template = (long)Api("POST", "contacttemplate", new { Name = "Form", Accounts = none, Categories = none }, HttpStatusCode.Created)["ID"];
+            Assert.IsNull((string)Api("GET", "contact/template/" + template)["Token"]);
+        }
+
+        [Test]
         public void CallerWithoutPermissionIsForbidden()
         {
             Call("GET", _shadow + "/api/users", null, HttpStatusCode.Forbidden, new CookieContainer());
@@ -113,7 +128,7 @@ namespace WebUserInterface.Tests
             Call("POST", _shadow + "/api/forgottenpassword", new { Email = "admin@admin" }, HttpStatusCode.Created, anonymous);
 
             string mail = Directory.GetFiles(WebApplication.MailFolder).Except(mailsBefore).Select(System.IO.File.ReadAllText).Single(text => text.Contains("admin@admin"));
-            string guid = Regex.Match(mail, "resetpassword/([0-9a-fA-F-]{36})").Groups[1].Value;
+            string guid = Regex.Match(mail, Regex.Escape(WebApplication.Url + _shadow) + "/resetpassword/([0-9a-fA-F-]{36})").Groups[1].Value;
             Call("PUT", _shadow + "/api/resetpassword/" + guid, new { Password = "secret", RepeatPassword = "secret" }, HttpStatusCode.OK, anonymous);
             Call("POST", _shadow + "/api/login", new { Username = "admin", Password = "secret" }, HttpStatusCode.Created, anonymous);
             // The link is used up.

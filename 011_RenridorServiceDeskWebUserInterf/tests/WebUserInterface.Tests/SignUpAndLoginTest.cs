@@ -66,6 +66,14 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void SignUpOfAnExistingNameIsRefused()
+        {
+            JObject json;
+            Assert.AreEqual(HttpStatusCode.BadRequest, WebApplication.Send("POST", "api/instance", new { HelpDeskName = _shadow.ToUpper(), FullName = "Owner", Email = "" }, null, out json));
+            StringAssert.Contains("The specified Help Desk name already exists.", json["Errors"][0].ToString());
+        }
+
+        [Test]
         public void SignUpWithoutHelpDeskNameIsRefused()
         {
             JObject json;

@@ -56,8 +56,6 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 
         #endregion
 
-        private readonly IDataRepository _dataRepository = IoC.Container.Resolve<IDataRepository>();
-
         #region Constructors
 
         public PersonResource()
@@ -70,8 +68,6 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         public PersonResource(ResourceUriBase resourceURI)
             : base(resourceURI)
         {
-            var entity = _dataRepository.GetByID(typeof (User), resourceURI.GetLongUriVariableValue("ID")) as User;   
-            Initialise(entity);
         }
 
         #endregion

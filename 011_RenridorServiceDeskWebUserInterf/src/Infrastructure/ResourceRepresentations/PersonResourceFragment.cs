@@ -23,8 +23,6 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 
         #endregion
 
-        private readonly IDataRepository _dataRepository = IoC.Container.Resolve<IDataRepository>();
-
         #region Constructors
 
         public PersonResourceFragment()
@@ -34,10 +32,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         public PersonResourceFragment(ResourceUriBase resourceURI)
             : base(resourceURI)
         {
-            // A missing ID or non-user entity yields null here, which Initialise replaces with a
-            // new blank user.
-            var entity = _dataRepository.GetByID(typeof (User), resourceURI.GetLongUriVariableValue("ID")) as User;
-            Initialise(entity);
+            // Each derived constructor loads its person by its own URI's variables (not every URI
+            // has an {ID}, and a template's {ID} is no user's) and initialises the view.
         }
 
         #endregion
