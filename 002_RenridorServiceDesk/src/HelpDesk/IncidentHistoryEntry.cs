@@ -15,6 +15,11 @@ namespace Renridor.ServiceDesk.HelpDesk
     [Component]
     public class IncidentHistoryEntry : EntityBase
     {
+        public IncidentHistoryEntry()
+        {
+            Data = new IncidentData();
+        }
+
         public virtual Incident Incident { get; set; }
         public virtual IncidentData Data { get; protected set; }
         public virtual DateTime CreatedOn { get; set; }
@@ -25,7 +30,7 @@ namespace Renridor.ServiceDesk.HelpDesk
 
         public virtual bool Deleted
         {
-            get { return Incident.Deleted; }
+            get { return Incident != null && Incident.Deleted; }
         }
 
         /// <summary>
