@@ -262,6 +262,8 @@ INSERT INTO Permission (RoleID, Resource, CanGet, CanPost, CanPut, CanDelete) VA
 -- Service level 1 is the default one (option 12, OptionsService.DefaultServiceLevel).
 INSERT INTO ServiceLevel (ServiceLevelName, Description) VALUES ('Standard', '');
 INSERT INTO Options (OptionID, OptionValue) VALUES (12, '1');
+-- Incident template 1 (team 1) is the template of e-mail account 1.
+INSERT INTO IncidentTemplate (IncidentTemplateName, TeamID) VALUES ('E-mail', 1);
 
 -- Work orders
 INSERT INTO WorkOrderStatus (WorkOrderStatusName) VALUES ('Open');
@@ -270,8 +272,9 @@ INSERT INTO WorkOrderStatus (WorkOrderStatusName) VALUES ('Completed');
 
 -- E-mail
 -- E-mail account 1 is the default one (option 13, OptionsService.DefaultEmailAccount); it can't be deleted.
--- Option 21 lets users ask for a password reset mail.
-INSERT INTO EmailAccount (EmailAccountName, SenderEmailAddress) VALUES ('Help desk', 'helpdesk@localhost');
+-- Option 21 lets users ask for a password reset mail. Team 1 sends through e-mail account 1.
+INSERT INTO EmailAccount (EmailAccountName, SenderEmailAddress, IncidentTemplateID) VALUES ('Help desk', 'helpdesk@localhost', 1);
+UPDATE BusinessUnit SET EmailAccountID = 1 WHERE BusinessUnitID = 1;
 INSERT INTO Options (OptionID, OptionValue) VALUES (13, '1'), (21, 'True');
 INSERT INTO NotificationRule (NotificationRuleID, NotificationRuleName) VALUES
 	(1, 'IncidentCreated'), (2, 'IncidentAssigneeChanged'), (3, 'IncidentBusinessUnitChanged'), (4, 'IncidentUpdated'),

@@ -14,3 +14,14 @@ SET IDENTITY_INSERT [dbo].[BusinessUnit] OFF
 GO
 INSERT INTO [dbo].[User_BusinessUnit] ([UserID], [BusinessUnitID]) VALUES (2, 1)
 GO
+-- E-mail account 1 creates incidents from incident template 1 (team 1), and team 1 sends through it.
+SET IDENTITY_INSERT [dbo].[IncidentTemplate] ON
+INSERT INTO [dbo].[IncidentTemplate] ([IncidentTemplateID], [IncidentTemplateName], [TeamID]) VALUES (1, 'E-mail', 1)
+SET IDENTITY_INSERT [dbo].[IncidentTemplate] OFF
+GO
+SET IDENTITY_INSERT [dbo].[EmailAccount] ON
+INSERT INTO [dbo].[EmailAccount] ([EmailAccountID], [EmailAccountName], [SenderEmailAddress], [IncidentTemplateID]) VALUES (1, 'Help desk', 'helpdesk@localhost', 1)
+SET IDENTITY_INSERT [dbo].[EmailAccount] OFF
+GO
+UPDATE [dbo].[BusinessUnit] SET [EmailAccountID] = 1 WHERE [BusinessUnitID] = 1
+GO
