@@ -84,13 +84,14 @@ namespace UrlRewritingNet.Web
 
         /// <summary>
         /// The handler has been chosen by the rewritten url; the request gets its own url back, so the
-        /// handler still sees the address it was called with (with its instance path).
+        /// handler still sees the address it was called with (with its instance path). A static file
+        /// (DefaultHttpHandler) keeps the rewritten url, by which it is found on disk.
         /// </summary>
         private static void OnPostMapRequestHandler(object sender, EventArgs e)
         {
             HttpContext context = ((HttpApplication)sender).Context;
             var path = context.Items[OriginalPathKey] as string;
-            if (path != null)
+            if (path != null && !(context.Handler is DefaultHttpHandler))
                 context.RewritePath(path, string.Empty, (string)context.Items[OriginalQueryKey], false);
         }
     }
