@@ -77,6 +77,11 @@ namespace WebUserInterface.Tests
             string guid = (string)JObject.Parse(Encoding.UTF8.GetString(answer))["GUID"];
             Assert.AreEqual(HttpStatusCode.OK, File("GET", "attachment/" + guid, null, null, out answer));
             CollectionAssert.AreEqual(data, answer);
+
+            // An uploaded file is served from its FileURL, under the help desk's path.
+            Assert.AreEqual(HttpStatusCode.Created, File("POST", "uploadfiles", "data.bin", data, out answer));
+            Assert.AreEqual(HttpStatusCode.OK, File("GET", (string)JObject.Parse(Encoding.UTF8.GetString(answer))["FileURL"], null, null, out answer));
+            CollectionAssert.AreEqual(data, answer);
         }
 
         [Test]

@@ -63,6 +63,24 @@ namespace WebUserInterface.Tests
             JObject template = Api("GET", "incidenttemplate/" + id);
             Assert.AreEqual("Printer jam", (string)template["Name"]);
             Assert.AreEqual("Printer jammed", (string)template["Title"]);
+            Api("DELETE", "incidenttemplate/" + id);
+        }
+
+        [Test]
+        public void IncidentIsMadeFromAnEmailByTheTemplateOfItsAccount()
+        {
+            long email;
+            using (var connection = Database())
+            {
+                var command = new NpgsqlCommand("INSERT INTO Email (EmailAccountID, FromEmail, Subject, RawEmail) VALUES (1, @from, @subject, @raw) RETURNING EmailID", connection);
+                command.Parameters.AddWithValue("from", "ann@example.org");
+                command.Parameters.AddWithValue("subject", "Scanner jams");
+                command.Parameters.AddWithValue("raw", "Subject: Scanner jams\r\n\r\nAgain.");
+                email = (long)command.ExecuteScalar();
+            }
+            long template = (long)Api("GET", "email/" + email)["IncidentTemplateID"];
+
+            Assert.AreEqual("Scanner jams", (string)Api("GET", "incident/template/" + template + "/email/" + email)["Title"]);
         }
 
         [Test]
@@ -101,6 +119,7 @@ namespace WebUserInterface.Tests
             // A saved incident tells its description through the conversation built from its history.
             Assert.AreEqual("Since Monday", (string)Api("GET", "incident/" + _incident)["Conversation"]["Items"].Single()["Description"]);
             Assert.AreEqual("Screen", (string)Api("GET", "incidenthistories?incident.id=" + _incident)["Items"].Single()["Title"]);
+            StringAssert.Contains("Incident history entry with that ID doesn't exist", Error(Api("GET", "incidenthistory/0", null, HttpStatusCode.NotFound)));
             Assert.AreEqual("Screen flickers", (string)Api("GET", "incidentcontact/" + _incident)["Title"]);
         }
     }
