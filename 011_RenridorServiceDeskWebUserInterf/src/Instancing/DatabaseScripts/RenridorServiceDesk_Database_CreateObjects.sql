@@ -71,7 +71,8 @@ CREATE TABLE [dbo].[BusinessUnit] (
 	[CreatedOn] datetime NOT NULL DEFAULT getdate(),
 	[ModifiedOn] datetime NOT NULL DEFAULT getdate(),
 	[BusinessUnitTypeID] int NOT NULL,
-	[Active] bit NOT NULL DEFAULT 1
+	[Active] bit NOT NULL DEFAULT 1,
+	[EmailAccountID] bigint NULL
 )
 GO
 CREATE TABLE [dbo].[User_BusinessUnit] (
@@ -110,7 +111,15 @@ GO
 CREATE TABLE [dbo].[IncidentTemplate] (
 	[IncidentTemplateID] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
 	[IncidentTemplateName] nvarchar(255) NOT NULL,
-	[ServiceID] bigint NULL
+	[ServiceID] bigint NULL,
+	[TeamID] bigint NULL
+)
+GO
+CREATE TABLE [dbo].[EmailAccount] (
+	[EmailAccountID] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
+	[EmailAccountName] nvarchar(255) NULL,
+	[SenderEmailAddress] nvarchar(255) NULL,
+	[IncidentTemplateID] bigint NULL
 )
 GO
 CREATE TABLE [dbo].[Incident] (
