@@ -64,7 +64,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
 					string requestBody = ReadHttpRequestData();
 					handlerResult = _handlerInvoker.InvokeResourceHandler(GetHttpMethod(context), requestBody, requestedResource.Resource, true);
 					Renridor.ServiceDesk.Infrastructure.Core.Logger.Debug(this, "HTTP handler returned a result");
-					// A file the handler wrote itself (Response.End, which does not abort here under Mono) leaves no JSON to cache.
+					// A file the handler wrote itself (and completed the request) leaves no JSON to cache.
 					if (handlerResult.HttpStatusCode == HttpStatusCode.OK && handlerResult.JsonResourceRepresentation != null)
 					{
 						UriCacheDependency.PutResourceHandlerResult(context, handlerResult, requestedResource.Resource);

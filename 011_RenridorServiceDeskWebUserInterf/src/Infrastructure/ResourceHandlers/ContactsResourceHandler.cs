@@ -125,7 +125,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 HttpContext.Current.Response.Write(strData);
                 // Ends the response here, so the return value below is not written out for a CSV
                 // download.
-                HttpContext.Current.Response.End();
+                HttpContext.Current.ApplicationInstance.CompleteRequest();
             }
             else
             {

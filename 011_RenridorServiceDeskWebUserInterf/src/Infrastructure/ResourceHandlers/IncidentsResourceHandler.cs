@@ -101,7 +101,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"incidents.csv\"");
                 HttpContext.Current.Response.AddHeader("content-length", HttpContext.Current.Response.ContentEncoding.GetByteCount(csv).ToString());
                 HttpContext.Current.Response.Write(csv);
-                HttpContext.Current.Response.End();
+                HttpContext.Current.ApplicationInstance.CompleteRequest();
             }
             else
             {

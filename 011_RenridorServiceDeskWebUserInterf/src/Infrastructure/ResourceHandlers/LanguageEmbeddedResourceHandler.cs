@@ -90,7 +90,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"English (embedded).xml\"");
             HttpContext.Current.Response.AddHeader("content-length", xml.ToString().Length.ToString());
             HttpContext.Current.Response.Write(xml.ToString());
-            HttpContext.Current.Response.End();
+            HttpContext.Current.ApplicationInstance.CompleteRequest();
 
             return null;
         }
@@ -107,7 +107,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"English (embedded).csv\"");
             HttpContext.Current.Response.AddHeader("content-length", csv.Length.ToString());
             HttpContext.Current.Response.Write(csv);
-            HttpContext.Current.Response.End();
+            HttpContext.Current.ApplicationInstance.CompleteRequest();
 
             return null;
         }
@@ -123,7 +123,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"English (embedded).json\"");
             HttpContext.Current.Response.AddHeader("content-length", json.Length.ToString());
             HttpContext.Current.Response.Write(json);
-            HttpContext.Current.Response.End();
+            HttpContext.Current.ApplicationInstance.CompleteRequest();
 
             return null;
         }

@@ -120,7 +120,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             HttpContext.Current.Response.ContentType = "application/xml";
             HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"" + (language.Name ?? String.Empty) + ".xml\"");
             HttpContext.Current.Response.Write(langXml.ToString());
-            HttpContext.Current.Response.End();
+            HttpContext.Current.ApplicationInstance.CompleteRequest();
             return null;
         }
 
@@ -148,7 +148,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             // text is single-byte.
             HttpContext.Current.Response.AddHeader("content-length", langCsvString.Length.ToString());
             HttpContext.Current.Response.Write(langCsvString);
-            HttpContext.Current.Response.End();
+            HttpContext.Current.ApplicationInstance.CompleteRequest();
 
             return null;
         }
@@ -166,7 +166,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"" + (resource.LanguageName.Value ?? String.Empty) + ".json\"");
             HttpContext.Current.Response.AddHeader("content-length", json.Length.ToString());
             HttpContext.Current.Response.Write(json);
-            HttpContext.Current.Response.End();
+            HttpContext.Current.ApplicationInstance.CompleteRequest();
             return null;
         }
 

@@ -67,7 +67,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"users.csv\"");
                 HttpContext.Current.Response.AddHeader("content-length", HttpContext.Current.Response.ContentEncoding.GetByteCount(fileData).ToString());
                 HttpContext.Current.Response.Write(fileData);
-                HttpContext.Current.Response.End();
+                HttpContext.Current.ApplicationInstance.CompleteRequest();
             }
             else
             {

@@ -133,7 +133,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 HttpContext.Current.Response.Write(csv);
                 // Response.End stops the pipeline, so the wrapper never serializes anything after
                 // the CSV.
-                HttpContext.Current.Response.End();
+                HttpContext.Current.ApplicationInstance.CompleteRequest();
             }
             else // No permission:
             {
