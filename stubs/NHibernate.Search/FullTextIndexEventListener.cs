@@ -36,8 +36,8 @@ namespace NHibernate.Search.Event
 
         public void OnPostInsert(PostInsertEvent @event)
         {
-            // A new entity has no document to replace yet (Lucene.Net 4.8 beta under Mono fails when
-            // hundreds of replacements by id are committed one by one, e.g. a language's labels).
+            // A new entity has no document to replace yet (a replacement seeks the id in the index,
+            // which fails in some segments that Lucene.Net 4.8 beta writes under Mono: see Commit).
             Index(@event.Persister, @event.Id, @event.State, false);
         }
 
@@ -50,7 +50,7 @@ namespace NHibernate.Search.Event
         {
             IndexWriter writer = GetWriter(@event.Persister.EntityName);
             writer.DeleteDocuments(new Term(IdField, @event.Id.ToString()));
-            writer.Commit();
+            Commit(@event.Persister.EntityName, writer);
         }
 
         public Task OnPostInsertAsync(PostInsertEvent @event, CancellationToken cancellationToken)
@@ -88,7 +88,26 @@ namespace NHibernate.Search.Event
                 writer.UpdateDocument(new Term(IdField, id.ToString()), document);
             else
                 writer.AddDocument(document);
-            writer.Commit();
+            Commit(persister.EntityName, writer);
+        }
+
+        /// <summary>
+        /// Lucene.Net 4.8 beta under Mono writes some segments whose terms can't be sought (an
+        /// IndexOutOfRangeException), so a delete or replacement by id can't be applied to them. A
+        /// failed commit drops its changes, and the entity's index is opened anew from its last commit.
+        /// </summary>
+        void Commit(string entityName, IndexWriter writer)
+        {
+            try
+            {
+                writer.Commit();
+            }
+            catch (Exception)
+            {
+                lock (_writers)
+                    _writers.Remove(Path.Combine(_indexBase, entityName));
+                writer.Rollback();
+            }
         }
 
         IndexWriter GetWriter(string entityName)

@@ -71,6 +71,9 @@ namespace WebUserInterface.Tests
                 Api("PUT", path + "/deleted", new { });
                 Assert.AreEqual(f.One + "2", (string)Api("GET", path)[f.Key]);
             }
+            // The seeded Anonymous role, with a permission for every defined resource, is saved more than once.
+            JObject anonymousRole = Api("GET", "role/2");
+            for (int i = 0; i < 2; i++) Api("PUT", "role/2", anonymousRole);
             // A visitor (anonymous role) registers as a contact through the contact template.
             Call("POST", _shadow + "/api/registercontact/" + ids["contacttemplate"], new { UserName = "visitor", Password = "pw", RepeatPassword = "pw", Email = "v@example.org", RepeatEmail = "v@example.org" }, HttpStatusCode.Created, new CookieContainer());
             Assert.IsTrue(Api("GET", "contacts")["Items"].Any(item => (string)item["UserName"] == "visitor"));
