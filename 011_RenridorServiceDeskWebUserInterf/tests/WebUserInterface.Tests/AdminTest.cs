@@ -125,6 +125,7 @@ namespace WebUserInterface.Tests
             {
                 Assert.AreEqual("Desk " + _shadow, new NpgsqlCommand("SELECT OptionValue FROM Options WHERE OptionID = 1", connection).ExecuteScalar());
                 Assert.AreEqual("http://settings.invalid", new NpgsqlCommand("SELECT Url FROM InstanceConfiguration", connection).ExecuteScalar());
+                Assert.AreEqual(_shadow, new NpgsqlCommand("SELECT Shadow FROM InstanceConfiguration", connection).ExecuteScalar());
             }
         }
     }

@@ -5,13 +5,15 @@ using Renridor.ServiceDesk.Infrastructure.Domain;
 namespace Renridor.ServiceDesk.HelpDesk.Configuration
 {
     /// <summary>
-    /// A URL the help desk is reached under (a row of InstanceConfiguration, which the instance
-    /// manager reads when it searches for instances).
+    /// A URL and shadow the help desk is reached under (a row of InstanceConfiguration, which the
+    /// instance manager reads when it searches for instances).
     /// </summary>
     [Component]
     public class Instance : EntityBase
     {
         public virtual string Url { get; set; }
+
+        public virtual string Shadow { get; set; }
     }
 
     [Component]

@@ -111,8 +111,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
         }
 
         /// <summary>
-        /// Deletes every instance and then adds each URL back, so the stored set always matches the
-        /// submitted list. If an add fails partway, the earlier deletes and adds stay committed.
+        /// Deletes every instance and then adds each URL back under the shadow of the instance the
+        /// request reached, so the stored set always matches the submitted list. If an add fails
+        /// partway, the earlier deletes and adds stay committed.
         /// </summary>
         private void UpdateInstances(string[] urls)
         {
@@ -121,6 +122,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             IUnitOfWork unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
             IApplicationUrlProvider applicationUrlProvider = IoC.Container.Resolve<IApplicationUrlProvider>();
             InstanceRepository instanceRepository = IoC.Container.Resolve<InstanceRepository>();
+            var m = IoC.Container.Resolve<HelpDeskInstanceManager>();
+            string shadow = m.GetInstance(IoC.Container.Resolve<InstanceIdentificationProvider>()).Shadow.TrimEnd('/');
 
             using(ITransaction transaction = unitOfWork.BeginTransaction())
             {
@@ -143,6 +146,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                         var instanceFactory = IoC.Container.Resolve<IEntityFactory>();
                         Instance newInstance = instanceFactory.CreateEntity<Instance>();
                         newInstance.Url = u.TrimEnd('/');
+                        newInstance.Shadow = shadow;
                         dataRepository.Add(newInstance);
                         transaction.Commit();
                     }
@@ -151,7 +155,6 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
             // The instance search runs only after the new list is stored, so it sees the updated
             // URLs.
-            var m = IoC.Container.Resolve<HelpDeskInstanceManager>();
             m.SearchForInstances();
         }
     }
