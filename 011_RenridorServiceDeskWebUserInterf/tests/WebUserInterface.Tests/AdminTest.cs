@@ -24,7 +24,7 @@ namespace WebUserInterface.Tests
             Assert.AreEqual(HttpStatusCode.OK, File("GET", "languageembedded?fileformat=XML", null, null, out answer));
             XElement language = XElement.Parse(Encoding.UTF8.GetString(answer));
             language.SetAttributeValue("name", "Pirate");
-            foreach (XElement value in language.Descendants("value")) value.Value = "Arr " + value.Value;
+            foreach (XElement value in language.Descendants("value")) value.Value = "Ärr " + value.Value;
             // A file import answers with its errors only, which the handler base sends as 400 even when none.
             File("POST", "language?fileformat=XML", "Pirate.xml", Encoding.UTF8.GetBytes(language.ToString()), out answer);
             Assert.IsEmpty(JObject.Parse(Encoding.UTF8.GetString(answer))["Errors"], Encoding.UTF8.GetString(answer));
@@ -35,6 +35,13 @@ namespace WebUserInterface.Tests
             Assert.IsNotEmpty(labels);
             Assert.IsEmpty(labels.Where(l => !csv.Contains(l)));
             Assert.AreEqual(labels.Count, csv.Split(new[] { "\"Pirate\"," }, StringSplitOptions.None).Length - 1);
+
+            // As the desk's default language, Pirate shows in its labels, also after an answer outside any desk.
+            using (NpgsqlConnection connection = Database())
+                new NpgsqlCommand("INSERT INTO Options (OptionID, OptionValue) SELECT 10, LanguageID::text FROM Language WHERE LanguageName = 'Pirate'", connection).ExecuteNonQuery();
+            JObject json;
+            WebApplication.Send("GET", "api/instances", null, new CookieContainer(), out json);
+            Assert.AreEqual("Ärr Account", (string)Api("GET", "languages")["LabelsCommon"]["Account"]);
         }
 
         [Test]

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 using Newtonsoft.Json;
+using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 
 namespace Renridor.ServiceDesk.Infrastructure.Localization
 {
@@ -12,7 +13,8 @@ namespace Renridor.ServiceDesk.Infrastructure.Localization
     public class LanguageLabelsContainer
     {
         /// <summary>
-        /// The JSON text of each container, by container type name, until the labels change.
+        /// The JSON text of each container, by help-desk instance and container type name, until the
+        /// labels change.
         /// </summary>
         public static readonly ConcurrentDictionary<string, string> SSLabelsItems = new ConcurrentDictionary<string, string>();
 
@@ -26,7 +28,7 @@ namespace Renridor.ServiceDesk.Infrastructure.Localization
         /// </summary>
         public static string GetJsonText(Type container)
         {
-            return SSLabelsItems.GetOrAdd(container.FullName, key =>
+            return SSLabelsItems.GetOrAdd(AttributeIoCContainer.InstanceKey() + "|" + container.FullName, key =>
             {
                 Dictionary<string, string> labels = new Dictionary<string, string>();
                 foreach (FieldInfo field in container.GetFields(BindingFlags.Public | BindingFlags.Static))

@@ -88,7 +88,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             HttpContext.Current.Response.Clear();
             HttpContext.Current.Response.ContentType = "application/xml";
             HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"English (embedded).xml\"");
-            HttpContext.Current.Response.AddHeader("content-length", xml.ToString().Length.ToString());
+            HttpContext.Current.Response.AddHeader("content-length", HttpContext.Current.Response.ContentEncoding.GetByteCount(xml.ToString()).ToString());
             HttpContext.Current.Response.Write(xml.ToString());
             HttpContext.Current.Response.End();
 
@@ -105,7 +105,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             HttpContext.Current.Response.Clear();
             HttpContext.Current.Response.ContentType = "application/csv";
             HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"English (embedded).csv\"");
-            HttpContext.Current.Response.AddHeader("content-length", csv.Length.ToString());
+            HttpContext.Current.Response.AddHeader("content-length", HttpContext.Current.Response.ContentEncoding.GetByteCount(csv).ToString());
             HttpContext.Current.Response.Write(csv);
             HttpContext.Current.Response.End();
 
@@ -121,7 +121,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             HttpContext.Current.Response.Clear();
             HttpContext.Current.Response.ContentType = "application/json";
             HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"English (embedded).json\"");
-            HttpContext.Current.Response.AddHeader("content-length", json.Length.ToString());
+            HttpContext.Current.Response.AddHeader("content-length", HttpContext.Current.Response.ContentEncoding.GetByteCount(json).ToString());
             HttpContext.Current.Response.Write(json);
             HttpContext.Current.Response.End();
 

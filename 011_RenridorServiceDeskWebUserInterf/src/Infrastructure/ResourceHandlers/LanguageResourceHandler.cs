@@ -144,9 +144,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             HttpContext.Current.Response.Clear();
             HttpContext.Current.Response.ContentType = "application/csv";
             HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"" + (language.Name ?? String.Empty) + ".csv\"");
-            // Content length counts characters here, so it matches the byte count only when the
-            // text is single-byte.
-            HttpContext.Current.Response.AddHeader("content-length", langCsvString.Length.ToString());
+            HttpContext.Current.Response.AddHeader("content-length", HttpContext.Current.Response.ContentEncoding.GetByteCount(langCsvString).ToString());
             HttpContext.Current.Response.Write(langCsvString);
             HttpContext.Current.Response.End();
 
@@ -164,7 +162,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             HttpContext.Current.Response.Clear();
             HttpContext.Current.Response.ContentType = "application/json";
             HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"" + (resource.LanguageName.Value ?? String.Empty) + ".json\"");
-            HttpContext.Current.Response.AddHeader("content-length", json.Length.ToString());
+            HttpContext.Current.Response.AddHeader("content-length", HttpContext.Current.Response.ContentEncoding.GetByteCount(json).ToString());
             HttpContext.Current.Response.Write(json);
             HttpContext.Current.Response.End();
             return null;
