@@ -6,6 +6,7 @@ using Renridor.ServiceDesk.HelpDesk.Scheduler;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
+using Renridor.ServiceDesk.Infrastructure.Web;
 using Renridor.ServiceDesk.WebUserInterface.Desktops;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Instancing
@@ -32,6 +33,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
                 {
                     IoC.Container.Resolve<IdentityContext>().AuthenticateAsSystemUser();
                     IoC.Container.Resolve<SchedulerService>().Run();
+                    CacheHelper.Deletes();
                 }
             }
             catch (Exception e)

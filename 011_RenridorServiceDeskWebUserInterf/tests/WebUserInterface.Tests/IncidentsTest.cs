@@ -79,8 +79,10 @@ namespace WebUserInterface.Tests
                 email = (long)command.ExecuteScalar();
             }
             long template = (long)Api("GET", "email/" + email)["IncidentTemplateID"];
+            Assert.IsFalse(Api("GET", "incidents")["Items"].Any(i => (string)i["Title"] == "Scanner jams"));
 
             Assert.AreEqual("Scanner jams", (string)Api("GET", "incident/template/" + template + "/email/" + email)["Title"]);
+            Assert.IsTrue(Api("GET", "incidents")["Items"].Any(i => (string)i["Title"] == "Scanner jams"));
         }
 
         [Test]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Xml;
 using Newtonsoft.Json.Linq;
@@ -40,7 +41,7 @@ namespace WebUserInterface.Tests
 
         /// <summary>
         /// A18: the trigger's address runs the enabled scheduler, whose escalation raises a late open incident's
-        /// priority, and neither a recent nor a resolved one's.
+        /// priority, and neither a recent nor a resolved one's; the incident list read before shows the raise.
         /// </summary>
         [Test]
         public void SchedulerTriggerEscalatesAnIncidentPastItsEscalationTime()
@@ -53,7 +54,10 @@ namespace WebUserInterface.Tests
                     "('recent', 1, now(), 1), ('resolved', 1, @late, 3)", connection);
                 command.Parameters.AddWithValue("late", DateTime.Now.AddHours(-2));
                 command.ExecuteNonQuery();
+                Func<string> late = () => (string)Api("GET", "incidents")["Items"].Single(i => (string)i["Title"] == "late")["Priority"]["Name"];
+                Assert.AreEqual("Medium", late());
                 Get(_shadow + "/schedulertrigger");
+                Assert.AreEqual("High", late());
                 var priorities = new NpgsqlCommand("SELECT string_agg(Title || PriorityID, ' ' ORDER BY Title) FROM Incident WHERE Title IN ('late', 'recent', 'resolved')", connection);
                 Assert.AreEqual("late4 recent3 resolved3", priorities.ExecuteScalar());
             }

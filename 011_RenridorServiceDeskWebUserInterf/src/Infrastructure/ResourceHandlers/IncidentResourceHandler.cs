@@ -8,6 +8,7 @@ using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.Infrastructure.Localization;
+using Renridor.ServiceDesk.Infrastructure.Web;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
@@ -150,13 +151,14 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
 				string validationMessage;
 
+				long incidentID = EmailConversionHelper.CreateOrUpdateIncidentFromEmail(emailFromDb,
+				                                                      IoC.Container.Resolve<EmailAccountRepository>().GetByID(
+				                                                      	templateFromDb.Data.Team.Data.EmailAccount.ID), false, 0, out validationMessage);
+				CacheHelper.Deletes();
 				return
 					new ExtendedResRep(
 						new IncidentResource(
-							new IncidentByIdResourceURI(
-								EmailConversionHelper.CreateOrUpdateIncidentFromEmail(emailFromDb,
-								                                                      IoC.Container.Resolve<EmailAccountRepository>().GetByID(
-								                                                      	templateFromDb.Data.Team.Data.EmailAccount.ID), false, 0, out validationMessage))));
+							new IncidentByIdResourceURI(incidentID)));
 			}
 
 			throw new ApplicationException("Cannot find proper initializer for resource: " + requestedResource.Resource.ToString());

@@ -2,6 +2,7 @@ using System;
 using Renridor.ServiceDesk.HelpDesk.Scheduler;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
+using Renridor.ServiceDesk.Infrastructure.Web;
 using Renridor.ServiceDesk.WebUserInterface.Desktops;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations;
 
@@ -37,6 +38,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             {
                 scheduler.Run(data.RunIndexingAllData.Value, data.RunEmailAutomatization.Value,
                     data.RunPriorityEscalation.Value, data.RunActiveDirectorySynchronization.Value);
+                CacheHelper.Deletes();
             }
             catch (Exception e)
             {
