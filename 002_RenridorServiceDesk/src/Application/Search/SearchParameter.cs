@@ -64,7 +64,7 @@ namespace Renridor.ServiceDesk.Application.Search {
             foreach (string part in parts) {
                 // Only the first token of a tag list starts tag mode; while in it, a later token
                 // starting with "tag" is just appended to the current list.
-                if (!tagParameterMode && (part.StartsWith(_keywordTag, true, null) || part.StartsWith(_keywordMyTag, true, null))) {
+                if (!tagParameterMode && !quotationParameterMode && (IsTagKeywordStart(part, _keywordTag) || IsTagKeywordStart(part, _keywordMyTag))) {
                     // check if it is a singel tag parameter or the first of a list...
                     if (-1 == part.IndexOf(";")) {
                         tagParameterMode = true;
@@ -112,6 +112,11 @@ namespace Renridor.ServiceDesk.Application.Search {
                 result.Add(tmpParameter);
             
             return result.ToArray();
+        }
+
+        private static bool IsTagKeywordStart(string part, string keyword) {
+            return part.Equals(keyword, StringComparison.CurrentCultureIgnoreCase)
+                || part.StartsWith(keyword + ":", true, null);
         }
 
         /// <summary>
