@@ -102,12 +102,11 @@ namespace Renridor.ServiceDesk.Automation.Tagging
         }
 
         /// <summary>
-        /// The hash uses the stored ID even when the held entity's ID differs, so an entity whose
-        /// ID changes after construction can give a hash that disagrees with Equals.
+        /// The hash uses the current EntityID, the same ID that Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            return _taggedEntityType.GetHashCode() ^ _taggedEntityID.GetHashCode();
+            return _taggedEntityType.GetHashCode() ^ EntityID.GetHashCode();
         }
 
         #endregion
