@@ -114,7 +114,7 @@ namespace Renridor.ServiceDesk.Automation.Tagging
                     if (!public_tag_names.Contains(t.Name))
                     {
                         foreach (EntityUserTagInfo eut in t.EntityUserTaggingInfo)
-                            if (eut.IsPublic && eut.Tag == t)
+                            if (eut.IsPublic && eut.Tag == t && eut.TaggedEntity.Equals(entityInfo))
                             {
                                 t.EntityUserTaggingInfo.Remove(eut);
                                 break;
@@ -127,7 +127,7 @@ namespace Renridor.ServiceDesk.Automation.Tagging
                     if (!private_tag_names.Contains(t.Name))
                     {
                         foreach (EntityUserTagInfo eut in t.EntityUserTaggingInfo)
-                            if (!eut.IsPublic && eut.Tag == t)
+                            if (!eut.IsPublic && eut.Tag == t && eut.TaggedEntity.Equals(entityInfo) && eut.User.ID == user.ID)
                             {
                                 t.EntityUserTaggingInfo.Remove(eut);
                                 break;
