@@ -87,9 +87,13 @@ namespace Renridor.ServiceDesk.InstallLibrary
                 return false;
             }
             HelpdeskDatabaseVersion version = (HelpdeskDatabaseVersion)obj;
-            // With no operator overload in this class, == compares references, so two distinct
-            // instances holding the same numbers are not Equals.
-            return this == version;
+            // Two distinct instances holding the same numbers are Equals.
+            return CompareTo(version) == 0;
+        }
+
+        public override int GetHashCode()
+        {
+            return ToString().GetHashCode();
         }
 
         /// <summary>
