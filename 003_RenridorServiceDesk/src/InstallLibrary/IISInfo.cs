@@ -8,7 +8,7 @@ namespace Renridor.ServiceDesk.InstallLibrary
     public static class IISInfo
     {
         /// <summary>
-        /// A missing InetStp key is taken as IIS7. A major version 5 with a minor other than 0 or
+        /// A missing InetStp key gives None. A major version 5 with a minor other than 0 or
         /// 1, or any major above 7, gives Unknown.
         /// </summary>
         public static IISVersion GetIISVersion()
@@ -16,7 +16,7 @@ namespace Renridor.ServiceDesk.InstallLibrary
             RegistryKey key = SQLInfo.GetLocalMachineKey(@"SOFTWARE\Microsoft\InetStp");
             if (key == null)
             {
-                return IISVersion.IIS7;
+                return IISVersion.None;
             }
             object majorVersion = key.GetValue("MajorVersion");
             if (majorVersion is int)
