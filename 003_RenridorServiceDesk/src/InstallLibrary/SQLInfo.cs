@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Win32;
 using System.Data.SqlClient;
+using System.Data.Common;
 using System.Data;
 using System.Net.Sockets;
 using System.IO;
@@ -471,8 +472,12 @@ namespace Renridor.ServiceDesk.InstallLibrary
             }
             else
             {
-                string format = "data source={0};uid={1};pwd={2};database={3};";
-                return string.Format(format, server, username, password, database);
+                DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
+                builder["data source"] = server;
+                builder["uid"] = username;
+                builder["pwd"] = password;
+                builder["database"] = database;
+                return builder.ConnectionString;
             }
         }
 
