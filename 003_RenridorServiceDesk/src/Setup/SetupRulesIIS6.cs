@@ -689,8 +689,9 @@ namespace Renridor.ServiceDesk.Setup
 		}
 
 		/// <summary>
-		/// Grants full control twice: once on the folder itself, and once as an inherit-only rule
-		/// that applies to its subfolders and files. A null or empty user is skipped.
+		/// Grants the user full control twice: once on the folder itself, and once as an
+		/// inherit-only rule that applies to its subfolders and files. The anonymous account gets
+		/// read and execute rights the same two ways. A null or empty user is skipped.
 		/// </summary>
 		public void SetWritePermissionForUser(string user, string anonUser, string physicalPath)
 		{
@@ -731,10 +732,10 @@ namespace Renridor.ServiceDesk.Setup
 						DirectoryInfo dInfo = new DirectoryInfo(physicalPath);
 						DirectorySecurity dSecurity = dInfo.GetAccessControl();
 						dSecurity.AddAccessRule(new FileSystemAccessRule(anonUser,
-								FileSystemRights.FullControl, AccessControlType.Allow));
+								FileSystemRights.ReadAndExecute, AccessControlType.Allow));
 
 						dSecurity.AddAccessRule(new FileSystemAccessRule(anonUser,
-								FileSystemRights.FullControl,
+								FileSystemRights.ReadAndExecute,
 								InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
 								PropagationFlags.InheritOnly, AccessControlType.Allow));
 						dInfo.SetAccessControl(dSecurity);
@@ -774,18 +775,17 @@ namespace Renridor.ServiceDesk.Setup
 						string safeServer = (server ?? string.Empty).Replace("\"", string.Empty);
 						Process process = new Process();
 						process.StartInfo.FileName = oSQLPath;
-						// "-E" uses Windows authentication as the installer's own account. The
-						// "-o" option writes osql output to the file on drive C, which is why
-						// standard output is usually empty.
-						process.StartInfo.Arguments = " -E -S \"" + safeServer + "\" -Q \"" + string.Format(query, sqlLiteralUser, sqlIdentifierUser) + "\" -o c:\\phd_errors.txt";
+						// "-E" uses Windows authentication as the installer's own account. Osql
+						// output goes to standard output, which is read below.
+						process.StartInfo.Arguments = " -E -S \"" + safeServer + "\" -Q \"" + string.Format(query, sqlLiteralUser, sqlIdentifierUser) + "\"";
 						process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 						process.StartInfo.UseShellExecute = false;
 						process.StartInfo.CreateNoWindow = true;
 						process.StartInfo.RedirectStandardOutput = true;
 						process.Start();
+						string result = process.StandardOutput.ReadToEnd();
 						process.WaitForExit();
 
-						string result = process.StandardOutput.ReadToEnd();
 						// Empty output is taken as success. Any text is logged as a message.
 						if (result == string.Empty)
 						{
