@@ -300,15 +300,17 @@ namespace Renridor.ServiceDesk.Setup
                             user = @"NT AUTHORITY\SYSTEM";
                             break;
                         case Microsoft.Web.Administration.ProcessModelIdentityType.LocalService:
-                            user = @"NT AUTHORITY\SERVICE";
+                            user = @"NT AUTHORITY\LOCAL SERVICE";
                             break;
                         case Microsoft.Web.Administration.ProcessModelIdentityType.NetworkService:
                             user = @"NT AUTHORITY\NETWORK SERVICE";
                             break;
                         case Microsoft.Web.Administration.ProcessModelIdentityType.SpecificUser:
-                            // The machine name is prefixed, so a pool user name that already
-                            // contains a domain gives a doubled prefix.
-                            user = Environment.MachineName + @"\"
+                            // The machine name is prefixed only when the pool user name does not
+                            // already contain a domain.
+                            user = userAppPool.ProcessModel.UserName.Contains(@"\")
+                            ? userAppPool.ProcessModel.UserName
+                            : Environment.MachineName + @"\"
                             + userAppPool.ProcessModel.UserName;
                             break;
                         // A pool running as ApplicationPoolIdentity is switched to Network
@@ -444,18 +446,17 @@ namespace Renridor.ServiceDesk.Setup
                     {
                         Process cmdProcess = new Process();
                         cmdProcess.StartInfo.FileName = osqlpath;
-                        // -E uses the installer's own Windows login. Output goes to the file given
-                        // with -o, so redirected standard output is usually empty. An empty string
-                        // is treated as success.
-                        cmdProcess.StartInfo.Arguments = " -E -S \"" + sqlServerStr + "\" -Q \"" + String.Format(setSQLPermissionForUserTemplate, literalUser, bracketUser) + "\" -o c:\\phd_errors.txt";
+                        // -E uses the installer's own Windows login. Osql output goes to standard
+                        // output, which is read below. An empty string is treated as success.
+                        cmdProcess.StartInfo.Arguments = " -E -S \"" + sqlServerStr + "\" -Q \"" + String.Format(setSQLPermissionForUserTemplate, literalUser, bracketUser) + "\"";
 
                         cmdProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                         cmdProcess.StartInfo.UseShellExecute = false;
                         cmdProcess.StartInfo.CreateNoWindow = true;
                         cmdProcess.StartInfo.RedirectStandardOutput = true;
                         cmdProcess.Start();
-                        cmdProcess.WaitForExit();
                         string exitError = cmdProcess.StandardOutput.ReadToEnd();
+                        cmdProcess.WaitForExit();
 
                         if (exitError == string.Empty)
                         {
