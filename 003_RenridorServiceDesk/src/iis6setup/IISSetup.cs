@@ -349,11 +349,11 @@ namespace iis6setup
 
                 
                 // On IIS 5 and 5.1 the web runtime account is the local ASPNET account, prefixed
-                // with the Winlogon default domain; that prefix may be empty, giving "\ASPNET".
+                // with the local machine name.
                 if (this.GetIISVersion() == IISVersion.IIS5 || this.GetIISVersion() == IISVersion.IIS51)
                 {
                     // IIS 5 runs everything under aspnet user account
-                    httpUser = domainName + @"\ASPNET";
+                    httpUser = Environment.MachineName + @"\ASPNET";
                 }
                 else
                 {
@@ -956,7 +956,7 @@ ELSE
             // get all instances
             using (RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server"))
             {
-                object installedInstances = registryKey.GetValue("InstalledInstances");
+                object installedInstances = registryKey == null ? null : registryKey.GetValue("InstalledInstances");
                 if (installedInstances is Array)
                 {
                     foreach (string name in installedInstances as string[])
@@ -975,7 +975,7 @@ ELSE
                     return names.ToArray();
                 }
             }
-            return null;
+            return names.ToArray();
         }
 
         // Get domain name
