@@ -90,7 +90,7 @@ namespace iis7setup
                 return false;
             }
 
-            return this == (HelpdeskDatabaseVersion)obj;
+            return CompareTo((HelpdeskDatabaseVersion)obj) == 0;
         }
 
         #region IComparable<HelpdeskDatabaseVersion> Members
