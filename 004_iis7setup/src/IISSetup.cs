@@ -147,12 +147,12 @@ If you prefer to perform the server configuration manually, you can cancel this 
         }
 
         /// <summary>
-        /// Each stage has its own try/catch so that later stages still run. Only failing to find or
-        /// create the site stops the sequence.
+        /// Each stage has its own try/catch so that later stages still run. Only failing to create
+        /// the physical path, or to find or create the site, stops the sequence.
         /// </summary>
         private void Setup1()
         {
-            string siteName = siteComboBox.SelectedItem as string;
+            string siteName = siteComboBox.Text;
             string physicalPath = physicalPathTextBox.Text;
             string virtualPath = virtualDirectoryTextBox.Text;
             // Used only when a new site is created. An existing site keeps its own bindings.
@@ -171,9 +171,17 @@ If you prefer to perform the server configuration manually, you can cancel this 
 
             // Created first so that the site, the application and the later access-rule change all
             // refer to a folder that exists.
-            if (!Directory.Exists(physicalPath))
+            try
             {
-                Directory.CreateDirectory(physicalPath);
+                if (!Directory.Exists(physicalPath))
+                {
+                    Directory.CreateDirectory(physicalPath);
+                }
+            }
+            catch (Exception ex)
+            {
+                Log("Attempt to create the physical path [" + physicalPath + "] has failed. Setup process cannot continue. Exception: " + ex.Message);
+                return;
             }
 
             ServerManager serverMgr = new ServerManager();
