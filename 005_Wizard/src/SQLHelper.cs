@@ -94,7 +94,7 @@ namespace Wizard
 
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server"))
             {
-                object val = key.GetValue("InstalledInstances");
+                object val = key != null ? key.GetValue("InstalledInstances") : null;
 
                 if (val is Array)
                 {
