@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Security.Cryptography;
 
 using HtmlAgilityPack;
 
@@ -143,8 +144,10 @@ namespace Wizard
 	 UserType, 
 	 AuthenticationToken) 
 VALUES 
-	('Report', 'Report', 'report@report', 0, '5BAA61E4C9B93F3F0682250B6CF8331B7EE68FD8', 'report', NULL, 'RegularUser', newid())
+	('Report', 'Report', 'report@report', 0, @Password, 'report', NULL, 'RegularUser', newid())
           SELECT @@IDENTITY";
+
+                  command.Parameters.Add(new SqlParameter("Password", RandomPasswordHash()));
 
                   // @@IDENTITY gives the ID of the user just inserted. It is stored below as the
                   // option value so the report user can be found by that option name.
@@ -428,9 +431,9 @@ SELECT @@IDENTITY";
 		}
 
 		/// <summary>
-		/// For each incident, history rows are sorted newest first. Each row takes the CreatedOn of
-		/// the row after it in that order. Example: rows created at 10:00, 9:00 and 8:00 get
-		/// EndedOn 9:00 and 8:00 in turn. The 8:00 row keeps the value written at insert time.
+		/// For each incident, history rows are sorted oldest first. Each row takes the CreatedOn of
+		/// the row after it in that order. Example: rows created at 8:00, 9:00 and 10:00 get
+		/// EndedOn 9:00 and 10:00 in turn. The 10:00 row keeps the value written at insert time.
 		/// </summary>
 		private void CreateIncidentHistoryEndedOn(SqlConnection newConnection)
 		{
@@ -452,7 +455,7 @@ SELECT @@IDENTITY";
 				List<DateTime> incidentHistoryModified = new List<DateTime>();
 				List<long> incidentHistory = new List<long>();
 				// incidentID is a long read from the database, so it is concatenated directly.
-				using (SqlCommand command = new SqlCommand("SELECT * FROM IncidentHistory WHERE IncidentID = " + incidentID + " ORDER BY CreatedOn DESC", newConnection))
+				using (SqlCommand command = new SqlCommand("SELECT * FROM IncidentHistory WHERE IncidentID = " + incidentID + " ORDER BY CreatedOn ASC", newConnection))
 				{
 					using (SqlDataReader reader = command.ExecuteReader())
 					{
@@ -497,7 +500,7 @@ SELECT @@IDENTITY";
 
 		/// <summary>
 		/// Builds one JSON conversation per incident from its history rows, newest first. Each row
-		/// contributes only the text that changed compared with the row before it in that order,
+		/// contributes only the text that changed compared with the next older row,
 		/// plus its attachments. Rows with nothing new and no attachments are dropped.
 		/// </summary>
 		private void CreateConversations(SqlConnection newConnection)
@@ -518,9 +521,10 @@ SELECT @@IDENTITY";
 			foreach (long incidentID in incidents)
 			{
 				List<long> incidentHistory = new List<long>();
-				// ModifiedOn DESC sets the order that the repeated-text comparison below depends
-				// on. A different order would change which row keeps each text.
-				using (SqlCommand command = new SqlCommand("SELECT IncidentHistoryID FROM IncidentHistory WHERE IncidentID = " + incidentID + " ORDER BY ModifiedOn DESC", newConnection))
+				// ModifiedOn ASC sets the order that the repeated-text comparison below depends
+				// on. A different order would change which row keeps each text. The list is
+				// reversed afterwards so conversations stay newest first.
+				using (SqlCommand command = new SqlCommand("SELECT IncidentHistoryID FROM IncidentHistory WHERE IncidentID = " + incidentID + " ORDER BY ModifiedOn ASC", newConnection))
 				{
 					using (SqlDataReader reader = command.ExecuteReader())
 					{
@@ -551,8 +555,8 @@ SELECT @@IDENTITY";
 							while (reader.Read())
 							{
 								resolution = reader["Resolution"] as string;
-								// Example: history texts "B", "B", "A", newest first, keep "B",
-								// then blank, then "A". A NULL text is blanked and also becomes
+								// Example: history texts "A", "B", "B", oldest first, keep "A",
+								// then "B", then blank. A NULL text is blanked and also becomes
 								// the comparison value.
 								if (resolution == null || resolution == oldResolution)
 								{
@@ -677,6 +681,8 @@ SELECT @@IDENTITY";
 						conversations.Add(conversation);
 					}
 				}
+
+				conversations.Reverse();
 
 				// An incident with no qualifying rows still gets a conversation, with an empty
 				// Items array.
@@ -1401,6 +1407,16 @@ SELECT @@IDENTITY";
 			}
 		}
 
+		private static string RandomPasswordHash()
+		{
+			byte[] bytes = new byte[20];
+			using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
+			{
+				rng.GetBytes(bytes);
+			}
+			return BitConverter.ToString(bytes).Replace("-", string.Empty);
+		}
+
     private void ResetDatabaseVersion(SqlConnection newConnection)
     {
       string sqlUpdate = @"UPDATE DatabaseVersion SET VersionNumber='5.0.10.0'";
@@ -1581,7 +1597,7 @@ SELECT @@IDENTITY";
 					command.Parameters.Add(new SqlParameter("ModifiedOn", reader["ModifiedOn"]));
 					command.Parameters.Add(new SqlParameter("CreatedOn", reader["CreatedOn"]));
 					// Placeholder only. CreateIncidentHistoryEndedOn overwrites it for every row
-					// except the oldest of each incident.
+					// except the newest of each incident.
 					command.Parameters.Add(new SqlParameter("EndedOn", DateTime.Now));
 
 					try
