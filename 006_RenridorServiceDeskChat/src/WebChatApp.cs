@@ -98,7 +98,7 @@ namespace Renridor.ServiceDesk.Chat
                 }
                 else
                 {
-                    loggedSupporter.SupporterName = session.UserSessionName + session.SessionId;
+                    loggedSupporter.SupporterName = session.UserSessionName;
                 }
                 loggedSupporter.EndUserCount = session.CurrentNumberOfUsers;
                 list.Add(loggedSupporter);
