@@ -35,7 +35,10 @@ namespace OblaLin.SpamFilter
             double spamProbability = Math.Log(knowledge.ProbabilityRatio);
             for (int i = 0; i < words.Length; i++) {
                 // Repeated words count once per occurrence.
-                spamProbability += Math.Log(knowledge.GetWordInfo(words[i]).ProbabilityRatio);
+                // Words never learned carry no evidence and are skipped.
+                if (knowledge.GetWordInfo(words[i]) != null) {
+                    spamProbability += Math.Log(knowledge.GetWordInfo(words[i]).ProbabilityRatio);
+                }
             }
 
             // A total of exactly zero is judged not spam.
