@@ -171,9 +171,9 @@ namespace Renridor.ServiceDesk.WebUserInterface
                 exception = exception.InnerException;
             }
 
-            string ERROR_FINAL = String.Format(ERROR,"Unexpected error has occurred during this request. Please contact administrator with following message ",
-                        ErrorMessage,
-                        StackTrace,
+            string ERROR_FINAL = String.Format(ERROR,"Unexpected error has occurred during this request. Please contact administrator.",
+                        string.Empty,
+                        string.Empty,
                         EncodeForScriptString(ctx.Request.Url.ToString()));
 
             ctx.Response.Write(ERROR_FINAL);
