@@ -141,7 +141,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
 			catch (Exception e)
 			{
                 Renridor.ServiceDesk.Infrastructure.Core.Logger.Error(this, e, "Exception occured while resolving HTTP Handler and Handler Result, redirecting to \"page not found\". \nRequest URL: [{0}]\n, request headers: [{1}]", context.Request.Url, string.Join(", ", context.Request.Headers.AllKeys));
-				return new ResourceHandlerResult(JsonConvert.SerializeObject(new ErrorsAndMessages(new String[]{CommonLabels.NoMatchingResourceFoundForSuppliedUrl.ToString(), e.Message, e.StackTrace}, null)), HttpStatusCode.InternalServerError, null);
+				return new ResourceHandlerResult(JsonConvert.SerializeObject(new ErrorsAndMessages(new String[]{CommonLabels.NoMatchingResourceFoundForSuppliedUrl.ToString()}, null)), HttpStatusCode.InternalServerError, null);
 			}
 		}
 
