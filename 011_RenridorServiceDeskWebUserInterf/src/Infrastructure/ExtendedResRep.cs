@@ -130,13 +130,14 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
                 }
             }
 
-			// Common labels are always appended last; this relies on a closing brace being found.
+			// Common labels are appended last, and only when a closing brace is found.
 			string commonLabelJson = LanguageLabelsContainer.GetJsonText(typeof(CommonLabels));
 
 			// Get the index of where we should add new information
 			lastIndex = resourceJson.LastIndexOf("}");
 			// Go on, add the text and return
-			resourceJson = resourceJson.Insert(lastIndex, ",\"LabelsCommon\":" + commonLabelJson);
+			if (lastIndex != -1)
+				resourceJson = resourceJson.Insert(lastIndex, ",\"LabelsCommon\":" + commonLabelJson);
 
             return resourceJson;
         }
