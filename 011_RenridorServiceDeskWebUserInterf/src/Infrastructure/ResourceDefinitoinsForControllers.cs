@@ -629,9 +629,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
     }
 
     /// <summary>
-    /// Unlike the other "/deleted" item routes, this one keeps the fourth flag set.
+    /// Like the other "/deleted" item routes, this one clears the fourth flag.
     /// </summary>
-    [ResourceDefinition("/teamtemplate/{ID}/deleted", false, true, true, true)]
+    [ResourceDefinition("/teamtemplate/{ID}/deleted", false, true, true, false)]
     public class TeamTemplateByIdDeletedResourceURI : ResourceUriBase
     {
         public TeamTemplateByIdDeletedResourceURI()
