@@ -168,11 +168,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure
                         //Quick & Sloppy implementation for now
                         int i = ResourceHandlerResultData.JsonResourceRepresentation.LastIndexOf("}");
                         // Splices the empty lists just before the last '}' of the serialized
-                        // value, so {"Id":1} becomes {"Id":1,"Errors":[], "Messages":[]}. This
-                        // assumes a JSON object; a bare string, number or array has no closing
-                        // brace, LastIndexOf returns -1 and Insert throws, which lands in the
-                        // catch below.
-                        ResourceHandlerResultData.JsonResourceRepresentation = ResourceHandlerResultData.JsonResourceRepresentation.Insert(i, ",\"Errors\":[], \"Messages\":[]");
+                        // value, so {"Id":1} becomes {"Id":1,"Errors":[], "Messages":[]}. Only a
+                        // JSON object is spliced; a bare string, number or array is left as
+                        // serialized.
+                        if (i != -1 && ResourceHandlerResultData.JsonResourceRepresentation.StartsWith("{", StringComparison.Ordinal))
+                        {
+                            ResourceHandlerResultData.JsonResourceRepresentation = ResourceHandlerResultData.JsonResourceRepresentation.Insert(i, ",\"Errors\":[], \"Messages\":[]");
+                        }
                         ResourceHandlerResultData.EntityResoruceRepresentation = returnValue;
                     }
                 }
