@@ -136,6 +136,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                     long id = requestedResource.GetResource<AccountIDResourceURI>().GetLongUriVariableValue("ID");
 
                     BusinessUnit businessUnit = buRepository.GetByID(id);
+                    if (businessUnit == null)
+                    {
+                        return new ExtendedResRep() { Errors = new string[] { ResourceNotFoundLabels.AccountNotFoundOrDeleted.ToString() } };
+                    }
                     // Updates through this URI are refused with 403 when the unit is not an
                     // account, so other business unit types cannot be edited here.
                     if (BusinessUnitType.Account != businessUnit.BusinessUnitType)
