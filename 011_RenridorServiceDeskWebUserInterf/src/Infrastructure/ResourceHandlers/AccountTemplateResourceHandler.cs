@@ -76,6 +76,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 using (var transaction = uow.BeginTransaction())
                 {
                     BusinessUnitTemplate businessUnitTemplate = br.GetByID(id);
+                    if (businessUnitTemplate == null)
+                    {
+                        return new ExtendedResRep(new AccountTemplateResource()) { Errors = new[] { ResourceNotFoundLabels.AccountTemplateNotFoundOrDeleted.ToString() } };
+                    }
                     if (BusinessUnitType.User != businessUnitTemplate.BusinessUnitType)
                     {
                         SetStatusCode(HttpStatusCode.Forbidden);
@@ -98,6 +102,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 AccountTemplateByIdDeletedResourceURI accountTemplateByIdDeletedResource = requestedResource.GetResource<AccountTemplateByIdDeletedResourceURI>();
 
                 var ids = accountTemplateByIdDeletedResource.GetUriVariableValueArray("ID");
+                foreach (long id in ids)
+                {
+                    if (br.GetByID(id) == null)
+                    {
+                        return new ExtendedResRep(new AccountTemplateResource()) { Errors = new[] { ResourceNotFoundLabels.AccountTemplateNotFoundOrUnDeleted.ToString() } };
+                    }
+                }
                 foreach (long id in ids)
                 {
                     BusinessUnitTemplate businessUnitTemplate = br.GetByID(id);
