@@ -175,6 +175,14 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 long[] myIDs = resourceURI.GetUriVariableValueArray("MyID");
 
                 IdentityContext identityContext = IoC.Container.Resolve<IdentityContext>();
+                if (identityContext.AuthenticatedUser.IsAccountUser && myIDs[0] != identityContext.AuthenticatedUser.ID)
+                {
+                    UserResource resource = new UserResource();
+                    return new ExtendedResRep(resource)
+                    {
+                        Errors = new[] { ResourceNotFoundLabels.HomeNotAuthorisedToSee.ToString() }
+                    };
+                }
                 return new ExtendedResRep(new ContactResource(resourceURI));
             }
 
