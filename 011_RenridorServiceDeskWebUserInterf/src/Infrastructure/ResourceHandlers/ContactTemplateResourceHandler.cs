@@ -134,6 +134,16 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 var contactTemplateIds = undeleteResource.GetUriVariableValueArray("ID"); // "ID" is always an array
                 foreach (var id in contactTemplateIds)
                 {
+                    if (contactTemplateRepository.GetByID(id) == null)
+                    {
+                        return new ExtendedResRep
+                               {
+                                   Errors = new[] {ResourceNotFoundLabels.ContactTemplateNotFoundOrUnDeleted.ToString()}
+                               };
+                    }
+                }
+                foreach (var id in contactTemplateIds)
+                {
                     var item = contactTemplateRepository.GetByID(id);
                     var unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
                     using (var transaction = unitOfWork.BeginTransaction())
@@ -156,6 +166,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 using (var transaction = unitOfWork.BeginTransaction())
                 {
                     var item = contactTemplateRepository.GetByID(id);
+                    if (item == null)
+                    {
+                        return new ExtendedResRep
+                               {
+                                   Errors = new[] {ResourceNotFoundLabels.ContactTemplateNotFoundOrDeleted.ToString()}
+                               };
+                    }
                     data.CopyTo(item);
 
                     var res = item.ValidateForCheckin();
