@@ -119,9 +119,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 HttpContext.Current.Response.Clear();
                 HttpContext.Current.Response.ContentType = "application/csv";
                 HttpContext.Current.Response.AddHeader("content-disposition", "attachment; filename=\"contacts.csv\"");
-                // The length header is set from the character count of the string, so it equals
-                // the byte length only when every character encodes to one byte.
-                HttpContext.Current.Response.AddHeader("content-length", strData.Length.ToString());
+                // The length header is set from the byte count of the string in the response
+                // encoding.
+                HttpContext.Current.Response.AddHeader("content-length", HttpContext.Current.Response.ContentEncoding.GetByteCount(strData).ToString());
                 HttpContext.Current.Response.Write(strData);
                 // Ends the response here, so the return value below is not written out for a CSV
                 // download.
