@@ -40,6 +40,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 // The deleted-document lookup is used so that a restore finds documents the
                 // ordinary lookup would hide.
                 var document = queryRepository.FindDeletedByNamespaceAndDocument(namespaceId, documentId);
+                if (document == null)
+                {
+                    return new ExtendedResRep { Errors = new[] { ResourceNotFoundLabels.DocumentNotFoundOrUnDeleted.ToString() } };
+                }
 
 
                 var unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
@@ -66,8 +70,12 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                     using (var tx = unitOfWork.BeginTransaction())
                     {
                         // The lookup may return a default document rather than the one asked for,
-                        // so the body is copied onto whichever document comes back.
+                        // so a document other than the one named is reported as not found.
                         var document = queryRepository.FindByNamespaceAndDocumentOrReturnDefault(namespaceId, documentId);
+                        if (document == null || documentId != document.ID)
+                        {
+                            return new ExtendedResRep { Errors = new[] { ResourceNotFoundLabels.DocumentNotFoundOrDeleted.ToString() } };
+                        }
 
                         data.CopyTo(document);
 
@@ -123,6 +131,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                     .GetResource<DocumentNamespaceNameDocumentNameResourceURI>().GetLongUriVariableValue("DocumentID");
                 var repository = IoC.Container.Resolve<DocumentRepository>();
                 document = repository.FindByNamespaceAndDocumentOrReturnDefault(namespaceId, documentId);
+                if (document == null || documentId != document.ID)
+                {
+                    return new ExtendedResRep { Errors = new[] { ResourceNotFoundLabels.DocumentNotFoundOrDeleted.ToString() } };
+                }
             }
             else
             {
@@ -133,8 +145,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
             }
 
-            // Both lookups may return a default document, so the ID deleted is the one found, not
-            // necessarily the one in the URI.
+            // The namespace-only lookup may return a default document, so the ID deleted is the one
+            // found; a named document that is not found is rejected above.
             return DefaultDeleteHandler<Document>(document.ID);
         }
 
