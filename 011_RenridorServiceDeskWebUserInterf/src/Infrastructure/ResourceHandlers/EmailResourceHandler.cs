@@ -100,7 +100,16 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 long[] ids = resourceURI.GetUriVariableValueArray("ID");
                 foreach (long ID in ids)
                 {
-                    // The email is fetched with GetByID and used without a null check.
+                    if (repository.GetByID(ID) == null)
+                    {
+                        var errorResource = new ExtendedResRep(GetEmptyResource());
+                        errorResource.Errors = new string[] { ResourceNotFoundLabels.EmailNotFoundOrUnDeleted.ToString() };
+                        return errorResource;
+                    }
+                }
+                foreach (long ID in ids)
+                {
+                    // The email is fetched with GetByID; every ID was checked above, so it exists.
                     Email email = repository.GetByID(ID);
                     var unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
                     // Each email is saved in its own transaction, so earlier restores stay
