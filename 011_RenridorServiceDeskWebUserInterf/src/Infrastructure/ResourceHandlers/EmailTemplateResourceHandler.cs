@@ -90,7 +90,18 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             {
                 // Each ID is restored in its own transaction, so earlier restores stay committed
                 // if a later one fails.
-                foreach (var id in requestedResource.GetResource<EmailTemplateByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                var ids = requestedResource.GetResource<EmailTemplateByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (var id in ids)
+                {
+                    if (emailTemplateRepository.GetByID(id) == null)
+                    {
+                        return new ExtendedResRep(new EmailTemplateResource())
+                        {
+                            Errors = new[] { ResourceNotFoundLabels.EmailTemplateNotFoundOrUnDeleted.ToString() }
+                        };
+                    }
+                }
+                foreach (var id in ids)
                 {
                     var entity = emailTemplateRepository.GetByID(id);
 
