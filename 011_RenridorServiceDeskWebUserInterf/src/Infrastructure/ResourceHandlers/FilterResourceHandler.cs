@@ -182,13 +182,21 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             {
 
                 long[] idArray = resource.GetResource<FilterIDIUserMyIDResourceURI>().GetUriVariableValueArray("ID");
+                long loggedInUserId = resource.GetResource<FilterIDIUserMyIDResourceURI>().GetLongUriVariableValue("MyID");
+                UserRepository userRepository = IoC.Container.Resolve<UserRepository>();
 
                 foreach (long var in idArray)
                 {
                     PredefinedViewRepository rep = IoC.Container.Resolve<PredefinedViewRepository>();
-                    rep.GetByID(var);
-                    return DefaultDeleteHandler<PredefinedView>(var);
+                    if (rep.GetByIDAndUser(var, userRepository.GetByID(loggedInUserId)) == null)
+                    {
+                        return new ExtendedResRep()
+                        {
+                            Errors = new string[] { ResourceNotFoundLabels.HomeNotAuthorisedToSee.ToString() }
+                        };
+                    }
                 }
+                return DefaultDeleteHandler<PredefinedView>(idArray);
             }
 			SetStatusCode(System.Net.HttpStatusCode.BadRequest);
     		return null;
