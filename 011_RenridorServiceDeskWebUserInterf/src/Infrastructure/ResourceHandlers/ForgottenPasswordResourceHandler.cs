@@ -30,10 +30,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
         public object PostHandler(ForgottenPasswordResource resource)
         {
             IdentityContext identityContext = IoC.Container.Resolve<IdentityContext>();
-            if (!identityContext.IsAuthenticated)
+            bool raisedToSystemUser = !identityContext.IsAuthenticated;
+            if (raisedToSystemUser)
             {
                 identityContext.AuthenticateAsSystemUser();
             }
+            try
+            {
 
             // Only an exactly empty string is rejected here; whitespace is passed on to the reset
             // request.
@@ -67,13 +70,21 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 return errorResource;
             }
             // If a real user was already signed in, that user is logged out after a successful
-            // request. A session that was raised to the system user stays signed in.
+            // request. A session that was raised to the system user is logged out when the handler returns.
             if(!identityContext.AuthenticatedUser.IsSystemUser)
             {
                 identityContext.Logout();
             }
 
             return new ExtendedResRep(resource);
+            }
+            finally
+            {
+                if (raisedToSystemUser)
+                {
+                    identityContext.Logout();
+                }
+            }
         }
 
         private static ExtendedResRep GetResourceBase()
