@@ -111,11 +111,14 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             else if (requestedResource.IsResourceType(typeof(IncidentContactIDAccountAccountIDResourceURI)))
             {
                 long id = requestedResource.GetResource<IncidentContactIDAccountAccountIDResourceURI>().GetLongUriVariableValue("ID");
+                long accountId = requestedResource.GetResource<IncidentContactIDAccountAccountIDResourceURI>().GetLongUriVariableValue("AccountID");
 
                 using (var transaction = IoC.Container.Resolve<IUnitOfWork>().BeginTransaction())
                 {
                     //retrieve the entity and copy our data resource into it
                     var contact = IoC.Container.Resolve<IncidentRepository>().GetByID(id);
+                    if (contact != null && !contact.IsIncidentAssignedToAccounts(new[] { accountId }))
+                        return new ExtendedResRep { Errors = new[] { ResourceNotFoundLabels.IncidentContactNotFoundOrDeleted.ToString() } };
                     data.CopyTo(contact);
 
                     //validate the incident
@@ -196,8 +199,21 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
             if (requestedResource.IsResourceType(typeof(IncidentContactIDAccountAccountIDResourceURI)))
             {
-                return DefaultDeleteHandler<Incident>(
-                    requestedResource.GetResource<IncidentContactIDAccountAccountIDResourceURI>().GetUriVariableValueArray("ID"));
+                long accountId = requestedResource.GetResource<IncidentContactIDAccountAccountIDResourceURI>().GetLongUriVariableValue("AccountID");
+                var accountIncidentIds = requestedResource.GetResource<IncidentContactIDAccountAccountIDResourceURI>().GetUriVariableValueArray("ID");
+                bool allInAccount = true;
+                foreach (var incidentId in accountIncidentIds)
+                {
+                    var incident = IoC.Container.Resolve<IncidentRepository>().GetByID(incidentId);
+                    if (incident != null && !incident.IsIncidentAssignedToAccounts(new[] { accountId }))
+                    {
+                        allInAccount = false;
+                        break;
+                    }
+                }
+
+                if (allInAccount)
+                return DefaultDeleteHandler<Incident>(accountIncidentIds);
             }
             throw new Exception();
         }
