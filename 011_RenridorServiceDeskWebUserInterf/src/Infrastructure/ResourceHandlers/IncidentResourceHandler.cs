@@ -356,6 +356,11 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 				Logger.Debug(this, "Application User is trying to change(PUT) Incident ID = [{0}]", incidentId);
 
 				var incidentFromDB = incidentRepository.GetByID(incidentId);
+				if (incidentFromDB != null && requestedResource.IsResourceType(typeof(IncidentIDTeamTeamIDResourceURI)) &&
+				    !incidentFromDB.IsIncidentAssignedToTeams(requestedResource.GetResource<IncidentIDTeamTeamIDResourceURI>().GetUriVariableValueArray("TeamID")))
+				{
+					return new ExtendedResRep() { Errors = new String[] { ResourceNotFoundLabels.IncidentNotFoundOrDeleted.ToString() } };
+				}
 				IUnitOfWork unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
 				using (ITransaction transaction = unitOfWork.BeginTransaction())
 				{
@@ -399,12 +404,24 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 			if (requestedResource.IsResourceType(typeof(IncidentIDTeamTeamIDResourceURI)))
 			{
 				var incidentRequestedUri = requestedResource.GetResource<IncidentIDTeamTeamIDResourceURI>();
-				return DefaultDeleteHandler<Incident>(incidentRequestedUri.GetUriVariableValueArray("ID"));
+				var requestedTeamIDs = incidentRequestedUri.GetUriVariableValueArray("TeamID");
+				var incidentRepository = IoC.Container.Resolve<IncidentRepository>();
+				return DefaultDeleteHandler<Incident>(incidentRequestedUri.GetUriVariableValueArray("ID").Where(id =>
+				{
+					var incident = incidentRepository.GetByID(id);
+					return incident == null || incident.IsIncidentAssignedToTeams(requestedTeamIDs);
+				}).ToArray());
 			}
 			if (requestedResource.IsResourceType(typeof(IncidentIDAccountAccountIDResourceURI)))
 			{
 				var incidentRequestedUri = requestedResource.GetResource<IncidentIDAccountAccountIDResourceURI>();
-				return DefaultDeleteHandler<Incident>(incidentRequestedUri.GetUriVariableValueArray("ID"));
+				var requestedAccountIDs = incidentRequestedUri.GetUriVariableValueArray("AccountID");
+				var incidentRepository = IoC.Container.Resolve<IncidentRepository>();
+				return DefaultDeleteHandler<Incident>(incidentRequestedUri.GetUriVariableValueArray("ID").Where(id =>
+				{
+					var incident = incidentRepository.GetByID(id);
+					return incident == null || incident.IsIncidentAssignedToAccounts(requestedAccountIDs);
+				}).ToArray());
 			}
 
 			throw new Exception();
