@@ -37,7 +37,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 string logFilePath = baseLogDirectory + '/' + filename;
 
                 // If the log exists
-                if (File.Exists(logFilePath))
+                if (IsPlainFileName(filename) && File.Exists(logFilePath))
                 {
                     try
                     {
@@ -72,6 +72,11 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             }
 
             return null;
+        }
+
+        private static bool IsPlainFileName(string name)
+        {
+            return !string.IsNullOrEmpty(name) && name != "." && name != ".." && Path.GetFileName(name) == name;
         }
 
         public override object GetEmptyResource()
