@@ -133,9 +133,15 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 				using (ITransaction transaction = unitOfWork.BeginTransaction())
 				{
 					long id = res.GetResource<NamespaceNamespaceNameResourceURI>().GetLongUriVariableValue("NamespaceID");
-					// The result is not checked for null, so an unknown ID reaches CopyTo
-					// unguarded.
+					// An unknown ID is reported through Errors before CopyTo runs.
 					Document doc = docRepository.FindNamespaceByID(id);
+					if (doc == null)
+					{
+						return new ExtendedResRep(new NamespaceResource())
+						{
+							Errors = new string[] { ResourceNotFoundLabels.NamespaceNotFoundOrDeleted.ToString() },
+						};
+					}
 					data.CopyTo(doc);
 
 					ValidationResult result = doc.ValidateForCheckin();
@@ -189,6 +195,14 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
 			DocumentRepository repository = IoC.Container.Resolve<DocumentRepository>();
 			Document folder = repository.FindNamespaceByID(namespaceId);
+
+			if (folder == null)
+			{
+				return new ExtendedResRep(new NamespaceResource())
+				{
+					Errors = new string[] { ResourceNotFoundLabels.NamespaceNotFoundOrDeleted.ToString() },
+				};
+			}
 
 			// Only an empty folder is deleted. A folder that still has children gets a null
 			// response, and no error text is returned.
