@@ -69,7 +69,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
         /// <summary>
         /// On a live ID this updates the origin; on a deleted URI it restores each listed ID. Both
-        /// paths return null.
+        /// paths return null on success.
         /// </summary>
         [ResourcePutHandler]
         public Object PutHandler(OriginResource data)
@@ -90,6 +90,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                     // The request body is copied over the stored origin, so fields missing from
                     // the body are set from data's values.
                     Origin entity = repo.GetByID(Id);
+                    if (entity == null)
+                    {
+                        return new ExtendedResRep(new OriginResource()) { Errors = new[] { ResourceNotFoundLabels.OriginNotFoundOrDeleted.ToString() } };
+                    }
                     data.CopyTo(entity);
 
                     ValidationResult vr = entity.ValidateForCheckin();
