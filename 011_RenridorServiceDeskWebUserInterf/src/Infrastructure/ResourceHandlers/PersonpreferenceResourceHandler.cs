@@ -123,7 +123,12 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 catch
                 {
                 }
-                return renridorFileSystemStorage.Get(PersonpreferenceID);
+                String storedJSON = renridorFileSystemStorage.Get(PersonpreferenceID);
+                if (!IsOwnedBy(storedJSON, myID))
+                {
+                    return null;
+                }
+                return storedJSON;
 
             }
             else if (ResReq.IsResourceType(typeof(PersonpreferenceIDResourceURI)))
@@ -135,7 +140,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                     String DataFolder1 = GatherInstanceInfo1.DataFolder;
                     String DataPreferenceStoragePath1 = DataFolder1 + "personpreference\\";
                     PFileSystemStorage renridorFileSystemStorage = new PFileSystemStorage(DataPreferenceStoragePath1);
+                IdentityContext IdentityContext1 = IoC.Container.Resolve<IdentityContext>();
+                String myID = IdentityContext1.AuthenticatedUser.ID.ToString();
                 var result = renridorFileSystemStorage.Get(personpreferenceID);
+                if (!IsOwnedBy(result, myID))
+                {
+                    return null;
+                }
                 return result;
             }
             else if (ResReq.IsResourceType(typeof(PersonpreferenceResourceURI)))
@@ -176,6 +187,15 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 }
 
                 String personpreferenceID = personpreferenceJSONObj.Value<String>("_doc");
+
+                if (personpreferenceID != null)
+                {
+                    String existingJSON = renridorFileSystemStorage.Get(personpreferenceID);
+                    if (existingJSON != null && !IsOwnedBy(existingJSON, myID))
+                    {
+                        return null;
+                    }
+                }
 
                 String result = renridorFileSystemStorage.Put(personpreferenceID, data);
                 return result;
@@ -222,6 +242,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 String DataPreferenceStoragePath1 = DataFolder1 + "personpreference\\";
                 PFileSystemStorage renridorFileSystemStorage = new PFileSystemStorage(DataPreferenceStoragePath1);
 
+                IdentityContext IdentityContext1 = IoC.Container.Resolve<IdentityContext>();
+                String myID = IdentityContext1.AuthenticatedUser.ID.ToString();
+                if (!IsOwnedBy(data, myID))
+                {
+                    return null;
+                }
+
                 return renridorFileSystemStorage.Post(data);
             }
 
@@ -236,6 +263,24 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
         private String[] ValidateReport(JObject jsonObject)
         {
             return null;
+        }
+
+        private static Boolean IsOwnedBy(String personpreferenceJSONStr, String myID)
+        {
+            if (personpreferenceJSONStr == null)
+            {
+                return false;
+            }
+            try
+            {
+                JObject personpreferenceObj = (JObject)JsonConvert.DeserializeObject(personpreferenceJSONStr);
+                JObject dataObject = personpreferenceObj.Value<JObject>("Data");
+                return dataObject != null && dataObject.Value<String>("PersonID") == myID;
+            }
+            catch
+            {
+                return false;
+            }
         }
 
 
