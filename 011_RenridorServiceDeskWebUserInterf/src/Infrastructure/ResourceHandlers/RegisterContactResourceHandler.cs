@@ -91,10 +91,11 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             catch (Exception exception)
             {
                 Logger.Error(this, exception, "Error while registering new Contact.");
+                throw;
             }
             finally
             {
-                if (!identityContext.AuthenticatedUser.IsSystemUser)
+                if (identityContext.AuthenticatedUser.IsSystemUser)
                 {
                     identityContext.Logout();
                 }
