@@ -9,6 +9,7 @@ using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentatio
 using System.IO;
 using Directory = System.IO.Directory;
 using System.Text;
+using System.Text.RegularExpressions;
 using Renridor.ServiceDesk.HelpDesk.Reports;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -197,7 +198,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 		}
 
 		/// <summary>
-		/// Re-reads the report through GetHandler and saves it back unchanged. This writes a fresh
+		/// Re-reads the report through GetHandler, sets its Deleted flag and saves it back. This writes a fresh
 		/// history copy and a fresh index entry. The casts throw if GetHandler returns anything
 		/// other than an ExtendedResRep holding a ReportEditResource.
 		/// </summary>
@@ -206,6 +207,12 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 		{
 			var msg = (ExtendedResRep)GetHandler();
 			var resource = (ReportEditResource)msg.Resource;
+			if (string.IsNullOrEmpty(resource.Data.Value))
+				return msg;
+
+			JObject jsonObject = (JObject)JsonConvert.DeserializeObject(resource.Data.Value);
+			jsonObject["Deleted"] = true;
+			resource.Data.Value = JsonConvert.SerializeObject(jsonObject);
 
 			SaveDocument(resource);
 
@@ -263,7 +270,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 			string inxedxDir = gatherIstanceInfo.DataFolder + @"report\index\";
 			if (!Directory.Exists(inxedxDir))
 				Directory.CreateDirectory(inxedxDir);
-			IndexReport(data.Data.Value.Trim(), historyGuid, currentGuid, inxedxDir);
+			IndexReport(data.Data.Value.Trim(), historyGuid, currentGuid ?? string.Empty, inxedxDir);
 
 
 		}
@@ -479,7 +486,12 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 			string document = ReportHandlerHelper.GetDocumentFromStorage(filePath);
 			// Strips closing script tags from the stored text before returning it, so it cannot
 			// end a script block when embedded in a page.
-			document = document.Replace("</script>", "");
+			string previousDocument;
+			do
+			{
+				previousDocument = document;
+				document = Regex.Replace(document, @"</script\s*>?", "", RegexOptions.IgnoreCase);
+			} while (document != previousDocument);
 
 			ReportEditResource report = new ReportEditResource();
 
