@@ -163,8 +163,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
         [ResourcePutHandler]
         public object PutHandler(ReportResource data)
         {
-            PutHandlerHelper(data, false);
-            return null;
+            return PutHandlerHelper(data, false);
         }
 
         private object PutHandlerHelper(ReportResource data, bool historyToSave)
