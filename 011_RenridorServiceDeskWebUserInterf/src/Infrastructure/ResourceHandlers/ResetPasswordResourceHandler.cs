@@ -115,8 +115,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             finally
             {
                 // This runs on every exit path, including validation returns and exceptions. It
-                // logs out the session unless the authenticated user is the system user.
-                if (!identityContext.AuthenticatedUser.IsSystemUser)
+                // logs out the session when the authenticated user is the system user.
+                if (identityContext.AuthenticatedUser.IsSystemUser)
                 {
                     identityContext.Logout();
                 }
