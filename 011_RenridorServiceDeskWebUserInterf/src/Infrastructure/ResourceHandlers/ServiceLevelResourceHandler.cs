@@ -121,8 +121,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
         [ResourcePutHandler]
         public object PutHandler(ServiceLevelResource data)
         {
-            // A null body skips the range checks. The restore branch reads no body, but the by-ID
-            // branch below still calls CopyTo on the data.
+            // A null body skips the range checks. The restore branch reads no body, and the by-ID
+            // branch below rejects it before calling CopyTo.
             if (data != null)
             {
                 var validationResult = Validate(data);
@@ -161,6 +161,15 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 {
                     var serviceLevelId = resource.GetResource<ServiceLevelByIdResourceURI>().GetLongUriVariableValue("ID");
                     var serviceLevel = repository.GetByID(serviceLevelId);
+                    if (data == null)
+                    {
+                        SetStatusCode(HttpStatusCode.BadRequest);
+                        return new ExtendedResRep();
+                    }
+                    if (serviceLevel == null)
+                    {
+                        return new ExtendedResRep(new ServiceLevelResource()) {Errors = new[] {ResourceNotFoundLabels.ServiceLevelNotFoundOrDeleted.ToString()}};
+                    }
 
                     data.CopyTo(serviceLevel);
 
