@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Web;
@@ -33,6 +34,11 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 			foreach (var fileKey in HttpContext.Current.Request.Files.Keys)
 			{
 				var file = HttpContext.Current.Request.Files[fileKey as string];
+				if (IsActiveContent(file.FileName))
+				{
+					SetStatusCode(HttpStatusCode.BadRequest);
+					return null;
+				}
 				
 				resource.Initialise(UploadFile(file));
 				SetStatusCode(HttpStatusCode.Created);
@@ -46,6 +52,19 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 		public override object GetEmptyResource()
 		{
 			return new UploadFilesResource();
+		}
+
+		private static readonly HashSet<string> ActiveContentExtensions = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+		{
+			".htm", ".html", ".xhtml", ".shtml", ".shtm", ".stm",
+			".js", ".mht", ".mhtml", ".swf", ".hta", ".htc", ".asp", ".aspx", ".ascx", ".ashx", ".asmx",
+			".axd", ".cshtml", ".vbhtml", ".config", ".php", ".soap", ".rem", ".xamlx", ".svc"
+		};
+
+		private static bool IsActiveContent(string fileName)
+		{
+			var extension = Path.GetExtension((fileName ?? string.Empty).TrimEnd('.', ' '));
+			return ActiveContentExtensions.Contains(extension);
 		}
 
 		private string UploadFile(HttpPostedFile file)
