@@ -116,9 +116,16 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             if (requestedResource.IsResourceType(typeof(UserTemplateByIdDeletedResourceURI)))
             {
                 long[] IDs = requestedResource.GetResource<UserTemplateByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (long checkedID in IDs)
+                {
+                    if (userTemplateRep.GetByID(checkedID) == null)
+                    {
+                        return new ExtendedResRep(new UserTemplateResource()) { Errors = new string[] { ResourceNotFoundLabels.UserTemplateNotFoundOrUnDeleted.ToString() } };
+                    }
+                }
                 foreach (long ID in IDs)
                 {
-                    // No null check, so a missing template ID throws when Deleted is set.
+                    // Every ID was checked above, so each template exists when Deleted is set.
                     var userTemplate = userTemplateRep.GetByID(ID);
                     var unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
                     // One transaction per ID: a failure on a later ID does not undo templates
@@ -140,6 +147,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 {
                     // Loaded inside the transaction so the copy, validation and save share it.
                     var userTemplate = userTemplateRep.GetByID(userId);
+                    if (userTemplate == null)
+                    {
+                        return new ExtendedResRep(new UserTemplateResource()) { Errors = new string[] { ResourceNotFoundLabels.UserTemplateNotFoundOrDeleted.ToString() } };
+                    }
                     data.CopyTo(userTemplate);
 
                     ValidationResult valRes = userTemplate.ValidateForCheckin();
