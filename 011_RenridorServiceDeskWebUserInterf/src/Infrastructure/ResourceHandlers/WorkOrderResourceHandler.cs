@@ -34,7 +34,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 long teamId = resource.GetResource<WorkOrderIDTeamTeamIDResourceURI>().GetLongUriVariableValue("TeamID");
                 var workOrder = workOrderRepository.GetNotDeletedByIDAndTeamID(resource.GetResource<WorkOrderIDTeamTeamIDResourceURI>().GetLongUriVariableValue("ID"), teamId);
 
-                if (workOrder != null && !workOrder.Deleted && workOrder.IsInAccount(teamId))
+                var idCtx = IoC.Container.Resolve<IdentityContext>();
+                if (workOrder != null && !workOrder.Deleted && workOrder.IsInAccount(teamId) &&
+                    idCtx.AuthenticatedUser.IsUserInTeams(resource.GetResource<WorkOrderIDTeamTeamIDResourceURI>().GetUriVariableValueArray("TeamID")))
                 {
                     var result = new ExtendedResRep(new WorkOrderResource(resource.GetResource<WorkOrderIDTeamTeamIDResourceURI>()));
                     return result;
@@ -206,7 +208,18 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
             if (resource.IsResourceType(typeof (WorkOrderByIdDeletedResourceURI)))
             {
-                foreach (var id in resource.GetResource<WorkOrderByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                var ids = resource.GetResource<WorkOrderByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (var id in ids)
+                {
+                    if (repo.GetByID(id) == null)
+                    {
+                        return new ExtendedResRep(new WorkOrderResource())
+                        {
+                            Errors = new[] {ResourceNotFoundLabels.WorkOrderNotFoundOrUnDeleted.ToString()}
+                        };
+                    }
+                }
+                foreach (var id in ids)
                 {
                     var wo = repo.GetByID(id);
                     var transFac = IoC.Container.Resolve<IUnitOfWork>();
@@ -225,6 +238,14 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 using (var trans = transFac.BeginTransaction())
                 {
                     var wo = repo.GetByID(id);
+
+                    if (wo == null)
+                    {
+                        return new ExtendedResRep(new WorkOrderResource())
+                        {
+                            Errors = new[] {ResourceNotFoundLabels.WorkOrderNotFoundOrDeleted.ToString()}
+                        };
+                    }
 
                     var constraint = new DateTimeStringValidConstraint(() => data.Deadline.Value,
                                                                        new ConstraintViolation(
@@ -374,6 +395,19 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
                 if (idCtx.AuthenticatedUser.IsUserInTeams(teamIds))
                 {
+                    long teamId = uri.GetLongUriVariableValue("TeamID");
+                    var repo = IoC.Container.Resolve<WorkOrderRepository>();
+                    foreach (var id in uri.GetUriVariableValueArray("ID"))
+                    {
+                        var wo = repo.GetByID(id);
+                        if (wo != null && !wo.IsInAccount(teamId))
+                        {
+                            return new ExtendedResRep(new WorkOrderResource())
+                            {
+                                Errors = new[] {ResourceNotFoundLabels.WorkOrderNotFoundOrDeleted.ToString()}
+                            };
+                        }
+                    }
                     return DefaultDeleteHandler<WorkOrder>(
                         uri.GetUriVariableValueArray("ID"));
                 }
