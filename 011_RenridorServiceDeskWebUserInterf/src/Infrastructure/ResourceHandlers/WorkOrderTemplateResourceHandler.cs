@@ -137,12 +137,19 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             // earlier restores stay committed if a later one fails.
             if (requestedResource.IsResourceType(typeof(WorkOrderTemplateByIdDeletedResourceURI)))
             {
-                foreach (long id in
-                       requestedResource.GetResource<WorkOrderTemplateByIdDeletedResourceURI>().
-                       GetUriVariableValueArray("ID"))
+                long[] ids = requestedResource.GetResource<WorkOrderTemplateByIdDeletedResourceURI>().
+                       GetUriVariableValueArray("ID");
+                foreach (long id in ids)
                 {
-                    // GetByID may return null for an unknown id, and the next lines then
-                    // dereference it.
+                    // GetByID returns null for an unknown id, which is answered as not found
+                    // before any id is restored.
+                    if (repo.GetByID(id) == null)
+                    {
+                        return new ExtendedResRep(new WorkOrderTemplateResource()) { Errors = new[] { ResourceNotFoundLabels.WorkOrderTemplateNotFoundOrUnDeleted.ToString() } };
+                    }
+                }
+                foreach (long id in ids)
+                {
                     WorkOrderTemplate entity = repo.GetByID(id);
                     IUnitOfWork unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
                     using (ITransaction transaction = unitOfWork.BeginTransaction())
@@ -162,6 +169,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                     // The entity is loaded inside the transaction so the update and its commit
                     // share one unit of work.
                     WorkOrderTemplate entity = repo.GetByID(id);
+                    if (entity == null)
+                    {
+                        return new ExtendedResRep(new WorkOrderTemplateResource()) { Errors = new[] { ResourceNotFoundLabels.WorkOrderTemplateNotFoundOrDeleted.ToString() } };
+                    }
 
                     var dateConstraint =
                         new DateTimeStringValidConstraint(() => data.Deadline.Value,
