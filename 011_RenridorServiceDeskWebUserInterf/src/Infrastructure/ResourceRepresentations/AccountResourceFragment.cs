@@ -3,6 +3,7 @@ using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using System.Collections.Generic;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
@@ -102,16 +103,16 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         }
 
         /// <summary>
-        /// Values are copied as sent, with no trimming or decoding.
+        /// Text values are HTML-decoded, matching the encoding in Initialise, with no trimming.
         /// </summary>
         public virtual void CopyTo(BusinessUnit entity)
         {
-            entity.Name = Name.Value;
-            entity.Data.Division = Division.Value;
-            entity.Data.StateProvince = StateProvince.Value;
-            entity.Data.PostalCode = PostalCode.Value;
-            entity.Data.Note = Note.Value;
-            entity.Data.Email = Email.Value;
+            entity.Name = WebUtility.HtmlDecode(Name.Value);
+            entity.Data.Division = WebUtility.HtmlDecode(Division.Value);
+            entity.Data.StateProvince = WebUtility.HtmlDecode(StateProvince.Value);
+            entity.Data.PostalCode = WebUtility.HtmlDecode(PostalCode.Value);
+            entity.Data.Note = WebUtility.HtmlDecode(Note.Value);
+            entity.Data.Email = WebUtility.HtmlDecode(Email.Value);
 
             // The type is forced to Account whatever the entity held before.
             entity.BusinessUnitType = BusinessUnitType.Account;
@@ -148,8 +149,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 		{
             this.ID.Value = entity.ID;
 
-            // Stored text is HTML-encoded here, so CopyTo would save it encoded if the page sends
-            // it back unchanged.
+            // Stored text is HTML-encoded here; CopyTo decodes it again before saving.
             this.Name.Value = entity.Name.HtmlEncode();
             this.Division.Value = entity.Data.Division.HtmlEncode();
             this.StateProvince.Value = entity.Data.StateProvince.HtmlEncode();
