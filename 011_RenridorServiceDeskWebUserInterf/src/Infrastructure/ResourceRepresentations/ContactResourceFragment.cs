@@ -98,8 +98,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         {
             base.CopyTo(entity);
             var repository = IoC.Container.Resolve<BusinessUnitRepository>();
-            // The account ID is looked up as given; zero means no live account was shown.
-            entity.Data.PrimaryBusinessUnit = repository.GetByID(PrimaryAccountID.Value);
+            // Zero means no live account was shown, so the primary account is cleared.
+            entity.Data.PrimaryBusinessUnit = PrimaryAccountID.Value == 0L ? null : repository.GetByID(PrimaryAccountID.Value);
         }
 
         #endregion
