@@ -150,7 +150,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
                 }
                 else entity.Data.ClearCategories();
 
-                entity.Data.PrimaryBusinessUnit = BusinessUnitRepository.GetByID(this.PrimaryAccountID.Value);
+                if (this.PrimaryAccountID.Value != 0)
+                    entity.Data.PrimaryBusinessUnit = BusinessUnitRepository.GetByID(this.PrimaryAccountID.Value);
+                else entity.Data.PrimaryBusinessUnit = null;
                 
             }
         }
