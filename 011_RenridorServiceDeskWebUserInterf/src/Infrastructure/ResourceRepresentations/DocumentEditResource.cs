@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers;
 using Renridor.ServiceDesk.Infrastructure.Core;
@@ -91,9 +92,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         /// </summary>
         public virtual void CopyTo(Document entity)
         {
-            // Title is trimmed on save but HTML-encoded on load, so a title that round-trips
-            // unchanged is stored in its encoded form.
-            entity.Data.Title = Title.Value.Trim();
+            // Title is HTML-encoded on load, so it is trimmed and HTML-decoded on save.
+            entity.Data.Title = WebUtility.HtmlDecode(Title.Value.Trim());
             entity.Data.DocumentType = (DocumentType)Type.Value.ID.Value.Value;
             var documentStatusRepository = IoC.Container.Resolve<DocumentStatusRepository>();
             // Zero means no status was chosen; the record with ID 1 is then used as the default.
