@@ -73,13 +73,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         }
 
         /// <summary>
-        /// Writes the edited values back onto the entity. Name and Description are assigned exactly
-        /// as they arrive. Recipient rows are replaced as a whole, not merged.
+        /// Writes the edited values back onto the entity. Name and Description are HTML-decoded
+        /// before they are assigned. Recipient rows are replaced as a whole, not merged.
         /// </summary>
         public void CopyTo(EmailNotification entity)
         {
-            entity.Name = Name.Value;
-            entity.Description = Description.Value;
+            entity.Name = System.Net.WebUtility.HtmlDecode(Name.Value);
+            entity.Description = System.Net.WebUtility.HtmlDecode(Description.Value);
 
             var emailTemplateRepository = IoC.Container.Resolve<EmailTemplateRepository>();
 
