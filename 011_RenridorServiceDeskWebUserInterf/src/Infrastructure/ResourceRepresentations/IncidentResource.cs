@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.HelpDesk;
@@ -70,7 +71,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 			base.CopyTo(entity);
 			entity.Data.Description = Description.Value;
 			entity.Data.Resolution = Resolution.Value;
-			entity.Data.Note = Note.Value;
+			entity.Data.Note = WebUtility.HtmlDecode(Note.Value);
 
 			// An empty or null description is stored as a single space, so the stored value is
 			// never empty after a copy; Initialise on a new ticket hands that space back.
@@ -181,7 +182,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 			}
 
 			var identityContext = IoC.Container.Resolve<IdentityContext>();
-			// The note is HTML-encoded on the way out, while CopyTo stores it as received.
+			// The note is HTML-encoded on the way out, and CopyTo decodes it on the way in.
 			Note.Value = HtmlTagConverter.HtmlEncode(entity.Data.Note);
 			
 
