@@ -112,7 +112,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             var identityContext = IoC.Container.Resolve<IdentityContext>();
             entity.ModifiedBy = identityContext.AuthenticatedUser;
             entity.Data.InternalOrigin = IncidentInternalOrigin.NotApplicable;
-            entity.Data.Title = this.Title.Value;
+            entity.Data.Title = System.Net.WebUtility.HtmlDecode(this.Title.Value);
             IDataRepository dataRepository = IoC.Container.Resolve<IDataRepository>();
             if (this.Contact.Value != null && this.Contact.Value.ID.Value.HasValue && this.Contact.Value.ID.Value != 0)
             {
@@ -164,8 +164,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         protected virtual void Initialise(Incident entity)
         {
             this.ID.Value = entity.ID;
-            // The title is HTML-encoded for display, but CopyTo writes Title.Value back unchanged,
-            // so a title read here and copied back keeps its encoded form.
+            // The title is HTML-encoded for display, and CopyTo decodes Title.Value before writing
+            // it back, so a title read here and copied back keeps its original form.
             this.Title.Value = HtmlTagConverter.HtmlEncode(entity.Data.Title);
             if ((entity.Data.Contact != null) && (entity.Data.Contact is ContactUser))
             {
