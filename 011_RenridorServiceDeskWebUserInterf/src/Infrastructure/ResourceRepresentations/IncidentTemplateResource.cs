@@ -4,6 +4,7 @@ using Renridor.ServiceDesk.HelpDesk.ServiceLevelManagement;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Net;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.Infrastructure.Core;
@@ -60,9 +61,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 
         public virtual void CopyTo(HelpDesk.IncidentTemplate entity)
         {
-            entity.Name = Name.Value;
-            entity.Data.Title = Title.Value;
-            entity.Data.Description = this.Description.Value;
+            entity.Name = WebUtility.HtmlDecode(Name.Value);
+            entity.Data.Title = WebUtility.HtmlDecode(Title.Value);
+            entity.Data.Description = WebUtility.HtmlDecode(this.Description.Value);
 
             IdentityContext identityContext= IoC.Container.Resolve<IdentityContext>();
             if (entity.Data.Contact == null)
@@ -78,7 +79,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             {
                 BusinessUnitRepository repository= IoC.Container.Resolve<BusinessUnitRepository>();
                 IList accounts= repository.GetByMember(entity.Data.Contact);
-                entity.Data.Account = accounts[0] as BusinessUnit;
+                entity.Data.Account = accounts.Count > 0 ? accounts[0] as BusinessUnit : null;
             }
             else
             {
@@ -199,8 +200,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         {
             base.CopyTo(entity);
 
-            entity.Data.Resolution=Resolution.Value;
-            entity.Data.Note= this.Note.Value;
+            entity.Data.Resolution=WebUtility.HtmlDecode(Resolution.Value);
+            entity.Data.Note= WebUtility.HtmlDecode(this.Note.Value);
 
             IDataRepository dataRepository = IoC.Container.Resolve<IDataRepository>();
 
@@ -255,6 +256,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             CategoryRepository categoryRepository = IoC.Container.Resolve<CategoryRepository>();
             if (this.Categories.Value != null)
             {
+                entity.Data.ClearCategories();
                 foreach (CategoryResource categoryResource in this.Categories.Value)
                 {
                     entity.Data.AddCategory(categoryRepository.GetByID(categoryResource.ID.Value.Value));        
@@ -312,7 +314,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             base.Initialise(entity);
 
             this.Priority.Value = new PriorityFragment((long)entity.Data.Priority, PriorityLabels.GetLabel(entity.Data.Priority).ToString()); 
-            this.Resolution.Value=entity.Data.Resolution;
+            this.Resolution.Value=entity.Data.Resolution.HtmlEncode();
             this.ClosureClassification.Value= (entity.Data.ClosureClassification != null && !entity.Data.ClosureClassification.Deleted)
                 ? new ClosureClassificationResource(new ClosureClassificationByIdResourceURI(entity.Data.ClosureClassification.ID)) : new ClosureClassificationResource();
             this.Origin.Value= (entity.Data.Origin != null && !entity.Data.Origin.Deleted)
