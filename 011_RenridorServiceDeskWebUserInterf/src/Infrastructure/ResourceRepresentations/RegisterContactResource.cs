@@ -54,11 +54,11 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         /// </summary>
         public virtual void CopyTo(User entity)
         {
-            // New users get the ticket-created notification type, existing active users get the
-            // self-created one, and deleted users keep whatever they had.
+            // New users and existing active users get the self-created notification type, and
+            // deleted users keep whatever they had.
             if (entity.IsNew)
             {
-                entity.InternalSendNotification = SendUserNotificationType.NotifyIfContactCreatedViaTicket;
+                entity.InternalSendNotification = SendUserNotificationType.NotifyIfContactCreatedViaSelf;
             }
             else
             {
