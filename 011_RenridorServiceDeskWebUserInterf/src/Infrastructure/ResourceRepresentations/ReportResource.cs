@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
@@ -62,8 +63,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 		public void CopyTo(Report entity)
 		{
             // The title is read back from URIBase, which Initialise fills with the HTML-encoded
-            // title, so a saved title stays in encoded form.
-            entity.Data.Title = URIBase.Trim();
+            // title, so it is decoded before being stored.
+            entity.Data.Title = WebUtility.HtmlDecode(URIBase).Trim();
             entity.Data.Data = this.Data.Value.Trim();
         }
 		
