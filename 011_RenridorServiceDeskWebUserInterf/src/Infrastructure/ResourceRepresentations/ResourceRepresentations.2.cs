@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.HelpDesk.Emails;
 using Renridor.ServiceDesk.Infrastructure.Core;
@@ -255,13 +256,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 
 
         /// <summary>
-        /// Copies the posted values onto an existing entity. Text fields are assigned as received;
-        /// only the three mail passwords are conditional, so a masked value sent back unchanged
-        /// keeps the stored password.
+        /// Copies the posted values onto an existing entity. Text fields are HTML-decoded, as
+        /// Initialise encodes them; only the three mail passwords are conditional, so a masked
+        /// value sent back unchanged keeps the stored password.
         /// </summary>
         public void CopyTo(EmailAccount entity)
         {
-            entity.Name = Name.Value;
+            entity.Name = WebUtility.HtmlDecode(Name.Value);
             entity.DeleteEmails = DeleteEmails.Value;
             entity.EnableSMTP = EnableSMTP.Value;
 
@@ -328,19 +329,19 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
                 entity.UseEmailDownloadProtocol = EmailDownloadProtocol.None;
             }
 
-            entity.PopServer = PopServer.Value;
-            entity.PopUsername = PopUsername.Value;
+            entity.PopServer = WebUtility.HtmlDecode(PopServer.Value);
+            entity.PopUsername = WebUtility.HtmlDecode(PopUsername.Value);
             entity.PopUseSsl = PopUseSsl.Value;
 
-            entity.SmtpServer = SmtpServer.Value;
+            entity.SmtpServer = WebUtility.HtmlDecode(SmtpServer.Value);
 
-            entity.ImapFolders = ImapFolders.Value;
-            entity.ImapServer = ImapServer.Value;
-            entity.ImapUsername = ImapUsername.Value;
+            entity.ImapFolders = WebUtility.HtmlDecode(ImapFolders.Value);
+            entity.ImapServer = WebUtility.HtmlDecode(ImapServer.Value);
+            entity.ImapUsername = WebUtility.HtmlDecode(ImapUsername.Value);
             entity.ImapUseSsl = ImapUseSsl.Value;
 
-            entity.SenderEmailAddress = SenderEmailAddress.Value;
-            entity.SmtpUsername = SmtpUsername.Value;
+            entity.SenderEmailAddress = WebUtility.HtmlDecode(SenderEmailAddress.Value);
+            entity.SmtpUsername = WebUtility.HtmlDecode(SmtpUsername.Value);
 
             // Uses the same mask rule as the POP password, so a null value or one containing '*'
             // keeps the existing SMTP password.
@@ -380,8 +381,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         /// </summary>
         private void Initialise(EmailAccount entity)
         {
-            // ImapFolders is the one text field copied without HTML encoding.
-            ImapFolders.Value = entity.ImapFolders;
+            // ImapFolders is HTML-encoded like the other text fields.
+            ImapFolders.Value = HtmlTagConverter.HtmlEncode(entity.ImapFolders);
 
 
             ID.Value = entity.ID;
