@@ -32,9 +32,21 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         {
             base.CopyTo(entity);
 
-            // Members are fully replaced. Members.Value must not be null, or the loop fails after
-            // the list is already cleared.
+            // Listed members are fully replaced; anonymous users are kept. Members.Value must not be
+            // null, or the loop fails after the list is already cleared.
+            var anonymousMembers = new List<User>();
+            foreach (User item in entity.Data.Members)
+            {
+                if (item.IsAnonymousUser)
+                {
+                    anonymousMembers.Add(item);
+                }
+            }
             entity.Data.Members.Clear();
+            foreach (User anonymousMember in anonymousMembers)
+            {
+                entity.Data.AddMember(anonymousMember);
+            }
 
             var userRepo = IoC.Container.Resolve<UserRepository>();
             foreach (UserResourceFragment member in Members.Value)
@@ -50,8 +62,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             var userResourceFragmentList = new List<UserResourceFragment>();
             foreach (User item in entity.Data.Members)
             {
-                // Anonymous users are left out of the list, and since CopyTo rebuilds members from
-                // this list, saving it back drops them from the team.
+                // Anonymous users are left out of the list; CopyTo keeps them when it rebuilds
+                // members from this list.
                 if (!item.IsAnonymousUser)
                 {
                     userResourceFragmentList.Add(new UserResourceFragment(new UserByIdResourceURI(item.ID)));
