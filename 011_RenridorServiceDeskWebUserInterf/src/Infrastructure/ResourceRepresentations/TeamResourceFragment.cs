@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Core;
@@ -112,20 +113,19 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         /// </summary>
         public virtual void CopyTo(BusinessUnit entity)
         {
-            // Values are copied as given, with no HTML decoding, even though Initialise encodes
-            // them on the way out.
-            entity.Name = Name.Value;
-            entity.Data.Division = Division.Value;
-            entity.Data.MainPhone = MainPhone.Value;
-            entity.Data.WebSiteUrl = WebSiteUrl.Value;
-            entity.Data.Fax = Fax.Value;
-            entity.Data.OtherPhone = OtherPhone.Value;
-            entity.Data.Email = Email.Value;
-            entity.Data.Street = Street.Value;
-            entity.Data.City = City.Value;
-            entity.Data.StateProvince = StateProvince.Value;
-            entity.Data.PostalCode = PostalCode.Value;
-            entity.Data.Note = Note.Value;
+            // String values are HTML-decoded, since Initialise encodes them on the way out.
+            entity.Name = WebUtility.HtmlDecode(Name.Value);
+            entity.Data.Division = WebUtility.HtmlDecode(Division.Value);
+            entity.Data.MainPhone = WebUtility.HtmlDecode(MainPhone.Value);
+            entity.Data.WebSiteUrl = WebUtility.HtmlDecode(WebSiteUrl.Value);
+            entity.Data.Fax = WebUtility.HtmlDecode(Fax.Value);
+            entity.Data.OtherPhone = WebUtility.HtmlDecode(OtherPhone.Value);
+            entity.Data.Email = WebUtility.HtmlDecode(Email.Value);
+            entity.Data.Street = WebUtility.HtmlDecode(Street.Value);
+            entity.Data.City = WebUtility.HtmlDecode(City.Value);
+            entity.Data.StateProvince = WebUtility.HtmlDecode(StateProvince.Value);
+            entity.Data.PostalCode = WebUtility.HtmlDecode(PostalCode.Value);
+            entity.Data.Note = WebUtility.HtmlDecode(Note.Value);
             entity.Data.AssignableTeam = AssignableTeam.Value;
             // The type is forced to Team whatever the entity held before.
             entity.BusinessUnitType = BusinessUnitType.Team;
@@ -179,8 +179,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         protected virtual void Initialise(BusinessUnit entity)
         {
             ID.Value = entity.ID;
-            // Output is HTML-encoded, so a client that sends these values back unchanged gets the
-            // encoded text saved.
+            // Output is HTML-encoded; CopyTo decodes these values when they are sent back.
             Name.Value = HtmlTagConverter.HtmlEncode(entity.Name);
             Division.Value = HtmlTagConverter.HtmlEncode(entity.Data.Division);
             WebSiteUrl.Value = HtmlTagConverter.HtmlEncode(entity.Data.WebSiteUrl);
