@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.ServiceModel.Web;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
@@ -62,19 +63,19 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 		public virtual void CopyTo(BusinessUnitTemplate entity)
 		{
 			// Copy fields
-			entity.Name = Name.Value;
-			entity.BusinessUnitName = BusinessUnitName.Value;
-			entity.Division = Division.Value;
-			entity.MainPhone = MainPhone.Value;
-			entity.WebSiteUrl = WebSiteUrl.Value;
-			entity.Fax = Fax.Value;
-			entity.OtherPhone = OtherPhone.Value;
-			entity.Email = Email.Value;
-			entity.Street = Street.Value;
-			entity.City = City.Value;
-			entity.StateProvince = StateProvince.Value;
-			entity.PostalCode = PostalCode.Value;
-			entity.Note = Note.Value;
+			entity.Name = WebUtility.HtmlDecode(Name.Value);
+			entity.BusinessUnitName = WebUtility.HtmlDecode(BusinessUnitName.Value);
+			entity.Division = WebUtility.HtmlDecode(Division.Value);
+			entity.MainPhone = WebUtility.HtmlDecode(MainPhone.Value);
+			entity.WebSiteUrl = WebUtility.HtmlDecode(WebSiteUrl.Value);
+			entity.Fax = WebUtility.HtmlDecode(Fax.Value);
+			entity.OtherPhone = WebUtility.HtmlDecode(OtherPhone.Value);
+			entity.Email = WebUtility.HtmlDecode(Email.Value);
+			entity.Street = WebUtility.HtmlDecode(Street.Value);
+			entity.City = WebUtility.HtmlDecode(City.Value);
+			entity.StateProvince = WebUtility.HtmlDecode(StateProvince.Value);
+			entity.PostalCode = WebUtility.HtmlDecode(PostalCode.Value);
+			entity.Note = WebUtility.HtmlDecode(Note.Value);
 			entity.AssignableTeam = AssignableTeam.Value;
 			// The business unit type is forced to Template whatever the client sent, so this
 			// representation can never turn a template into another kind of unit.
@@ -124,9 +125,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 		protected virtual void Initialise(BusinessUnitTemplate entity)
 		{
 			ID.Value = entity.ID;
-			// Text fields are HTML-encoded on the way out, while CopyTo writes the incoming values
-			// back unchanged, so a representation read and then copied back carries the encoded
-			// text into the entity.
+			// Text fields are HTML-encoded on the way out, and CopyTo decodes the incoming values,
+			// so a representation read and then copied back leaves the entity's text as it was.
 			Name.Value = HtmlTagConverter.HtmlEncode(entity.Name);
 			BusinessUnitName.Value = HtmlTagConverter.HtmlEncode(entity.BusinessUnitName);
 			Division.Value = HtmlTagConverter.HtmlEncode(entity.Division);
