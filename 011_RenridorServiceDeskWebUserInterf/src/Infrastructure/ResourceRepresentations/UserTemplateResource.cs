@@ -121,14 +121,14 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
       }
 
       // Accounts and teams share one business unit collection, so it is cleared once and refilled
-      // from both arrays; both arrays must be non-null or the loops throw.
+      // from both arrays; a null array is treated as empty.
       entity.Data.BusinessUnits.Clear();
       BusinessUnitRepository businessUnitRepository = IoC.Container.Resolve<BusinessUnitRepository>();
-      foreach (var account in Accounts.Value)
+      foreach (var account in Accounts.Value ?? new AccountResourceFragment[0])
       {
         entity.Data.AddBusinessUnit(businessUnitRepository.GetByID((long)account.ID.Value));
       }
-      foreach (var team in Teams.Value)
+      foreach (var team in Teams.Value ?? new TeamResourceFragment[0])
       {
         entity.Data.AddBusinessUnit(businessUnitRepository.GetByID((long)team.ID.Value));
       }
