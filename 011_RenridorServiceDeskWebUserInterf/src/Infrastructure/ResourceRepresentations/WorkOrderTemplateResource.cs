@@ -316,9 +316,12 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             
 
             var attachmentResources = new List<AttachmentResource>();
+            foreach (var attachment in entity.Data.Attachments)
+            {
+                attachmentResources.Add(new AttachmentResource(new AttachmentGUIDResourceURI(attachment.GUID.ToString())));
+            }
 
-            // The attachment list is never filled here, so Attachments is always sent as an empty
-            // array.
+            // Each attachment is sent by its GUID link, with the ID that CopyTo reads back.
             Attachments.Value = attachmentResources.ToArray();
             var categoryResources = new List<CategoryResource>();
             foreach (Category category in entity.Data.Categories)
