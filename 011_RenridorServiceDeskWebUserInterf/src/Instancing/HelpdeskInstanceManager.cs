@@ -20,9 +20,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
     public abstract class HelpDeskInstanceManager
     {
         /// <summary>
-        /// Guards the instance cache. GetInstance, Find and SearchForInstances take it, but
-        /// UpdateInstance, the AddInstance overloads and the search helpers do not, so they depend
-        /// on their caller holding it.
+        /// Guards the instance cache. GetInstance, Find, SearchForInstances, UpdateInstance and
+        /// AddInstance take it, but the search helpers do not, so they depend on their caller
+        /// holding it.
         /// </summary>
         private readonly object _locker = new object();
         private readonly List<HelpdeskInstanceInfo> _instances = new List<HelpdeskInstanceInfo>();
@@ -306,16 +306,19 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
         /// </summary>
         public void UpdateInstance(string oldUrl, string newUrl, string newShadow)
         {
-            foreach (var instance in _instances)
+            lock (_locker)
             {
-                if (String.Compare(instance.FullUrl, oldUrl, true) == 0)
+                foreach (var instance in _instances)
                 {
-                    instance.Url = newUrl;
-                    instance.Shadow = newShadow;
+                    if (String.Compare(instance.FullUrl, oldUrl, true) == 0)
+                    {
+                        instance.Url = newUrl;
+                        instance.Shadow = newShadow;
+                    }
                 }
-            }
 
-            _instances.Sort(new SortUrlPathsComparer());
+                _instances.Sort(new SortUrlPathsComparer());
+            }
         }
 
         #endregion
@@ -329,10 +332,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
         {
             // Deduplicates on Url + Shadow compared against FullUrl, ignoring case. The sort keeps
             // longest URLs first for Find.
-            if (Contains(instance.Url + instance.Shadow) == false)
+            lock (_locker)
             {
-                _instances.Add(instance);
-                _instances.Sort(new SortUrlPathsComparer());
+                if (Contains(instance.Url + instance.Shadow) == false)
+                {
+                    _instances.Add(instance);
+                    _instances.Sort(new SortUrlPathsComparer());
+                }
             }
         }
 
