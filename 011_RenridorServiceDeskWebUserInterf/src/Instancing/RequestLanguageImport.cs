@@ -23,12 +23,12 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
             var files = Directory.GetFiles(instanceLanguageDataDirectory);
             foreach (var file in files)
             {
-                DateTime fileCreateTimeUtc;
-                DateTime fileWriteTimeUtc;
+                DateTime fileCreateTime;
+                DateTime fileWriteTime;
                 try
                 {
-                    fileCreateTimeUtc = File.GetCreationTimeUtc(file);
-                    fileWriteTimeUtc = File.GetLastWriteTimeUtc(file);
+                    fileCreateTime = File.GetCreationTime(file);
+                    fileWriteTime = File.GetLastWriteTime(file);
                 }
                 catch (Exception exception)
                 {
@@ -53,7 +53,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
                             }
 
                             Language languageInDatabase = languageRepository.GetByName(language.Name);
-                            if (languageInDatabase == null || languageInDatabase.ModifiedOn < fileCreateTimeUtc || languageInDatabase.ModifiedOn < fileWriteTimeUtc)
+                            if (languageInDatabase == null || languageInDatabase.ModifiedOn < fileCreateTime || languageInDatabase.ModifiedOn < fileWriteTime)
                             {
                                 LanguageImportResult importResult = languageService.ImportLanguage(language, true, true);
                                 if(language.Name == "English (International)" && importResult == LanguageImportResult.Ignored)
