@@ -97,7 +97,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions
             {
                 // A second attempt treats "/api" under the base as the root, so both the plain and
                 // the API-prefixed paths resolve.
-                Uri basePlusApi = new Uri(basedUri.ToString() + "/api");
+                Uri basePlusApi = new Uri(basedUri.ToString().TrimEnd('/') + "/api");
                 proto3Match = proto3UriTemplate.Match(basePlusApi, absoluteTemplateUri);
                 if (proto3Match != null)
                 {
