@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
+using System.Data.Common;
 using Microsoft.Win32;
 using System.Reflection;
 using System.Data;
@@ -35,8 +36,8 @@ namespace Wizard
         }
 
         /// <summary>
-        /// Values are formatted straight into the connection string, so the server, username and
-        /// password are used exactly as given.
+        /// Values are quoted where needed, so the server, username and password are used exactly
+        /// as given.
         /// </summary>
         public static string ConnectionString(string server, string username, string password)
         {
@@ -45,9 +46,12 @@ namespace Wizard
                 return ConnectionString(server);
             }
 
-            string connectionStr = "data source={0};uid={1};pwd={2};";
+            DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
+            builder["data source"] = server;
+            builder["uid"] = username;
+            builder["pwd"] = password;
 
-            return String.Format(connectionStr, server, username, password);
+            return builder.ConnectionString;
         }
 
         public static string ConnectionString(string server, string username, string password, string database)
@@ -57,9 +61,13 @@ namespace Wizard
                 return ConnectionString(server, database);
             }
 
-            string connectionStr = "data source={0};uid={1};pwd={2};database={3};";
+            DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
+            builder["data source"] = server;
+            builder["uid"] = username;
+            builder["pwd"] = password;
+            builder["database"] = database;
 
-            return String.Format(connectionStr, server, username, password, database);
+            return builder.ConnectionString;
         }
 
         /// <summary>
