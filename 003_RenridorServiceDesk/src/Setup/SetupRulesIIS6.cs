@@ -252,7 +252,7 @@ namespace Renridor.ServiceDesk.Setup
 								// run it as the identity of the site root's application pool.
 								if (IISInfo.GetIISVersion() == IISVersion.IIS5 || IISInfo.GetIISVersion() == IISVersion.IIS51)
 								{
-									user = domainName + "\\ASPNET";
+									user = Environment.MachineName + "\\ASPNET";
 								}
 								else
 								{
@@ -281,24 +281,26 @@ namespace Renridor.ServiceDesk.Setup
 														if (apool.Name.Trim() == appPoolId.Trim())
 														{
 															int AppPoolIdentityType = (int)apool.Properties["AppPoolIdentityType"].Value;
-															// 0 maps to SYSTEM, 1 to SERVICE and 2 to NETWORK
+															// 0 maps to SYSTEM, 1 to LOCAL SERVICE and 2 to NETWORK
 															// SERVICE. 3 is a configured account, which is taken
-															// from WAMUserName and prefixed with the domain. Any
-															// other value throws, and the throw is logged as
-															// WebSiteUserError.
+															// from WAMUserName and prefixed with the domain unless
+															// it already holds one. Any other value throws, and the
+															// throw is logged as WebSiteUserError.
 															switch (AppPoolIdentityType)
 															{
 																case 0:
 																	user = @"NT AUTHORITY\SYSTEM";
 																	break;
 																case 1:
-																	user = @"NT AUTHORITY\SERVICE";
+																	user = @"NT AUTHORITY\LOCAL SERVICE";
 																	break;
 																case 2:
 																	user = @"NT AUTHORITY\NETWORK SERVICE";
 																	break;
 																case 3:
-																	user = domainName + "\\" + apool.Properties["WAMUserName"].Value;
+																	user = Convert.ToString(apool.Properties["WAMUserName"].Value).Contains("\\")
+																	? Convert.ToString(apool.Properties["WAMUserName"].Value)
+																	: domainName + "\\" + apool.Properties["WAMUserName"].Value;
 																	break;
 																default:
 																	throw new Exception("Failed to detect IIS App Pool user. Unknown AppPoolIdentityType: " + AppPoolIdentityType);
