@@ -132,9 +132,17 @@ namespace iis6setup
             
             // make sure the physical path exists
 
-            if (!Directory.Exists(physicalPath))
+            try
             {
-                Directory.CreateDirectory(physicalPath);
+                if (!Directory.Exists(physicalPath))
+                {
+                    Directory.CreateDirectory(physicalPath);
+                }
+            }
+            catch (Exception ex)
+            {
+                this.Log("Attempt to create the physical path [" + physicalPath + "] has failed. Setup process cannot continue. Exception: " + ex.Message);
+                return;
             }
 
             // attempt to install asp.net on iis
@@ -395,7 +403,7 @@ namespace iis6setup
                                                     break;
                                                 case 1:
                                                     // LocalService
-                                                    httpUser = @"NT AUTHORITY\SERVICE";
+                                                    httpUser = @"NT AUTHORITY\LOCAL SERVICE";
                                                     break;
                                                 case 2:
                                                     // NetworkService
@@ -403,7 +411,9 @@ namespace iis6setup
                                                     break;
                                                 case 3:
                                                     // Custom Identity
-                                                    httpUser = domainName + @"\" + pool.Properties["WAMUserName"].Value;
+                                                    httpUser = Convert.ToString(pool.Properties["WAMUserName"].Value).Contains(@"\")
+                                                    ? Convert.ToString(pool.Properties["WAMUserName"].Value)
+                                                    : domainName + @"\" + pool.Properties["WAMUserName"].Value;
                                                     break;
                                                 default:
                                                     // This throw is caught below; httpUser then stays
