@@ -329,11 +329,13 @@ If you prefer to perform the server configuration manually, you can cancel this 
                         case ProcessModelIdentityType.LocalSystem:
                             user = "NT AUTHORITY\\SYSTEM"; break;
                         case ProcessModelIdentityType.LocalService:
-                            user = "NT AUTHORITY\\SERVICE"; break;
+                            user = "NT AUTHORITY\\LOCAL SERVICE"; break;
                         case ProcessModelIdentityType.NetworkService:
                             user = "NT AUTHORITY\\NETWORK SERVICE"; break;
                         case ProcessModelIdentityType.SpecificUser:
-                            user = Environment.UserDomainName + "\\" + applicationPool.ProcessModel.UserName;
+                            user = applicationPool.ProcessModel.UserName.Contains("\\")
+                                ? applicationPool.ProcessModel.UserName
+                                : Environment.UserDomainName + "\\" + applicationPool.ProcessModel.UserName;
                             break;
                         case ProcessModelIdentityType.ApplicationPoolIdentity:
                             {
