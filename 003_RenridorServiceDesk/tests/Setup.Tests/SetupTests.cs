@@ -77,16 +77,25 @@ namespace Setup.Tests
             Assert.That(Directory.GetFiles(setupDir, "*.started").Select(Path.GetFileName), Is.EqualTo(new[] { started + ".started" }));
         }
 
-        [Test]
-        public void Iis7SetupContinue_LeavesSiteApplicationAndPoolInTheStandInFile()
+        [TestCase(true)]
+        [TestCase(false)]
+        public void Iis7SetupContinue_LeavesSiteApplicationAndPoolInTheStandInFile(bool pickedFromList)
         {
             string config = Environment.GetEnvironmentVariable("IIS_APPLICATIONHOST_CONFIG");
             SetKey(@"SOFTWARE\Microsoft\Microsoft SQL Server", "InstalledInstances", null);
             File.WriteAllText(config, "<configuration><system.applicationHost><applicationPools><add name=\"Classic .NET AppPool\" /></applicationPools></system.applicationHost></configuration>");
             iis7setup.IISSetup form = new iis7setup.IISSetup();
             ComboBox site = Field<ComboBox>(form, "siteComboBox");
-            site.Items.Add("HelpDesk");
-            site.SelectedIndex = 0;
+            if (pickedFromList)
+            {
+                site.Items.Add("HelpDesk");
+                site.SelectedIndex = 0;
+            }
+            else
+            {
+                // The name of a new site is typed into the box.
+                site.Text = "HelpDesk";
+            }
             Field<TextBox>(form, "virtualDirectoryTextBox").Text = "hd";
             Field<TextBox>(form, "physicalPathTextBox").Text = Path.Combine(_dir, "web");
 
