@@ -147,6 +147,14 @@ namespace Setup.Tests
         }
 
         [Test]
+        public void GetIISVersion_WithoutInetStpKeyIsNone()
+        {
+            SetKey(@"SOFTWARE\Microsoft\InetStp", "MajorVersion", null);
+
+            Assert.That(IISInfo.GetIISVersion(), Is.EqualTo(IISVersion.None));
+        }
+
+        [Test]
         public void EnumerateSqlServers_NamesTheDefaultInstanceLocal()
         {
             SetKey(@"SOFTWARE\Microsoft\Microsoft SQL Server", "InstalledInstances", new[] { "MSSQLSERVER", "SQLEXPRESS" });
