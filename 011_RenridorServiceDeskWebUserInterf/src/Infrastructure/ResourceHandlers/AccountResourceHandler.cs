@@ -118,7 +118,15 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             if (requestedResource.IsResourceType(typeof(AccountByIdDeletedResourceURI)))
             {
                 // The request body is not used when restoring; only the IDs in the URI matter.
-                foreach (long id in requestedResource.GetResource<AccountByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                long[] ids = requestedResource.GetResource<AccountByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (long id in ids)
+                {
+                    if (buRepository.GetByID(id) == null)
+                    {
+                        return new ExtendedResRep() { Errors = new string[] { ResourceNotFoundLabels.AccountNotFoundOrUnDeleted.ToString() } };
+                    }
+                }
+                foreach (long id in ids)
                 {
                     BusinessUnit businessUnit = buRepository.GetByID(id);
                     using (ITransaction transaction = inefficientUow.BeginTransaction())
