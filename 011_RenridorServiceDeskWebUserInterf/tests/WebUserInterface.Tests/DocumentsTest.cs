@@ -49,6 +49,15 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void DeletingADocumentThatIsNotThereLeavesItsNamespace()
+        {
+            long ns = (long)Api("POST", "namespace", new { Title = "Scanners", Body = "All about scanners" }, HttpStatusCode.Created)["ID"];
+
+            Assert.IsNotEmpty(Api("DELETE", "document/" + (ns + 1000) + "/namespace/" + ns, null, HttpStatusCode.BadRequest)["Errors"]);
+            Assert.AreEqual("Scanners", (string)Api("GET", "namespace/" + ns)["Title"]);
+        }
+
+        [Test]
         public void DocumentTemplateIsCreatedReadUpdatedAndDeleted()
         {
             long id = (long)Api("POST", "documenttemplate", new { Name = "FAQ", Title = "Question", Body = "Answer", StatusID = 1 }, HttpStatusCode.Created)["ID"];
