@@ -78,6 +78,16 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void FiltersDeletedTogetherAreAllDeleted()
+        {
+            long first = (long)Api("POST", "filter", new { Name = "Open", Value = "/incidents?status=1", Public = false }, HttpStatusCode.Created)["ID"];
+            long second = (long)Api("POST", "filter", new { Name = "Closed", Value = "/incidents?status=2", Public = false }, HttpStatusCode.Created)["ID"];
+
+            Api("DELETE", "filter/" + first + ";" + second + "/iperson/2");
+            Assert.IsFalse(Api("GET", "filters/iperson/2")["Items"].Any(f => (long)f["ID"] == first || (long)f["ID"] == second));
+        }
+
+        [Test]
         public void AttachmentIsDownloadedByteForByte()
         {
             byte[] data = Enumerable.Range(0, 600).Select(i => (byte)(i * 7)).ToArray();
