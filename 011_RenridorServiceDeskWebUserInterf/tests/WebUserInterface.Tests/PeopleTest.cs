@@ -84,6 +84,21 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void ContactsCsvWithAccentedNamesIsDownloadedWhole()
+        {
+            var none = new object[0];
+            long template = (long)Api("POST", "contacttemplate", new { Name = "Export", Accounts = none, Categories = none }, HttpStatusCode.Created)["ID"];
+            Api("POST", "contact/template/" + template, new { UserName = "zoe", FirstName = "Zo\u00EB", LastName = "M\u00FCller-\u00C5str\u00F6m", Email = "zoe@example.org", Password = "pw", Categories = none }, HttpStatusCode.Created);
+
+            byte[] answer;
+            Assert.AreEqual(HttpStatusCode.OK, File("GET", "contacts?fileformat=csv", null, null, out answer));
+            string csv = System.Text.Encoding.UTF8.GetString(answer);
+            StringAssert.Contains("\"Zo\u00EB\",\"M\u00FCller-\u00C5str\u00F6m\"", csv);
+            // The last row ends with its last column (ReceiveEmails).
+            StringAssert.IsMatch("\"(True|False)\"$", csv.TrimEnd());
+        }
+
+        [Test]
         public void ContactWithoutUserNameIsRefused()
         {
             var none = new object[0];
