@@ -128,7 +128,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             entity.Data.BusinessUnits.Clear();
             BusinessUnitRepository BusinessUnitRepository =
                 IoC.Container.Resolve<BusinessUnitRepository>();
-            foreach (AccountResourceFragment acc in Accounts.Value)
+            foreach (AccountResourceFragment acc in Accounts.Value ?? new AccountResourceFragment[0])
                 entity.Data.AddBusinessUnit(
                     BusinessUnitRepository.GetByID(
                         (long)acc.ID.Value
