@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Text;
 using Newtonsoft.Json.Linq;
 using Npgsql;
 using NUnit.Framework;
@@ -35,6 +36,22 @@ namespace WebUserInterface.Tests
             Api("DELETE", "workordertemplate/" + id);
             Assert.IsNotEmpty(Api("GET", "workordertemplate/" + id, null, HttpStatusCode.NotFound)["Errors"]);
             Assert.IsFalse(Api("GET", "workordertemplates")["Items"].Any(item => (long)item["ID"] == id));
+        }
+
+        [Test]
+        public void TemplateReadAndSavedBackKeepsItsAttachment()
+        {
+            byte[] answer;
+            Assert.AreEqual(HttpStatusCode.Created, File("POST", "attachment", "toner.txt", Encoding.UTF8.GetBytes("toner"), out answer));
+            JObject attachment = JObject.Parse(Encoding.UTF8.GetString(answer));
+            JObject body = JObject.FromObject(Template("Toner", ""));
+            body["Attachments"] = new JArray(new JObject { ["ID"] = attachment["ID"] });
+            long id = (long)Api("POST", "workordertemplate", body, HttpStatusCode.Created)["ID"];
+
+            JObject read = Api("GET", "workordertemplate/" + id);
+            Assert.AreEqual("toner.txt", (string)read["Attachments"].Single()["Name"]);
+            Api("PUT", "workordertemplate/" + id, read);
+            Assert.AreEqual((string)attachment["GUID"], (string)Api("GET", "workordertemplate/" + id)["Attachments"].Single()["GUID"]);
         }
 
         [Test]
