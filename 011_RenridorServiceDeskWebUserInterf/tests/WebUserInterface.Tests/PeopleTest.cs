@@ -99,6 +99,41 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void TeamReadAndSavedBackKeepsItsAnonymousMember()
+        {
+            var none = new object[0];
+            long template = (long)Api("POST", "teamtemplate", new { Name = "Helpers", BusinessUnitName = "Team", Members = none, Roles = none, Categories = none }, HttpStatusCode.Created)["ID"];
+            long team = (long)Api("POST", "team/template/" + template, new { Name = "Helpers", Members = new[] { new { ID = 2 } }, Roles = none, Categories = none }, HttpStatusCode.Created)["ID"];
+            using (var connection = Database())
+            {
+                // The seeded anonymous contact (user 3) joins the team; the team's member list leaves it out.
+                var command = new NpgsqlCommand("INSERT INTO User_BusinessUnit (UserID, BusinessUnitID) VALUES (3, @team)", connection);
+                command.Parameters.AddWithValue("team", team);
+                command.ExecuteNonQuery();
+            }
+
+            Api("PUT", "team/" + team, Api("GET", "team/" + team));
+            using (var connection = Database())
+            {
+                var command = new NpgsqlCommand("SELECT count(*) FROM User_BusinessUnit WHERE UserID = 3 AND BusinessUnitID = @team", connection);
+                command.Parameters.AddWithValue("team", team);
+                Assert.AreEqual(1L, (long)command.ExecuteScalar());
+            }
+        }
+
+        [Test]
+        public void UserAndContactTemplatesAreSavedWithNullAccountAndTeamLists()
+        {
+            var none = new object[0];
+            foreach (string family in new[] { "usertemplate", "contacttemplate" })
+            {
+                long id = (long)Api("POST", family, new { Name = "Staff", Accounts = none, Teams = none, Categories = none }, HttpStatusCode.Created)["ID"];
+                Api("PUT", family + "/" + id, new { Name = "Staff 2", Accounts = (object)null, Teams = (object)null, Categories = none });
+                Assert.AreEqual("Staff 2", (string)Api("GET", family + "/" + id)["Name"], family);
+            }
+        }
+
+        [Test]
         public void ContactWithoutUserNameIsRefused()
         {
             var none = new object[0];
