@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Net;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
@@ -54,12 +55,12 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
                     entity.Data.AddMember(contactUser);
                 }
             }
-            entity.Data.MainPhone = MainPhone.Value;
-            entity.Data.WebSiteUrl = WebSiteUrl.Value;
-            entity.Data.Fax = Fax.Value;
-            entity.Data.OtherPhone = OtherPhone.Value;
-            entity.Data.Street = Street.Value;
-            entity.Data.City = City.Value;
+            entity.Data.MainPhone = WebUtility.HtmlDecode(MainPhone.Value);
+            entity.Data.WebSiteUrl = WebUtility.HtmlDecode(WebSiteUrl.Value);
+            entity.Data.Fax = WebUtility.HtmlDecode(Fax.Value);
+            entity.Data.OtherPhone = WebUtility.HtmlDecode(OtherPhone.Value);
+            entity.Data.Street = WebUtility.HtmlDecode(Street.Value);
+            entity.Data.City = WebUtility.HtmlDecode(City.Value);
             var repo = IoC.Container.Resolve<LanguageRepository>();
             // A missing fragment, a null ID or an ID of 0 all count as "no language", so each of
             // them clears the account's language.
@@ -71,8 +72,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         }
 
         /// <summary>
-        /// Text fields are HTML-encoded on the way out; CopyTo writes incoming values back without
-        /// decoding them.
+        /// Text fields are HTML-encoded on the way out; CopyTo decodes incoming values before
+        /// writing them back.
         /// </summary>
         protected override void Initialise(BusinessUnit entity)
         {
