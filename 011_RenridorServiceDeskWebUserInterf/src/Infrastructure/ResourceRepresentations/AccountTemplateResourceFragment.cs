@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
@@ -29,22 +30,22 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 		}
 
 		/// <summary>
-		/// Strings are copied back as received, while Initialise HTML-encodes them on the way out.
+		/// Strings are HTML-decoded, since Initialise HTML-encodes them on the way out.
 		/// </summary>
 		public virtual void CopyTo(BusinessUnitTemplate entity) {
-			entity.Name = this.Name.Value;
-			entity.BusinessUnitName = this.BusinessUnitName.Value;
-			entity.Division = this.Division.Value;
-			entity.MainPhone = this.MainPhone.Value;
-			entity.WebSiteUrl = this.WebSiteUrl.Value;
-			entity.Fax = this.Fax.Value;
-			entity.OtherPhone = this.OtherPhone.Value;
-			entity.Email = this.Email.Value;
-			entity.Street = this.Street.Value;
-			entity.City = this.City.Value;
-			entity.StateProvince = this.StateProvince.Value;
-			entity.PostalCode = this.PostalCode.Value;
-			entity.Note = this.Note.Value;
+			entity.Name = WebUtility.HtmlDecode(this.Name.Value);
+			entity.BusinessUnitName = WebUtility.HtmlDecode(this.BusinessUnitName.Value);
+			entity.Division = WebUtility.HtmlDecode(this.Division.Value);
+			entity.MainPhone = WebUtility.HtmlDecode(this.MainPhone.Value);
+			entity.WebSiteUrl = WebUtility.HtmlDecode(this.WebSiteUrl.Value);
+			entity.Fax = WebUtility.HtmlDecode(this.Fax.Value);
+			entity.OtherPhone = WebUtility.HtmlDecode(this.OtherPhone.Value);
+			entity.Email = WebUtility.HtmlDecode(this.Email.Value);
+			entity.Street = WebUtility.HtmlDecode(this.Street.Value);
+			entity.City = WebUtility.HtmlDecode(this.City.Value);
+			entity.StateProvince = WebUtility.HtmlDecode(this.StateProvince.Value);
+			entity.PostalCode = WebUtility.HtmlDecode(this.PostalCode.Value);
+			entity.Note = WebUtility.HtmlDecode(this.Note.Value);
 	
 			// Whatever the payload, the written template is always an account template.
 			entity.BusinessUnitType = BusinessUnitType.Account;
