@@ -67,6 +67,25 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void IncidentTemplateSavedBackKeepsItsTextAndTakesTheNewCategories()
+        {
+            long paper = (long)Api("POST", "category", new { Name = "Paper" }, HttpStatusCode.Created)["ID"];
+            long toner = (long)Api("POST", "category", new { Name = "Toner" }, HttpStatusCode.Created)["ID"];
+            long id = (long)Api("POST", "incidenttemplate", new { Name = "Jam & smear", Title = "Paper <jam>", Resolution = "Open & clean", Categories = new[] { new { ID = paper } } }, HttpStatusCode.Created)["ID"];
+            string path = "incidenttemplate/" + id;
+            Api("PUT", path, Api("GET", path));
+            JObject template = Api("GET", path);
+            template["Categories"] = new JArray(new JObject { ["ID"] = toner });
+            Api("PUT", path, template);
+
+            template = Api("GET", path);
+            Assert.AreEqual("Jam &amp; smear", (string)template["Name"]);
+            Assert.AreEqual("Paper &lt;jam&gt;", (string)template["Title"]);
+            Assert.AreEqual("Open &amp; clean", (string)template["Resolution"]);
+            CollectionAssert.AreEqual(new[] { toner }, template["Categories"].Select(c => (long)c["ID"]));
+        }
+
+        [Test]
         public void IncidentIsMadeFromAnEmailByTheTemplateOfItsAccount()
         {
             long email;

@@ -46,6 +46,28 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void AccountsTeamsAndTheirTemplatesSavedBackAsReadKeepTheirText()
+        {
+            var none = new object[0];
+            long accountTemplate = (long)Api("POST", "accounttemplate", new { Name = "Shops & Co", BusinessUnitName = "Shop", Members = none, Roles = none, Categories = none }, HttpStatusCode.Created)["ID"];
+            long account = (long)Api("POST", "account/template/" + accountTemplate, new { Name = "Smith & Sons", Street = "1 <Main> St", Members = none, Categories = none }, HttpStatusCode.Created)["ID"];
+            long teamTemplate = (long)Api("POST", "teamtemplate", new { Name = "Desks & Co", BusinessUnitName = "Desk", Members = none, Roles = none, Categories = none }, HttpStatusCode.Created)["ID"];
+            long team = (long)Api("POST", "team/template/" + teamTemplate, new { Name = "Sales & Support", Members = none, Roles = none, Categories = none }, HttpStatusCode.Created)["ID"];
+            foreach (string path in new[] { "accounttemplate/" + accountTemplate, "account/" + account, "teamtemplate/" + teamTemplate, "team/" + team })
+            {
+                JObject read = Api("GET", path);
+                Api("PUT", path, read);
+                Assert.AreEqual((string)read["Name"], (string)Api("GET", path)["Name"], path);
+            }
+            using (NpgsqlConnection connection = Database())
+            {
+                var command = new NpgsqlCommand("SELECT BusinessUnitName || '|' || Street FROM BusinessUnit WHERE BusinessUnitID = @id", connection);
+                command.Parameters.AddWithValue("id", account);
+                Assert.AreEqual("Smith & Sons|1 <Main> St", command.ExecuteScalar());
+            }
+        }
+
+        [Test]
         public void EachOtherFamilyIsMadeReadUpdatedListedDeletedAndRestored()
         {
             var none = new object[0];
