@@ -88,11 +88,14 @@ namespace Renridor.ServiceDesk.Search.Tests
             Incident printer = AddIncident("Printer jams", "Paper stuck in tray two");
             Incident mail = AddIncident("Mail server down", "No mail since noon");
             AddIncident("Web server slow", "Pages take a minute");
+            Incident footer = AddIncident("Footer", "The tagline is cut off");
             Tag(mail, agent, new[] { "urgent" }, null);
 
             CollectionAssert.AreEqual(new[] { printer.ID }, FoundIncidents("PRINTER"));
             // The tag's parameter is numbered 0 and the word's 1: the template must bind each by its number.
             CollectionAssert.AreEqual(new[] { mail.ID }, FoundIncidents("tag:urgent; server"));
+            // A word that only begins with "tag" is a plain word like any other.
+            CollectionAssert.AreEqual(new[] { footer.ID }, FoundIncidents("tagline cut"));
         }
 
         [Test]
