@@ -122,6 +122,25 @@ namespace Renridor.ServiceDesk.Search.Tests
         }
 
         [Test]
+        public void Tag_taken_off_stays_on_other_incidents_and_with_other_users()
+        {
+            User agent = Add(new RegularUser { Username = "untag-agent" });
+            User other = Add(new RegularUser { Username = "untag-other" });
+            Incident first = AddIncident("Disk full", "");
+            Incident second = AddIncident("Disk slow", "");
+            Tag(first, other, new[] { "storage" }, new[] { "watch" });
+            Tag(first, agent, new[] { "storage" }, new[] { "watch" });
+            Tag(second, agent, new[] { "storage" }, null);
+
+            Tag(second, agent, null, null);
+            Tag(first, agent, new[] { "storage" }, null);
+            Assert.AreEqual("storage", Tags(s => s.GetPublicTagsAsStringForTaggedEntity(first, EntityType.Incident)));
+            Assert.AreEqual("", Tags(s => s.GetPublicTagsAsStringForTaggedEntity(second, EntityType.Incident)));
+            Assert.AreEqual("watch", Tags(s => s.GetPrivateTagsAsStringForTaggedEntityByUser(first, EntityType.Incident, other)));
+            Assert.AreEqual("", Tags(s => s.GetPrivateTagsAsStringForTaggedEntityByUser(first, EntityType.Incident, agent)));
+        }
+
+        [Test]
         public void Tag_usage_counts_with_most_results_run_on_PostgreSQL()
         {
             User agent = Add(new RegularUser { Username = "count-agent" });
