@@ -69,6 +69,16 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void SupporterListGivesNoOtherSupportersSessionId()
+        {
+            string first = (string)Single(Chat("EnterSupporterRoom.ashx"), "LoginResult")["SessionId"];
+            JToken[] supporters = Chat("EnterSupporterRoom.ashx").Where(m => (string)m["ObjectType"] == "LoggedSupporterInfo").ToArray();
+
+            Assert.That(supporters.Length, Is.GreaterThanOrEqualTo(2));
+            Assert.IsFalse(supporters.Any(m => ((string)m["SupporterName"]).Contains(first)));
+        }
+
+        [Test]
         public void VisitorIsNotConnectedToAnotherDesksSupporter()
         {
             string supporter = (string)Single(Chat("EnterSupporterRoom.ashx", "", SignUpDesk()), "LoginResult")["SessionId"];
