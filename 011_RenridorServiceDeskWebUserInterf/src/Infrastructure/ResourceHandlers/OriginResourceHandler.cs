@@ -114,6 +114,14 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
                 foreach (Int64 Id in idArray)
                 {
+                    if (repo.GetByID(Id) == null)
+                    {
+                        return new ExtendedResRep(new OriginResource()) { Errors = new[] { ResourceNotFoundLabels.OriginNotFoundOrUnDeleted.ToString() } };
+                    }
+                }
+
+                foreach (Int64 Id in idArray)
+                {
                     Origin entity = repo.GetByID(Id);
 
                     IUnitOfWork unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
