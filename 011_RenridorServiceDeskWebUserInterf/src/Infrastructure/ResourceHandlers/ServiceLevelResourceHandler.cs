@@ -143,7 +143,15 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             // fails.
             if (resource.IsResourceType(typeof(ServiceLevelByIdDeletedResourceURI)))
             {
-                foreach (var serviceLevelId in resource.GetResource<ServiceLevelByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                var serviceLevelIds = resource.GetResource<ServiceLevelByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (var serviceLevelId in serviceLevelIds)
+                {
+                    if (repository.GetByID(serviceLevelId) == null)
+                    {
+                        return new ExtendedResRep(new ServiceLevelResource()) {Errors = new[] {ResourceNotFoundLabels.ServiceLevelNotFoundOrUnDeleted.ToString()}};
+                    }
+                }
+                foreach (var serviceLevelId in serviceLevelIds)
                 {
                     var serviceLevel = repository.GetByID(serviceLevelId);
                     using(var transaction = unitOfWork.BeginTransaction())
