@@ -12,7 +12,7 @@ namespace WebUserInterface.Tests
 {
     /// <summary>
     /// A6 (contact import), A7 (service level agreements), A8 (languages), A9 (logs, dev tools), A10 (filters, preferences), A14
-    /// (attachments).
+    /// (attachments), and the answer for a missing item (A5, A6, A7, A11).
     /// </summary>
     [TestFixture]
     public class AdminTest : AdminFixture
@@ -111,6 +111,17 @@ namespace WebUserInterface.Tests
             Api("DELETE", "servicelevelagreement/" + id);
             Assert.IsFalse(Api("GET", "servicelevelagreements")["Items"].Any(a => (long)a["ID"] == id));
             Assert.IsTrue(Api("GET", "servicelevelagreements/deleted")["Items"].Any(a => (long)a["ID"] == id));
+        }
+
+        [Test]
+        public void MissingItemIsAnsweredNotFound()
+        {
+            // Updating, restoring or deleting an ID that no item has names the missing item.
+            var requests = new[] { ("PUT", "origin/999999"), ("PUT", "origin/999999/deleted"), ("PUT", "servicelevel/999999"), ("PUT", "servicelevel/999999/deleted"),
+                ("PUT", "usertemplate/999999"), ("PUT", "usertemplate/999999/deleted"), ("PUT", "workordertemplate/999999"), ("PUT", "workordertemplate/999999/deleted"),
+                ("PUT", "namespace/999999"), ("DELETE", "namespace/999999") };
+            foreach (var (method, path) in requests)
+                StringAssert.Contains("doesn't exist", (string)Api(method, path, method == "PUT" ? new { Name = "Missing" } : null, HttpStatusCode.BadRequest)["Errors"][0], path);
         }
 
         [Test]
