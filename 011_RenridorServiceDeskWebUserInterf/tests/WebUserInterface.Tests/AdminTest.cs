@@ -75,6 +75,8 @@ namespace WebUserInterface.Tests
             JObject json;
             WebApplication.Send("POST", _shadow + "/api/personpreference/iperson/2", new { Data = new { PersonID = "2", Desktop = "incidents" } }, _cookies, out json);
             Assert.AreEqual("incidents", (string)Api("GET", "personpreference/" + json["_doc"] + "/iperson/2")["Data"]["Desktop"]);
+            // A preference is stored for the person who is logged in only.
+            Api("POST", "personpreference", new { Data = new { PersonID = "3", Desktop = "incidents" } }, HttpStatusCode.Conflict);
         }
 
         [Test]
