@@ -61,6 +61,15 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void DeletedReportEditIsFoundOnlyAtItsDeletedAddress()
+        {
+            string guid = Create("1 + 1;");
+            Api("DELETE", "reportedit/" + guid);
+            Api("GET", "reportedit/" + guid, null, HttpStatusCode.NotFound);
+            Assert.AreEqual("1 + 1;", (string)JObject.Parse((string)Api("GET", "reportedit/" + guid + "/deleted")["Data"])["ServerSideJavaScriptCode"]);
+        }
+
+        [Test]
         public void ScriptWithSyntaxErrorAnswersTheProductsError()
         {
             string guid = Create("var n = ;");
