@@ -68,6 +68,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 using (var transaction = unitOfWork.BeginTransaction())
                 {
                     var category = repository.GetByID(categoryId);
+                    if (category == null)
+                    {
+                        return new ExtendedResRep(new CategoryResource()) { Errors = new string[] { ResourceNotFoundLabels.CategoryNotFoundOrDeleted.ToString() } };
+                    }
                     data.CopyTo(category);
                     var validationResult = category.ValidateForCheckin();
                     if (!validationResult.IsValid)
@@ -80,7 +84,15 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             }
             else if (requestedResource.IsResourceType(typeof(CategoryByIdDeletedResourceURI)))
             {
-                foreach (var categoryDeletedId in requestedResource.GetResource<CategoryByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                var categoryDeletedIds = requestedResource.GetResource<CategoryByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (var categoryDeletedId in categoryDeletedIds)
+                {
+                    if (repository.GetByID(categoryDeletedId) == null)
+                    {
+                        return new ExtendedResRep(new CategoryResource()) { Errors = new string[] { ResourceNotFoundLabels.CategoryNotFoundOrUnDeleted.ToString() } };
+                    }
+                }
+                foreach (var categoryDeletedId in categoryDeletedIds)
                 {
                     var category = repository.GetByID(categoryDeletedId);
                     var unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
