@@ -88,6 +88,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 using (var tx = uow.BeginTransaction())
                 {
                     var closureClassification = closureClassificationRepos.GetByID(ID);
+                    if (closureClassification == null)
+                    {
+                        return new ExtendedResRep(new ClosureClassificationResource())
+                        {
+                            Errors = new[] { ResourceNotFoundLabels.ClosureClassificationNotFoundOrDeleted.ToString() }
+                        };
+                    }
                     // Copying before validation leaves the loaded entity changed when validation
                     // fails, although the transaction is not committed.
                     data.CopyTo(closureClassification);
@@ -109,15 +116,26 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             {
                 // Each ID is restored in its own transaction, so a failure partway through leaves
                 // earlier IDs restored.
-                foreach (var ID in req.GetResource<ClosureClassificationByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                var IDs = req.GetResource<ClosureClassificationByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (var ID in IDs)
+                {
+                    if (closureClassificationRepos.GetByID(ID) == null)
+                    {
+                        return new ExtendedResRep(new ClosureClassificationResource())
+                        {
+                            Errors = new[] { ResourceNotFoundLabels.ClosureClassificationNotFoundOrUnDeleted.ToString() }
+                        };
+                    }
+                }
+                foreach (var ID in IDs)
                 {
                     var closureClassification = closureClassificationRepos.GetByID(ID);
 
                     var uow = IoC.Container.Resolve<IUnitOfWork>();
                     using (var tx = uow.BeginTransaction())
                     {
-                        // The lookup result is used without a null check, so an unknown ID throws
-                        // at this line.
+                        // Every ID was looked up above, so an unknown ID is answered as not found
+                        // before any is restored.
                         closureClassification.Deleted = false;
                         dataRepos.Add(closureClassification);
                         tx.Commit();
