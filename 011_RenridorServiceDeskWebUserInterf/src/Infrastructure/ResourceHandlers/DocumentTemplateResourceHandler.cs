@@ -109,7 +109,18 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
             if (resource.IsResourceType(typeof(DocumentTemplateByIdDeletedResourceURI)))
             {
-                foreach (long  id in resource.GetResource<DocumentTemplateByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                long[] ids = resource.GetResource<DocumentTemplateByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (long id in ids)
+                {
+                    if (rep.GetByID(id) == null)
+                    {
+                        return new ExtendedResRep(new DocumentTemplateResource())
+                        {
+                            Errors = new[] {ResourceNotFoundLabels.DocumentTemplateNotFoundOrUnDeleted.ToString()}
+                        };
+                    }
+                }
+                foreach (long  id in ids)
                 {
 
                     DocumentTemplate template = rep.GetByID(id);
@@ -131,6 +142,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 using (ITransaction t = work.BeginTransaction())
                 {
                     DocumentTemplate template = rep.GetByID(id);
+                    if (template == null)
+                    {
+                        return new ExtendedResRep(new DocumentTemplateResource())
+                        {
+                            Errors = new[] {ResourceNotFoundLabels.DocumentTemplateNotFoundOrDeleted.ToString()}
+                        };
+                    }
                     data.CopyTo(template);
 
                     var validationResult = template.ValidateForCheckin();
