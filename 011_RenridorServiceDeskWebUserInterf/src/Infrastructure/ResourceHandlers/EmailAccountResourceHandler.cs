@@ -80,6 +80,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 using (ITransaction transaction = unitOfWork.BeginTransaction())
                 {
                     EmailAccount emailAccount = rep.GetByID(emailAccountId);
+                    if (emailAccount == null)
+                    {
+                        return new ExtendedResRep(new EmailAccountResource()) { Errors = new[] { ResourceNotFoundLabels.EmailAccountNotFoundOrDeleted.ToString() } };
+                    }
                     data.CopyTo(emailAccount);
                     var validation = emailAccount.ValidateForCheckin();
                     if (!validation.IsValid)
@@ -93,6 +97,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             else if (reqResource.IsResourceType(typeof(EmailAccountByIdDeletedResourceURI)))
             {
                 var idArray = reqResource.GetResource<EmailAccountByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (long id in idArray)
+                {
+                    if (rep.GetByID(id) == null)
+                    {
+                        return new ExtendedResRep(new EmailAccountResource()) { Errors = new[] { ResourceNotFoundLabels.EmailAccountNotFoundOrUnDeleted.ToString() } };
+                    }
+                }
                 foreach (long id in idArray)
                 {
                     var emailAccount = rep.GetByID(id);
