@@ -76,7 +76,18 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 			{
 				var documents = resource.GetResource<EmailNotificationIDDeletedResourceURI>();
 
-				foreach (var id in documents.GetUriVariableValueArray("ID"))
+				var ids = documents.GetUriVariableValueArray("ID");
+				foreach (var id in ids)
+				{
+					if (repo.GetByID(id) == null)
+					{
+						return new ExtendedResRep(new EmailNotificationResource())
+						{
+							Errors = new[] { ResourceNotFoundLabels.EmailNotificationNotFoundOrUnDeleted.ToString() }
+						};
+					}
+				}
+				foreach (var id in ids)
 				{
 					EmailNotification document = repo.GetByID(id);
 					// Each ID gets its own transaction, so restores made before a failing ID stay
@@ -95,6 +106,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 				{
 					var documentId = resource.GetResource<EmailNotificationIDResourceURI>().GetLongUriVariableValue("ID");
 					var document = repo.GetByID(documentId);
+					if (document == null)
+					{
+						return new ExtendedResRep(new EmailNotificationResource())
+						{
+							Errors = new[] { ResourceNotFoundLabels.EmailNotificationNotFoundOrDeleted.ToString() }
+						};
+					}
 					// The incoming fields overwrite the stored notification before validation; on
 					// failure the transaction is not committed, so the change is not saved.
 					data.CopyTo(document);
