@@ -81,7 +81,18 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             // transaction, so restores committed before a failing ID stay in place.
             if (requestedResource.IsResourceType(typeof(IncidentTemplateByIdDeletedResourceURI)))
             {
-                foreach (long id in requestedResource.GetResource<IncidentTemplateByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                long[] ids = requestedResource.GetResource<IncidentTemplateByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (long id in ids)
+                {
+                    if (incidentTemplateRepository.GetByID(id) == null)
+                    {
+                        return new ExtendedResRep(new IncidentTemplateResource())
+                        {
+                            Errors = new String[] { ResourceNotFoundLabels.IncidentTemplateNotFoundOrUnDeleted.ToString() }
+                        };
+                    }
+                }
+                foreach (long id in ids)
                 {
                     IncidentTemplate original = incidentTemplateRepository.GetByID(id);
                     IUnitOfWork unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
@@ -105,6 +116,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 using (ITransaction transaction = unitOfWork.BeginTransaction())
                 {
                     IncidentTemplate incidentTemplate = incidentTemplateRepository.GetByID(id);
+                    if (incidentTemplate == null)
+                    {
+                        return new ExtendedResRep(new IncidentTemplateResource())
+                        {
+                            Errors = new String[] { ResourceNotFoundLabels.IncidentTemplateNotFoundOrDeleted.ToString() }
+                        };
+                    }
                     data.CopyTo(incidentTemplate);
 
                     ValidationResult validationResult = incidentTemplate.ValidateForCheckin();
