@@ -94,9 +94,12 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 var unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
                 using (var transaction = unitOfWork.BeginTransaction())
                 {
-                    // GetByID result is used without a null check, so an unknown ID fails in
-                    // CopyTo rather than returning a not-found error.
+                    // An unknown ID is answered with the not-found error before CopyTo.
                     var role = roleRep.GetByID(ID);
+                    if (role == null)
+                    {
+                        return new ExtendedResRep(new RoleResource()) { Errors = new string[] { ResourceNotFoundLabels.RoleNotFoundOrDeleted.ToString() } };
+                    }
                     data.CopyTo(role);
 
                     ValidationResult valRes = role.ValidateForCheckin();
@@ -117,6 +120,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 // The deleted-role address may carry several IDs; each is restored in its own
                 // transaction, so an error part-way leaves earlier IDs already restored.
                 long[] IDs = requestedResource.GetResource<RoleByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (long ID in IDs)
+                {
+                    if (roleRep.GetByID(ID) == null)
+                    {
+                        return new ExtendedResRep(new RoleResource()) { Errors = new string[] { ResourceNotFoundLabels.RoleNotFoundOrUnDeleted.ToString() } };
+                    }
+                }
                 foreach (long ID in IDs)
                 {
                     var role = roleRep.GetByID(ID);
