@@ -113,9 +113,15 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers 
                 var uriHandler = requestedResource.GetResource<ServiceLevelAgreementByIdDeletedResourceURI>();
 
                 // get all the ids and foreach id un-delete the resource
-                foreach (long id in uriHandler.GetUriVariableValueArray("ID")) {
-                    // This uses GetByID, not GetDeletedByID; a null result throws on the next
-                    // line.
+                long[] ids = uriHandler.GetUriVariableValueArray("ID");
+                foreach (long id in ids) {
+                    if (repository.GetByID(id) == null)
+                        return new ExtendedResRep(new ServiceLevelAgreementResource())
+                               {Errors = new[] {ResourceNotFoundLabels.ServiceLevelAgreementNotFoundOrUnDeleted.ToString()}};
+                }
+                foreach (long id in ids) {
+                    // This uses GetByID, not GetDeletedByID; every ID was checked above, so the
+                    // result is not null.
                     ServiceLevelAgreement deleted = repository.GetByID(id);
 
                     using (ITransaction trans = unitOfWork.BeginTransaction()) {
@@ -135,7 +141,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers 
                     long id = uriHandler.GetLongUriVariableValue("ID");
 
                     ServiceLevelAgreement sla = repository.GetByID(id);
-                    // A missing ID gives null here and CopyTo then throws.
+                    // A missing ID gives null here and is answered as not found.
+                    if (sla == null)
+                        return new ExtendedResRep(new ServiceLevelAgreementResource())
+                               {Errors = new[] {ResourceNotFoundLabels.ServiceLevelAgreementNotFoundOrDeleted.ToString()}};
                     data.CopyTo(sla);
 
                     var result = sla.ValidateForCheckin();
