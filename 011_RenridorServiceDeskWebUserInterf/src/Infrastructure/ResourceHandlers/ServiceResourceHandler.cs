@@ -141,14 +141,25 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             // earlier restores stay committed if a later one fails.
             if (req.IsResourceType(typeof(ServiceByIdDeletedResourceURI)))
             {
-                foreach (var ID in req.GetResource<ServiceByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                var IDs = req.GetResource<ServiceByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (var ID in IDs)
+                {
+                    if (serviceRepos.GetByID(ID) == null)
+                    {
+                        return new ExtendedResRep(new ServiceResource())
+                        {
+                            Errors = new[] { ResourceNotFoundLabels.ServiceNotFoundOrUnDeleted.ToString() }
+                        };
+                    }
+                }
+                foreach (var ID in IDs)
                 {
                     var service = serviceRepos.GetByID(ID);
 
                     using (var tx = uow.BeginTransaction())
                     {
-                        // No null check on the lookup result; an unknown ID throws here and the
-                        // remaining IDs are not processed.
+                        // Every ID was looked up above, so an unknown ID is answered as not found
+                        // before any is restored.
                         service.Deleted = false;
                         dataRepos.Add(service);
                         tx.Commit();
@@ -162,6 +173,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 using (var tx = uow.BeginTransaction())
                 {
                     var service = serviceRepos.GetByID(ID);
+                    if (service == null)
+                    {
+                        return new ExtendedResRep(new ServiceResource())
+                        {
+                            Errors = new[] { ResourceNotFoundLabels.ServiceNotFoundOrDeleted.ToString() }
+                        };
+                    }
                     // Incoming values are copied onto the stored entity before validation, so on
                     // failure the loaded entity is left modified even though nothing is committed.
                     data.CopyTo(service);
