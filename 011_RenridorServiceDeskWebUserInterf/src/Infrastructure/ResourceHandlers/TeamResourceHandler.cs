@@ -144,6 +144,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 long[] ids = requestedResource.GetResource<TeamByIdDeletedResourceURI>().GetUriVariableValueArray( "ID" );
                 foreach ( long id in ids )
                 {
+                    if ( teamRepository.GetByID( id ) == null )
+                    {
+                        return new ExtendedResRep( new TeamResource() ) { Errors = new[] { ResourceNotFoundLabels.TeamNotFoundOrUnDeleted.ToString() } };
+                    }
+                }
+                foreach ( long id in ids )
+                {
                     BusinessUnit item = teamRepository.GetByID( id );
                     using ( ITransaction txn = teamUnitOfWork.BeginTransaction() )
                     {
@@ -165,6 +172,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                     long id = requestedResource.GetResource<TeamIDResourceURI>().GetLongUriVariableValue( "ID" );
 
                     BusinessUnit item = teamRepository.GetByID( id );
+                    if ( item == null )
+                    {
+                        return new ExtendedResRep( new TeamResource() ) { Errors = new[] { ResourceNotFoundLabels.TeamNotFoundOrDeleted.ToString() } };
+                    }
                     if ( BusinessUnitType.Team != item.BusinessUnitType )
                     {
                         SetStatusCode( HttpStatusCode.Forbidden );
