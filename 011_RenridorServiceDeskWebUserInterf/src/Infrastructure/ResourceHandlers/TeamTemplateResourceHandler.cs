@@ -121,6 +121,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 {
                     var businessUnitTemplateRepository = IoC.Container.Resolve<BusinessUnitTemplateRepository>();
                     var entity = businessUnitTemplateRepository.GetByID(id);
+                    if (entity == null)
+                    {
+                        return new ExtendedResRep(new TeamTemplateResource()) { Errors = new[] { ResourceNotFoundLabels.TeamTemplateNotFoundOrDeleted.ToString() } };
+                    }
                     // Only templates of the Team business unit type may be edited through this
                     // handler; any other type gets 403 with no body.
                     if (entity.BusinessUnitType != BusinessUnitType.Team)
@@ -144,7 +148,15 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             {
                 // The ID variable may hold several values; each is restored in its own
                 // transaction, so a failure partway leaves earlier ones committed.
-                foreach (var id in requestedResource.GetResource<TeamTemplateByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                var ids = requestedResource.GetResource<TeamTemplateByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (var id in ids)
+                {
+                    if (repository.GetByID(id) == null)
+                    {
+                        return new ExtendedResRep(new TeamTemplateResource()) { Errors = new[] { ResourceNotFoundLabels.TeamTemplateNotFoundOrUnDeleted.ToString() } };
+                    }
+                }
+                foreach (var id in ids)
                 {
                     var entity = repository.GetByID(id);
 
