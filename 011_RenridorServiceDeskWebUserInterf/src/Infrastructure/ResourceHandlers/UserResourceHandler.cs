@@ -167,6 +167,17 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 				
 				foreach(var id in ids)
 				{
+					if (repository.GetByID(id) == null)
+					{
+						return new ExtendedResRep(new UserResource())
+						{
+							Errors = new[]
+							{ResourceNotFoundLabels.UserNotFoundOrUnDeleted.ToString()}
+						};
+					}
+				}
+				foreach(var id in ids)
+				{
 					var user = repository.GetByID(id);
 					var unitOfWork = IoC.Container.Resolve<IUnitOfWork>();
 					using (var transaction = unitOfWork.BeginTransaction())
@@ -190,6 +201,14 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 				using (var transaction = unitOfWork.BeginTransaction())
 				{
 					var user = repository.GetByID(id);
+					if (user == null)
+					{
+						return new ExtendedResRep(new UserResource())
+						{
+							Errors = new[]
+							{ResourceNotFoundLabels.UserNotFoundOrDeleted.ToString()}
+						};
+					}
 					data.CopyTo(user);
 					var result = user.ValidateForCheckin();
 					if (!result.IsValid)
