@@ -250,7 +250,18 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
             if (requestedResource.IsResourceType(typeof(ContactByIdDeletedResourceURI)))
             {
-                foreach (long ID in requestedResource.GetResource<ContactByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                long[] IDs = requestedResource.GetResource<ContactByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (long ID in IDs)
+                {
+                    if (dataRepository.GetByID(typeof(ContactUser), ID) == null)
+                    {
+                        return new ExtendedResRep(new ContactResource())
+                        {
+                            Errors = new[] { ResourceNotFoundLabels.ContactNotFoundOrUnDeleted.ToString() }
+                        };
+                    }
+                }
+                foreach (long ID in IDs)
                 {
                     ContactUser contact = dataRepository.GetByID(typeof(ContactUser), ID) as ContactUser;
 
@@ -268,7 +279,18 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             }
             else if (requestedResource.IsResourceType(typeof(ContactIDAccountAccountIDDeletedResourceURI)))
             {
-                foreach (long ID in requestedResource.GetResource<ContactIDAccountAccountIDDeletedResourceURI>().GetUriVariableValueArray("ContactID"))
+                long[] IDs = requestedResource.GetResource<ContactIDAccountAccountIDDeletedResourceURI>().GetUriVariableValueArray("ContactID");
+                foreach (long ID in IDs)
+                {
+                    if (dataRepository.GetByID(typeof(ContactUser), ID) == null)
+                    {
+                        return new ExtendedResRep(new ContactResource())
+                        {
+                            Errors = new[] { ResourceNotFoundLabels.ContactNotFoundOrUnDeleted.ToString() }
+                        };
+                    }
+                }
+                foreach (long ID in IDs)
                 {
                     ContactUser contact = dataRepository.GetByID(typeof(ContactUser), ID) as ContactUser;
 
@@ -292,6 +314,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 				using (ITransaction transaction = unitOfWork.BeginTransaction())
 				{									
 					ContactUser contact = dataRepository.GetByID(typeof (ContactUser), entityID) as ContactUser;
+					if (contact == null)
+					{
+						return new ExtendedResRep(new ContactResource())
+						{
+							Errors = new[] { ResourceNotFoundLabels.ContactNotFoundOrDeleted.ToString() }
+						};
+					}
 					data.CopyTo(contact);
 
 					ValidationResult validationResult = contact.ValidateForCheckin();
