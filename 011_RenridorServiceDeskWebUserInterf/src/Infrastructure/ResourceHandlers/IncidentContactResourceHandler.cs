@@ -71,7 +71,13 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
             if (requestedResource.IsResourceType(typeof(IncidentContactByIdDeletedResourceURI)))
             {
-                foreach (var ID in requestedResource.GetResource<IncidentContactByIdDeletedResourceURI>().GetUriVariableValueArray("ID"))
+                var IDs = requestedResource.GetResource<IncidentContactByIdDeletedResourceURI>().GetUriVariableValueArray("ID");
+                foreach (var ID in IDs)
+                {
+                    if (IoC.Container.Resolve<IncidentRepository>().GetByID(ID) == null)
+                        return new ExtendedResRep(new IncidentContactResource()) { Errors = new[] { ResourceNotFoundLabels.IncidentContactNotFoundOrUnDeleted.ToString() } };
+                }
+                foreach (var ID in IDs)
                 {
                     var contact = IoC.Container.Resolve<IncidentRepository>().GetByID(ID);
 
@@ -95,6 +101,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 {
                     //retrieve the entity and copy our resource into it
                     var contact = IoC.Container.Resolve<IncidentRepository>().GetByID(id);
+                    if (contact == null)
+                        return new ExtendedResRep(new IncidentContactResource()) { Errors = new[] { ResourceNotFoundLabels.IncidentContactNotFoundOrDeleted.ToString() } };
                     data.CopyTo(contact);
 
                     //validate the incident
@@ -117,7 +125,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 {
                     //retrieve the entity and copy our data resource into it
                     var contact = IoC.Container.Resolve<IncidentRepository>().GetByID(id);
-                    if (contact != null && !contact.IsIncidentAssignedToAccounts(new[] { accountId }))
+                    if (contact == null || !contact.IsIncidentAssignedToAccounts(new[] { accountId }))
                         return new ExtendedResRep { Errors = new[] { ResourceNotFoundLabels.IncidentContactNotFoundOrDeleted.ToString() } };
                     data.CopyTo(contact);
 
@@ -144,7 +152,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 {
                     //retrieve the entity and copy our data resource into it
                     var contact = IoC.Container.Resolve<IncidentRepository>().GetByID(id);
-                    if (contact != null && contact.Data.Contact.ID != myId)
+                    if (contact == null || contact.Data.Contact.ID != myId)
                         return new ExtendedResRep { Errors = new[] { ResourceNotFoundLabels.IncidentContactNotFoundOrDeleted.ToString() } };
                     data.CopyTo(contact);
 
