@@ -121,7 +121,9 @@ namespace WebUserInterface.Tests
             // Updating, restoring or deleting an ID that no item has names the missing item.
             var requests = new[] { ("PUT", "origin/999999"), ("PUT", "origin/999999/deleted"), ("PUT", "servicelevel/999999"), ("PUT", "servicelevel/999999/deleted"),
                 ("PUT", "usertemplate/999999"), ("PUT", "usertemplate/999999/deleted"), ("PUT", "workordertemplate/999999"), ("PUT", "workordertemplate/999999/deleted"),
-                ("PUT", "namespace/999999"), ("DELETE", "namespace/999999") };
+                ("PUT", "namespace/999999"), ("DELETE", "namespace/999999"), ("PUT", "category/999999"), ("PUT", "category/999999/deleted"), ("PUT", "role/999999"),
+                ("PUT", "role/999999/deleted"), ("PUT", "team/999999"), ("PUT", "team/999999/deleted"), ("PUT", "user/999999"), ("PUT", "user/999999/deleted"),
+                ("PUT", "service/999999"), ("PUT", "service/999999/deleted"), ("PUT", "incidenttemplate/999999"), ("PUT", "incidenttemplate/999999/deleted") };
             foreach (var (method, path) in requests)
                 StringAssert.Contains("doesn't exist", (string)Api(method, path, method == "PUT" ? new { Name = "Missing" } : null, HttpStatusCode.BadRequest)["Errors"][0], path);
         }
