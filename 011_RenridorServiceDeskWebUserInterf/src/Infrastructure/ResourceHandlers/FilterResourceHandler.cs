@@ -113,6 +113,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 
 					PredefinedViewRepository rep = IoC.Container.Resolve<PredefinedViewRepository>();
 					var template = rep.GetByID(id);
+					if (template == null)
+					{
+						return new ExtendedResRep(new FilterResource()) { Errors = new string[] { ResourceNotFoundLabels.ViewNotFoundOrDeleted.ToString() } };
+					}
 
 					data.CopyTo(template);
 					var validationResult = template.ValidateForCheckin();
