@@ -146,7 +146,11 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
                 var item = ItemRep.GetByID(id);
 
                 // Incoming values overwrite the loaded entity before validation. An unknown ID is
-                // not checked and would fail here on a null item.
+                // answered not found.
+                if (item == null)
+                {
+                    return new ExtendedResRep(new ActiveDirectoryImportSchemaResource()) { Errors = new[] { ResourceNotFoundLabels.ActiveDirectoryImportSchemaNotFoundOrDeleted.ToString() } };
+                }
                 data.CopyTo(item);
 
                 ValidationResult checkinResult = item.ValidateForCheckin();
