@@ -123,7 +123,8 @@ namespace WebUserInterface.Tests
                 ("PUT", "usertemplate/999999"), ("PUT", "usertemplate/999999/deleted"), ("PUT", "workordertemplate/999999"), ("PUT", "workordertemplate/999999/deleted"),
                 ("PUT", "namespace/999999"), ("DELETE", "namespace/999999"), ("PUT", "category/999999"), ("PUT", "category/999999/deleted"), ("PUT", "role/999999"),
                 ("PUT", "role/999999/deleted"), ("PUT", "team/999999"), ("PUT", "team/999999/deleted"), ("PUT", "user/999999"), ("PUT", "user/999999/deleted"),
-                ("PUT", "service/999999"), ("PUT", "service/999999/deleted"), ("PUT", "incidenttemplate/999999"), ("PUT", "incidenttemplate/999999/deleted") };
+                ("PUT", "service/999999"), ("PUT", "service/999999/deleted"), ("PUT", "incidenttemplate/999999"), ("PUT", "incidenttemplate/999999/deleted"),
+                ("PUT", "filter/999999"), ("PUT", "activedirectoryimportschema/999999") };
             foreach (var (method, path) in requests)
                 StringAssert.Contains("doesn't exist", (string)Api(method, path, method == "PUT" ? new { Name = "Missing" } : null, HttpStatusCode.BadRequest)["Errors"][0], path);
         }
