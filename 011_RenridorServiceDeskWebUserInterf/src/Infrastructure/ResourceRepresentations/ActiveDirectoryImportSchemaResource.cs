@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk.ImportExport;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
@@ -57,10 +58,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         /// </summary>
         public void CopyTo(ImportUsersFromActiveDirectorySchema entity)
         {
-            entity.Name = Name.Value.Trim();
-            entity.Path = Path.Value.Trim();
-            entity.Filter = Filter.Value.Trim();
-            entity.Username = Username.Value.Trim();
+            entity.Name = WebUtility.HtmlDecode(Name.Value.Trim());
+            entity.Path = WebUtility.HtmlDecode(Path.Value.Trim());
+            entity.Filter = WebUtility.HtmlDecode(Filter.Value.Trim());
+            entity.Username = WebUtility.HtmlDecode(Username.Value.Trim());
             
             // A value holding "**" is taken as the unchanged mask, so the stored password is kept.
             // A real new password that contains "**" is also ignored.
@@ -70,7 +71,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
                 entity.Password = Password.Value;
             }
 
-            entity.Translation = Translation.Value.Trim();
+            entity.Translation = WebUtility.HtmlDecode(Translation.Value.Trim());
             entity.Enabled = Enabled.Value;
 
             // Cleared first so that choosing neither template removes the link; an ID of null or 0
