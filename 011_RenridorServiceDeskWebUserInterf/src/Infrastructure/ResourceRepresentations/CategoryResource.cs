@@ -1,3 +1,4 @@
+using System.Net;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
@@ -42,7 +43,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         {
             // Only the name is written back, with surrounding whitespace trimmed; Deleted and ID
             // are read-only here.
-            entity.Name = this.Name.Value.Trim();
+            entity.Name = WebUtility.HtmlDecode(this.Name.Value.Trim());
         }
 
         private void Initialise(Category entity)
