@@ -1,3 +1,4 @@
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
@@ -34,7 +35,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 
         public void CopyTo(ClosureClassification entity)
         {
-            entity.Name = this.Name.Value.Trim();
+            entity.Name = WebUtility.HtmlDecode(this.Name.Value.Trim());
         }
 
         private void Initialise(ClosureClassification entity)
