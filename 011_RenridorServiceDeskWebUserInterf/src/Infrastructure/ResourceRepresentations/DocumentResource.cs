@@ -1,6 +1,7 @@
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations {
     using System;
     using System.Collections.Generic;
+    using System.Net;
     using System.Text.RegularExpressions;
     using HelpDesk;
     using HelpDesk.Documents;
@@ -70,7 +71,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         /// </summary>
         public void CopyTo(Document entity) {
             // Throws if Title is null; whitespace is trimmed before storing.
-            entity.Data.Title = Title.Value.Trim();
+            entity.Data.Title = WebUtility.HtmlDecode(Title.Value.Trim());
 
             entity.Data.DocumentType = DocumentType.Document;
 
