@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using System.Text.RegularExpressions;
 using Renridor.ServiceDesk.HelpDesk.Documents;
@@ -56,15 +57,15 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         }
 
         /// <summary>
-        /// Name and Body are stored as given, Title is trimmed, and the document type is always set
-        /// to WYSIWYG.
+        /// Name and Title are HTML-decoded, as Initialise encodes them; Body is stored as given,
+        /// Title is trimmed, and the document type is always set to WYSIWYG.
         /// </summary>
         public void CopyTo(DocumentTemplate entity)
         {
             // Name
-            entity.Name = this.Name.Value;
+            entity.Name = WebUtility.HtmlDecode(this.Name.Value);
             // Title
-            entity.Data.Title = this.Title.Value.Trim();
+            entity.Data.Title = WebUtility.HtmlDecode(this.Title.Value.Trim());
             // Document type
             entity.Data.DocumentType = DocumentType.WYSIWYG;
             // Document status
