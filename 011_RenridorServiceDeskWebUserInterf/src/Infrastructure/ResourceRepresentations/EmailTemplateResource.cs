@@ -1,3 +1,4 @@
+using System.Net;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
@@ -47,17 +48,17 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         }
 
 		/// <summary>
-		/// Copies the raw property values and leaves ID and Deleted unchanged, so saving cannot
-		/// un-delete or re-key a template.
+		/// Copies the property values, HTML-decoded as Initialise encodes them, and leaves ID and
+		/// Deleted unchanged, so saving cannot un-delete or re-key a template.
 		/// </summary>
 		public void CopyTo(EmailTemplate entity)
 		{
-            entity.Name = this.Name.Value;
-            entity.Subject = this.Subject.Value;
-            entity.To = this.To.Value;
-            entity.Cc = this.Cc.Value;
-            entity.Bcc = this.Bcc.Value;
-            entity.Body = this.Body.Value;
+            entity.Name = WebUtility.HtmlDecode(this.Name.Value);
+            entity.Subject = WebUtility.HtmlDecode(this.Subject.Value);
+            entity.To = WebUtility.HtmlDecode(this.To.Value);
+            entity.Cc = WebUtility.HtmlDecode(this.Cc.Value);
+            entity.Bcc = WebUtility.HtmlDecode(this.Bcc.Value);
+            entity.Body = WebUtility.HtmlDecode(this.Body.Value);
 		}
 
 		private void Initialise( EmailTemplate entity )
