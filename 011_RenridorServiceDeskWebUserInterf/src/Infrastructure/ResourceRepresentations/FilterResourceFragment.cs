@@ -7,6 +7,7 @@ using Renridor.ServiceDesk.WebUserInterface;
 using Renridor.ServiceDesk.WebUserInterface.Instancing;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using System;
+using System.Net;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
 {
@@ -59,7 +60,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
       var identityContext = IoC.Container.Resolve<IdentityContext>();
       entity.ModifiedBy = identityContext.AuthenticatedUser;
       entity.ModifiedOn = IoC.Container.Resolve<IDateTimeProvider>().CurrentTime;
-      entity.Name = this.Name.Value.Trim();
+      entity.Name = WebUtility.HtmlDecode(this.Name.Value.Trim());
       var tmpValue = this.Value.Value == null ? string.Empty : this.Value.Value.Trim();
       try
       {
