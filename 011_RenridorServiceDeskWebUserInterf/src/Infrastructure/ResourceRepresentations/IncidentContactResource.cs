@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure;
 using Renridor.ServiceDesk.Infrastructure.Core;
@@ -124,9 +125,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             entity.ModifiedBy = idContext.AuthenticatedUser;
 
             entity.Data.InternalOrigin = IncidentInternalOrigin.WebForm;
-            entity.Data.Title = Title.Value;
+            entity.Data.Title = WebUtility.HtmlDecode(Title.Value);
 
-            entity.Data.Description = Description.Value;
+            entity.Data.Description = WebUtility.HtmlDecode(Description.Value);
 
             // rebuild attachments collection
             entity.Data.Attachments.Clear();
