@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers;
 using Renridor.ServiceDesk.Infrastructure.Core;
@@ -60,7 +61,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         {
             // A namespace is always saved with type Namespace and status ID 1, whatever was
             // submitted.
-            entity.Data.Title = Title.Value.Trim();
+            entity.Data.Title = WebUtility.HtmlDecode(Title.Value.Trim());
             entity.Data.DocumentType = DocumentType.Namespace;
             var documentStatusRepository = IoC.Container.Resolve<DocumentStatusRepository>();
             entity.Data.Status = documentStatusRepository.GetByID(1); // Default status.
