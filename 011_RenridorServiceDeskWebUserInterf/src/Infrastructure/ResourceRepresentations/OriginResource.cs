@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Web;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
@@ -39,7 +40,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         public void CopyTo(Origin entity)
         {
             // Name is trimmed on the way in; a null Name value throws here.
-            entity.Name = Name.Value.Trim();
+            entity.Name = WebUtility.HtmlDecode(Name.Value.Trim());
         }
 
         private void Initialise(Origin entity)
