@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure;
 using Renridor.ServiceDesk.Infrastructure.Core;
@@ -78,23 +79,23 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         {
             base.CopyTo(entity);
 
-            entity.Data.FirstName = FirstName.Value;            
-            entity.Data.LastName = LastName.Value;
-            entity.Data.Title = Title.Value;
-            entity.Data.Description = Description.Value;
-            entity.Data.Office = Office.Value;
-            entity.Data.WebPage = WebPage.Value;
-            entity.Data.Street = Street.Value;
-            entity.Data.PoBox = PoBox.Value;
-            entity.Data.City = City.Value;
-            entity.Data.StateProvince = StateProvince.Value;
-            entity.Data.ZipPostalCode = ZipPostalCode.Value;
-            entity.Data.TelephoneNumber = TelephoneNumber.Value;
-            entity.Data.TelephoneHome = TelephoneHome.Value;
-            entity.Data.TelephoneMobile = TelephoneMobile.Value;
-            entity.Data.TelephonePage = TelephonePage.Value;
-            entity.Data.TelephoneFax = TelephoneFax.Value;
-            entity.Data.CustomData = CustomData.Value;
+            entity.Data.FirstName = WebUtility.HtmlDecode(FirstName.Value);            
+            entity.Data.LastName = WebUtility.HtmlDecode(LastName.Value);
+            entity.Data.Title = WebUtility.HtmlDecode(Title.Value);
+            entity.Data.Description = WebUtility.HtmlDecode(Description.Value);
+            entity.Data.Office = WebUtility.HtmlDecode(Office.Value);
+            entity.Data.WebPage = WebUtility.HtmlDecode(WebPage.Value);
+            entity.Data.Street = WebUtility.HtmlDecode(Street.Value);
+            entity.Data.PoBox = WebUtility.HtmlDecode(PoBox.Value);
+            entity.Data.City = WebUtility.HtmlDecode(City.Value);
+            entity.Data.StateProvince = WebUtility.HtmlDecode(StateProvince.Value);
+            entity.Data.ZipPostalCode = WebUtility.HtmlDecode(ZipPostalCode.Value);
+            entity.Data.TelephoneNumber = WebUtility.HtmlDecode(TelephoneNumber.Value);
+            entity.Data.TelephoneHome = WebUtility.HtmlDecode(TelephoneHome.Value);
+            entity.Data.TelephoneMobile = WebUtility.HtmlDecode(TelephoneMobile.Value);
+            entity.Data.TelephonePage = WebUtility.HtmlDecode(TelephonePage.Value);
+            entity.Data.TelephoneFax = WebUtility.HtmlDecode(TelephoneFax.Value);
+            entity.Data.CustomData = WebUtility.HtmlDecode(CustomData.Value);
 
             var repository = IoC.Container.Resolve<CountryRegionRepository>();
 
