@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DataAccess;
@@ -53,9 +54,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
                 entity.InternalSendNotification = SendUserNotificationType.DoNotChange;
             }
 
-            // Values are written back as received; they are not HTML-decoded here.
-            entity.Username = UserName.Value;
-            entity.Data.Email = Email.Value;
+            // Values are HTML-decoded, since Initialise encodes them on the way out.
+            entity.Username = WebUtility.HtmlDecode(UserName.Value);
+            entity.Data.Email = WebUtility.HtmlDecode(Email.Value);
         }
 
         #endregion
