@@ -1,3 +1,4 @@
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
@@ -50,7 +51,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 
         /// <summary>
         /// Copies the form onto a user. Password, country/region and language change only under the
-        /// conditions below, and fields are assigned without HTML decoding.
+        /// conditions below, and text fields are HTML-decoded, as Initialise encodes them.
         /// </summary>
         public virtual void CopyTo(User entity)
         {
@@ -68,11 +69,11 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
                 }
             }
 
-            entity.Data.FirstName = FirstName.Value;
-            entity.Data.LastName = LastName.Value;
-            entity.Username = UserName.Value;
-            entity.Data.Title = Title.Value;
-            entity.Data.Email = Email.Value;
+            entity.Data.FirstName = WebUtility.HtmlDecode(FirstName.Value);
+            entity.Data.LastName = WebUtility.HtmlDecode(LastName.Value);
+            entity.Username = WebUtility.HtmlDecode(UserName.Value);
+            entity.Data.Title = WebUtility.HtmlDecode(Title.Value);
+            entity.Data.Email = WebUtility.HtmlDecode(Email.Value);
 
             // Password and RepeatPassword must be non-null. The password is set only when the
             // trimmed values are equal; otherwise the existing one is kept, with no error.
@@ -80,18 +81,18 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             {
                 entity.Password = new Password(Password.Value.Trim());
             }
-            entity.Data.Office = Office.Value;
-            entity.Data.WebPage = WebPage.Value;
-            entity.Data.Street = Street.Value;
-            entity.Data.PoBox = PoBox.Value;
-            entity.Data.City = City.Value;
-            entity.Data.StateProvince = StateProvince.Value;
-            entity.Data.ZipPostalCode = ZipPostalCode.Value;
-            entity.Data.TelephoneNumber = TelephoneNumber.Value;
-            entity.Data.TelephoneHome = TelephoneHome.Value;
-            entity.Data.TelephoneMobile = TelephoneMobile.Value;
-            entity.Data.TelephonePage = TelephonePage.Value;
-            entity.Data.TelephoneFax = TelephoneFax.Value;
+            entity.Data.Office = WebUtility.HtmlDecode(Office.Value);
+            entity.Data.WebPage = WebUtility.HtmlDecode(WebPage.Value);
+            entity.Data.Street = WebUtility.HtmlDecode(Street.Value);
+            entity.Data.PoBox = WebUtility.HtmlDecode(PoBox.Value);
+            entity.Data.City = WebUtility.HtmlDecode(City.Value);
+            entity.Data.StateProvince = WebUtility.HtmlDecode(StateProvince.Value);
+            entity.Data.ZipPostalCode = WebUtility.HtmlDecode(ZipPostalCode.Value);
+            entity.Data.TelephoneNumber = WebUtility.HtmlDecode(TelephoneNumber.Value);
+            entity.Data.TelephoneHome = WebUtility.HtmlDecode(TelephoneHome.Value);
+            entity.Data.TelephoneMobile = WebUtility.HtmlDecode(TelephoneMobile.Value);
+            entity.Data.TelephonePage = WebUtility.HtmlDecode(TelephonePage.Value);
+            entity.Data.TelephoneFax = WebUtility.HtmlDecode(TelephoneFax.Value);
 
             var countryRegionRepository = IoC.Container.Resolve<CountryRegionRepository>();
 
