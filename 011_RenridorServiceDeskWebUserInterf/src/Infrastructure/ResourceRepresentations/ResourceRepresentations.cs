@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using Renridor.ServiceDesk.WebUserInterface.Infrastructure;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.HelpDesk.ServiceLevelManagement;
@@ -185,10 +186,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         /// <param name="entity">The entity to copy the resource to</param>
         public void CopyTo(Renridor.ServiceDesk.HelpDesk.ServiceLevelManagement.ServiceLevel entity)
         {
-            // Name and Description are copied as sent; Initialise HTML-encodes them on the way
-            // out, so a client echoing back an encoded value stores it encoded again.
-            entity.Name = this.Name.Value;
-            entity.Description = this.Description.Value;          
+            // Name and Description are HTML-decoded, since Initialise HTML-encodes them on the way
+            // out.
+            entity.Name = WebUtility.HtmlDecode(this.Name.Value);
+            entity.Description = WebUtility.HtmlDecode(this.Description.Value);          
             // Both save steps delete and rebuild their child rows, so the resource must carry
             // every weekday, escalation and blocked date, not only the changed ones.
             this.SaveOperationalTime(entity);
@@ -202,7 +203,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         private void Initialise(Renridor.ServiceDesk.HelpDesk.ServiceLevelManagement.ServiceLevel serviceLevel)
         {
             this.ID.Value = serviceLevel.ID;
-            // Encoded for output only; CopyTo does not decode.
+            // Encoded for output; CopyTo decodes.
             this.Name.Value = HtmlTagConverter.HtmlEncode(serviceLevel.Name);
             this.Description.Value = HtmlTagConverter.HtmlEncode(serviceLevel.Description);
             this.Deleted.Value = serviceLevel.Deleted;
