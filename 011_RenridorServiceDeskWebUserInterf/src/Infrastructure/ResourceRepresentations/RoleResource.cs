@@ -11,6 +11,7 @@ using Renridor.ServiceDesk.WebUserInterface.Instancing;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Reflection;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
@@ -81,7 +82,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         newPermission = newPermission = entityFactory.CreateEntity<Permission>();
         // Names are trimmed so that Initialise can later match them case-insensitively against
         // resource templates.
-        newPermission.Resource = rrp.Name.Value.Trim();
+        newPermission.Resource = WebUtility.HtmlDecode(rrp.Name.Value.Trim());
         newPermission.Delete = rrp.Delete.Value;
         newPermission.Get = rrp.Get.Value;
         newPermission.Post = rrp.Post.Value;
@@ -97,7 +98,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
       foreach (var rrp in this.UserDefinedResources.Value)
       {
         Permission newPermission = entityFactory.CreateEntity<Permission>();
-        newPermission.Resource = rrp.Name.Value.Trim();
+        newPermission.Resource = WebUtility.HtmlDecode(rrp.Name.Value.Trim());
         newPermission.Delete = rrp.Delete.Value;
         newPermission.Get = rrp.Get.Value;
         newPermission.Post = rrp.Post.Value;
