@@ -6,6 +6,7 @@ using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
 using Renridor.ServiceDesk.Infrastructure.Domain;
 using Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions;
 using System;
+using System.Net;
 
 namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresentations
 {
@@ -47,8 +48,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
 
 		public void CopyTo(ServiceLevelAgreement entity)
 		{
-			entity.Name = (string.IsNullOrEmpty(Name.Value)) ? string.Empty : Name.Value.Trim();
-			entity.Description = (string.IsNullOrEmpty(Description.Value)) ? string.Empty : Description.Value.Trim();
+			entity.Name = (string.IsNullOrEmpty(Name.Value)) ? string.Empty : WebUtility.HtmlDecode(Name.Value.Trim());
+			entity.Description = (string.IsNullOrEmpty(Description.Value)) ? string.Empty : WebUtility.HtmlDecode(Description.Value.Trim());
 
 			ServiceRepository serviceRepository = IoC.Container.Resolve<ServiceRepository>();
 			if (Service.Value != null)
