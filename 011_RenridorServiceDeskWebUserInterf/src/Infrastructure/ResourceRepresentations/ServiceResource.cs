@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.HelpDesk.ServiceLevelManagement;
 using Renridor.ServiceDesk.Infrastructure.Core;
@@ -54,15 +55,15 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         /// </summary>
         public void CopyTo(Service entity)
         {
-            entity.Name = String.IsNullOrEmpty(this.Name.Value) ? String.Empty : this.Name.Value.Trim();
-            entity.Description = String.IsNullOrEmpty(this.Description.Value) ? String.Empty : this.Description.Value.Trim();
+            entity.Name = String.IsNullOrEmpty(this.Name.Value) ? String.Empty : WebUtility.HtmlDecode(this.Name.Value.Trim());
+            entity.Description = String.IsNullOrEmpty(this.Description.Value) ? String.Empty : WebUtility.HtmlDecode(this.Description.Value.Trim());
         }
 
         private void Initialise(Service entity)
         {
             this.ID.Value = entity.ID;
-            // Text is HTML-encoded on the way out, while CopyTo stores it as given, so a value
-            // read here and posted back may arrive encoded.
+            // Text is HTML-encoded on the way out, and CopyTo decodes it, so a value read here
+            // and posted back is stored as it was.
             this.Name.Value = HtmlTagConverter.HtmlEncode(entity.Name);
             this.Description.Value = HtmlTagConverter.HtmlEncode(entity.Description);
             this.Deleted.Value = entity.Deleted;
