@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
@@ -80,31 +81,31 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
     /// </summary>
     public void CopyTo(UserTemplate entity)
     {
-      entity.Name = Name.Value;
-      entity.Data.FirstName = FirstName.Value;
-      entity.Data.LastName = LastName.Value;
-      entity.UserName = UserName.Value;
-      entity.Data.Title = Title.Value;
-      entity.Data.Email = Email.Value;
+      entity.Name = WebUtility.HtmlDecode(Name.Value);
+      entity.Data.FirstName = WebUtility.HtmlDecode(FirstName.Value);
+      entity.Data.LastName = WebUtility.HtmlDecode(LastName.Value);
+      entity.UserName = WebUtility.HtmlDecode(UserName.Value);
+      entity.Data.Title = WebUtility.HtmlDecode(Title.Value);
+      entity.Data.Email = WebUtility.HtmlDecode(Email.Value);
       // An empty password means "unchanged", because Initialise always sends the password back as
       // an empty string.
       if (!string.IsNullOrEmpty(Password.Value))
       {
         entity.Password = Password.Value;
       }
-      entity.Data.Description = Description.Value;
-      entity.Data.Office = Office.Value;
-      entity.Data.WebPage = WebPage.Value;
-      entity.Data.Street = Street.Value;
-      entity.Data.PoBox = PoBox.Value;
-      entity.Data.City = City.Value;
-      entity.Data.StateProvince = StateProvince.Value;
-      entity.Data.ZipPostalCode = ZipPostalCode.Value;
-      entity.Data.TelephoneNumber = TelephoneNumber.Value;
-      entity.Data.TelephoneHome = TelephoneHome.Value;
-      entity.Data.TelephoneMobile = TelephoneMobile.Value;
-      entity.Data.TelephonePage = TelephonePage.Value;
-      entity.Data.TelephoneFax = TelephoneFax.Value;
+      entity.Data.Description = WebUtility.HtmlDecode(Description.Value);
+      entity.Data.Office = WebUtility.HtmlDecode(Office.Value);
+      entity.Data.WebPage = WebUtility.HtmlDecode(WebPage.Value);
+      entity.Data.Street = WebUtility.HtmlDecode(Street.Value);
+      entity.Data.PoBox = WebUtility.HtmlDecode(PoBox.Value);
+      entity.Data.City = WebUtility.HtmlDecode(City.Value);
+      entity.Data.StateProvince = WebUtility.HtmlDecode(StateProvince.Value);
+      entity.Data.ZipPostalCode = WebUtility.HtmlDecode(ZipPostalCode.Value);
+      entity.Data.TelephoneNumber = WebUtility.HtmlDecode(TelephoneNumber.Value);
+      entity.Data.TelephoneHome = WebUtility.HtmlDecode(TelephoneHome.Value);
+      entity.Data.TelephoneMobile = WebUtility.HtmlDecode(TelephoneMobile.Value);
+      entity.Data.TelephonePage = WebUtility.HtmlDecode(TelephonePage.Value);
+      entity.Data.TelephoneFax = WebUtility.HtmlDecode(TelephoneFax.Value);
 
       CountryRegionRepository countryRegionRepository = IoC.Container.Resolve<CountryRegionRepository>();
       // A null fragment, null ID or ID of zero leaves the existing country untouched rather than
