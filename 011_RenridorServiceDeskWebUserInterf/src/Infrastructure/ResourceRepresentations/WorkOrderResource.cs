@@ -4,6 +4,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
     using System.Collections.Generic;
     using System.Web.UI;
     using System.Linq;
+    using System.Net;
     using HelpDesk;
     using Renridor.ServiceDesk.Infrastructure.Core;
     using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
@@ -176,9 +177,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
             // actually changed.
             entity.ModifiedOn = IoC.Container.Resolve<IDateTimeProvider>().CurrentTime;
 
-            entity.Data.Title = Title.Value;
-            entity.Data.Description = Description.Value;
-            entity.Data.Note = Note.Value;
+            entity.Data.Title = WebUtility.HtmlDecode(Title.Value);
+            entity.Data.Description = WebUtility.HtmlDecode(Description.Value);
+            entity.Data.Note = WebUtility.HtmlDecode(Note.Value);
 
             // An empty or null Deadline clears the deadline. Any other text has to parse under the
             // current culture, or DateTime.Parse throws.
