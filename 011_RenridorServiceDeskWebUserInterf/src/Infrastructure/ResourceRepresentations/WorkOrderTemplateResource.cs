@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Net;
 using Renridor.ServiceDesk.HelpDesk;
 using Renridor.ServiceDesk.Infrastructure.Core;
 using Renridor.ServiceDesk.Infrastructure.DependencyInjection;
@@ -95,10 +96,10 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         /// </summary>
         public void CopyTo ( WorkOrderTemplate entity )
         {
-            entity.Name = Name.Value;
-            entity.Data.Title = Title.Value;
-            entity.Data.Description = Description.Value;
-            entity.Data.Note = Note.Value;
+            entity.Name = WebUtility.HtmlDecode(Name.Value);
+            entity.Data.Title = WebUtility.HtmlDecode(Title.Value);
+            entity.Data.Description = WebUtility.HtmlDecode(Description.Value);
+            entity.Data.Note = WebUtility.HtmlDecode(Note.Value);
             // An empty or null deadline clears it; any other text goes to DateTime.Parse with the
             // current culture and throws if it does not parse.
             entity.Data.Deadline = string.IsNullOrEmpty(Deadline.Value) ? (DateTime?) null : DateTime.Parse(Deadline.Value);
