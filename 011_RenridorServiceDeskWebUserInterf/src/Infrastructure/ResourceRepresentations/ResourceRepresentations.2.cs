@@ -533,16 +533,16 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceRepresent
         }
 
         /// <summary>
-        /// Name and Description are assigned raw, although Initialise HTML-encodes them for output.
+        /// Name and Description are HTML-decoded, as Initialise HTML-encodes them for output.
         /// </summary>
         public virtual void CopyTo(Role entity)
         {
-            entity.Name = Name.Value;
-            entity.Description = Description.Value;
+            entity.Name = WebUtility.HtmlDecode(Name.Value);
+            entity.Description = WebUtility.HtmlDecode(Description.Value);
         }
 
         /// <summary>
-        /// Text is HTML-encoded for output, so a round trip through CopyTo stores the encoded form.
+        /// Text is HTML-encoded for output, and CopyTo decodes it, so a round trip keeps the text.
         /// </summary>
         protected virtual void Initialise(Role entity)
         {
