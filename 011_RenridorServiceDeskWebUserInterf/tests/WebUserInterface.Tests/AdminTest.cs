@@ -130,6 +130,30 @@ namespace WebUserInterface.Tests
         }
 
         [Test]
+        public void CategoriesOriginsServicesAgreementsRolesAndContactTemplatesSavedBackAsReadKeepTheirText()
+        {
+            var none = new object[0];
+            var made = new (string Path, object Body)[]
+            {
+                ("category", new { Name = "Paper & Toner" }),
+                ("origin", new { Name = "Phone & Fax" }),
+                ("service", new { Name = "Mail & Web", Description = "<b>Mail</b>" }),
+                ("servicelevelagreement", new { Name = "Gold & Silver", Description = "24/7 <fast>", ServiceLevel = new { ID = 1 }, Accounts = none }),
+                ("role", new { Name = "Sales & Support", Description = "\"Front\" desk", Accounts = none, Teams = none, Resources = none, UserDefinedResources = none }),
+                ("contacttemplate", new { Name = "Shops & Co", Street = "1 <Main> St", Accounts = none, Categories = none }),
+            };
+            foreach (var m in made)
+            {
+                string path = m.Path + "/" + (long)Api("POST", m.Path, m.Body, HttpStatusCode.Created)["ID"];
+                JObject read = Api("GET", path);
+                Api("PUT", path, read);
+                JObject again = Api("GET", path);
+                foreach (string text in new[] { "Name", "Description", "Street" })
+                    Assert.AreEqual((string)read[text], (string)again[text], path + " " + text);
+            }
+        }
+
+        [Test]
         public void CsvOfTwoContactsIsImported()
         {
             long template = (long)Api("POST", "contacttemplate", new { Name = "Imported", Accounts = new object[0], Categories = new object[0] }, HttpStatusCode.Created)["ID"];
