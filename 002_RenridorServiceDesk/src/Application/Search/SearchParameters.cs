@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Renridor.ServiceDesk.Application.Search {
 
-    internal partial class SearchParameters {
+    internal class SearchParameters {
         private List<SearchParameter> _parameterList = new List<SearchParameter>();
 
         /// <summary>
