@@ -3,7 +3,7 @@ using Renridor.ServiceDesk.Infrastructure.DataAccess;
 
 namespace Renridor.ServiceDesk.Automation.Tagging
 {
-    public class User2 : User
+    public class AdministratorUser : User
     {
         public override bool IsSystemUser
         {
