@@ -7,7 +7,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
 {
     [Component]
     [ResourceHandler(false,false,typeof(AttachmentGUIDResourceURI))]
-    public class AttachmentResourceHandler2 : ResourceHandlerBase
+    public class AttachmentGUIDResourceHandler : ResourceHandlerBase
     {
         [ResourceGetHandler]
         public object GetHandler()
