@@ -81,7 +81,7 @@ namespace Renridor.ServiceDesk.DataAccess
         /// <summary>
         /// See: <see cref="_treatAllEntitiesAsDirty"/>
         /// </summary>
-        public virtual bool TreatAllEntitiesAsDirtyYYY
+        public virtual bool TreatAllEntitiesAsDirty
         {
             get { return _treatAllEntitiesAsDirty; }
             set { _treatAllEntitiesAsDirty = value; }
@@ -246,7 +246,7 @@ namespace Renridor.ServiceDesk.DataAccess
 
         #region IUnitOfWork Members
 
-        public void ClearFirstLevelCacheYYY()
+        public void ClearFirstLevelCache()
         {
             _hibernateSession.Clear();
         }

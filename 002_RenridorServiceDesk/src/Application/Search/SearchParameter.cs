@@ -207,7 +207,7 @@ namespace Renridor.ServiceDesk.Application.Search {
             get { return _type; }
         }
 
-        public SearchParameterOperator OPerator {
+        public SearchParameterOperator Operator {
             get { return _operator; }
         }
 
