@@ -79,17 +79,17 @@ namespace Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions
                 absoluteTemplateUri = new Uri(idProvider.Server.TrimEnd('/') + "/" + idProvider.ShadowPath.TrimStart('/').TrimEnd('/') + "/" + uri.TrimStart('/'));
             }
 
-            UriTemplate proto3UriTemplate = new UriTemplate(uriTemplateObject.Template);
+            UriTemplate uriTemplate = new UriTemplate(uriTemplateObject.Template);
                 
-            UriTemplateMatch proto3Match = proto3UriTemplate.Match(basedUri, absoluteTemplateUri);
-            if (proto3Match != null)
+            UriTemplateMatch match = uriTemplate.Match(basedUri, absoluteTemplateUri);
+            if (match != null)
             {
-                foreach (string boundVariable in proto3Match.BoundVariables.Keys)
+                foreach (string boundVariable in match.BoundVariables.Keys)
                 {
                     //must ignore case here
                     if (String.Compare(boundVariable, uriTemplateVariable, true) == 0)
                     {
-                        return proto3Match.BoundVariables[boundVariable];                            
+                        return match.BoundVariables[boundVariable];                            
                     }
                 }
             }
@@ -98,14 +98,14 @@ namespace Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions
                 // A second attempt treats "/api" under the base as the root, so both the plain and
                 // the API-prefixed paths resolve.
                 Uri basePlusApi = new Uri(basedUri.ToString().TrimEnd('/') + "/api");
-                proto3Match = proto3UriTemplate.Match(basePlusApi, absoluteTemplateUri);
-                if (proto3Match != null)
+                match = uriTemplate.Match(basePlusApi, absoluteTemplateUri);
+                if (match != null)
                 {
-                    foreach (string boundVariable in proto3Match.BoundVariables.Keys)
+                    foreach (string boundVariable in match.BoundVariables.Keys)
                     {
                         if (String.Compare(boundVariable, uriTemplateVariable, true) == 0)
                         {
-                            return proto3Match.BoundVariables[boundVariable];
+                            return match.BoundVariables[boundVariable];
                         }
                     }
                 }
@@ -261,11 +261,11 @@ namespace Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions
                 }
             }
 
-            UriTemplate proto3UriTemplate = new UriTemplate("?" + GetQueryTemplatePairs(enumType));
+            UriTemplate uriTemplate = new UriTemplate("?" + GetQueryTemplatePairs(enumType));
             // localHost only serves as a dummy base so UriTemplate can bind and the relative uri
             // can be resolved. Only the path and query are kept.
             Uri localHost = new Uri("http://localhost");
-            Uri boundUri = proto3UriTemplate.BindByName(localHost, leftNameValueCollection);
+            Uri boundUri = uriTemplate.BindByName(localHost, leftNameValueCollection);
             Uri requestUri = new Uri("http://localhost");
             Uri baseUri = new Uri(requestUri, uri);
 
