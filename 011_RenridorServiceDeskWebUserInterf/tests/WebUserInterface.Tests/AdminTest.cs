@@ -11,8 +11,8 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A6 (contact import), A7 (service level agreements), A8 (languages), A9 (logs, dev tools), A10 (filters, preferences), A14
-    /// (attachments), and the answer for a missing item (A5, A6, A7, A11).
+    /// Contact import, service level agreements, languages, logs, dev tools, filters, preferences,
+    /// attachments, and the answer for a missing item.
     /// </summary>
     [TestFixture]
     public class AdminTest : AdminFixture
@@ -178,7 +178,7 @@ namespace WebUserInterface.Tests
     }
 
     /// <summary>
-    /// A9 (settings). Saving settings replaces the help desk's URLs, so it has a help desk of its own.
+    /// Settings. Saving settings replaces the help desk's URLs, so it has a help desk of its own.
     /// </summary>
     [TestFixture]
     public class SettingsTest : AdminFixture

@@ -8,7 +8,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A15: web chat of a new help desk through its .ashx handlers, as the chat pages' scripts call them.
+    /// Web chat of a new help desk through its .ashx handlers, as the chat pages' scripts call them.
     /// </summary>
     [TestFixture]
     public class ChatTest

@@ -7,7 +7,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A11: the knowledge base of a new help desk, as its administrator uses it.
+    /// The knowledge base of a new help desk, as its administrator uses it.
     /// </summary>
     [TestFixture]
     public class DocumentsTest : AdminFixture

@@ -8,7 +8,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A7 (e-mail catalogues) and A12 (received e-mails), on a new help desk whose administrator is logged in.
+    /// E-mail catalogues and received e-mails, on a new help desk whose administrator is logged in.
     /// </summary>
     [TestFixture]
     public class EmailsTest : AdminFixture

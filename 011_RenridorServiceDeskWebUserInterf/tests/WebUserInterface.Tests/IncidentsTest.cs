@@ -8,7 +8,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A4, A7, A9: incidents, their catalogues and templates, and the licence of a new help desk
+    /// Incidents, their catalogues and templates, and the licence of a new help desk
     /// whose administrator is logged in. No licence key can be made, so incidents are read from rows
     /// the test puts into the instance database.
     /// </summary>

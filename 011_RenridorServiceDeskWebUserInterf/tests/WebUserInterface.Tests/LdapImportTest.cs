@@ -7,7 +7,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A6 (Active Directory import), with the slapd of slapd.sh standing in for the directory.
+    /// Active Directory import, with the slapd of slapd.sh standing in for the directory.
     /// </summary>
     [TestFixture]
     public class LdapImportTest : AdminFixture

@@ -10,8 +10,8 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A3 (forgotten and reset password), A6 (accounts through their templates, contacts), A7 (roles
-    /// decide what a caller may do), on a new help desk whose administrator is logged in.
+    /// Forgotten and reset password, accounts through their templates, contacts, and roles that
+    /// decide what a caller may do, on a new help desk whose administrator is logged in.
     /// </summary>
     [TestFixture]
     public class PeopleTest : AdminFixture

@@ -8,7 +8,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A13: reports of a new help desk, run and edited by its administrator.
+    /// Reports of a new help desk, run and edited by its administrator.
     /// </summary>
     [TestFixture]
     public class ReportsTest : AdminFixture

@@ -8,7 +8,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A1, A2, A3 (login part): a help desk is signed up at the application's root, then its
+    /// Sign-up and login: a help desk is signed up at the application's root, then its
     /// seeded administrator logs in under the new shadow.
     /// </summary>
     [TestFixture]

@@ -9,7 +9,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A16, A17, A18: the widget script, the widget placeholder on a page, the RSS feed, the scheduler's trigger and /scheduler of a new help desk.
+    /// The widget script, the widget placeholder on a page, the RSS feed, the scheduler's trigger and /scheduler of a new help desk.
     /// </summary>
     [TestFixture]
     public class WidgetsAndRssTest : AdminFixture
@@ -40,7 +40,7 @@ namespace WebUserInterface.Tests
         }
 
         /// <summary>
-        /// A18: the trigger's address runs the enabled scheduler, whose escalation raises a late open incident's
+        /// The trigger's address runs the enabled scheduler, whose escalation raises a late open incident's
         /// priority, and neither a recent nor a resolved one's; the incident list read before shows the raise.
         /// </summary>
         [Test]
@@ -64,7 +64,7 @@ namespace WebUserInterface.Tests
         }
 
         /// <summary>
-        /// A18: /scheduler runs only the tasks picked: escalation when asked, nothing when nothing is.
+        /// /scheduler runs only the tasks picked: escalation when asked, nothing when nothing is.
         /// </summary>
         [Test]
         public void SchedulerRunsThePickedEscalation()

@@ -9,7 +9,7 @@ using NUnit.Framework;
 namespace WebUserInterface.Tests
 {
     /// <summary>
-    /// A5: work orders, their templates and histories on a new help desk whose administrator is logged
+    /// Work orders, their templates and histories on a new help desk whose administrator is logged
     /// in; saving a work order stays behind the named-licence check.
     /// </summary>
     [TestFixture]
