@@ -4,7 +4,7 @@
 # Run as root; installs what is missing. "./start.sh stop" stops them again.
 set -e
 ROOT=$(cd "$(dirname "$0")" && pwd)
-WEBROOT=${WEBROOT:-$ROOT/011_RenridorServiceDeskWebUserInterf/src}
+WEBROOT=${WEBROOT:-$ROOT/Renridor.ServiceDesk.WebUserInterface/src}
 RUN=${RUN:-/tmp/renridor-run}
 HTTP_PORT=${HTTP_PORT:-8080}
 FASTCGI_PORT=${FASTCGI_PORT:-9000}

@@ -1,4 +1,4 @@
-// Stand-in for the Wizard.UI WinForms wizard framework, not served: the members 005's pages use.
+// Stand-in for the Wizard.UI WinForms wizard framework, not served: the members the upgrade wizard's pages use.
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -1,4 +1,4 @@
--- MS SQL Server: the tables of a new help-desk database that the v4-to-v5 upgrade (005) writes into.
+-- MS SQL Server: the tables of a new help-desk database that the v4-to-v5 upgrade wizard writes into.
 CREATE TABLE [dbo].[DatabaseVersion] (
 	[VersionNumber] nvarchar(50) NOT NULL
 )
