@@ -209,18 +209,12 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             {
                 long accountId = requestedResource.GetResource<IncidentContactIDAccountAccountIDResourceURI>().GetLongUriVariableValue("AccountID");
                 var accountIncidentIds = requestedResource.GetResource<IncidentContactIDAccountAccountIDResourceURI>().GetUriVariableValueArray("ID");
-                bool allInAccount = true;
                 foreach (var incidentId in accountIncidentIds)
                 {
                     var incident = IoC.Container.Resolve<IncidentRepository>().GetByID(incidentId);
                     if (incident != null && !incident.IsIncidentAssignedToAccounts(new[] { accountId }))
-                    {
-                        allInAccount = false;
-                        break;
-                    }
+                        return new ExtendedResRep { Errors = new[] { ResourceNotFoundLabels.IncidentContactNotFoundOrDeleted.ToString() } };
                 }
-
-                if (allInAccount)
                 return DefaultDeleteHandler<Incident>(accountIncidentIds);
             }
             throw new Exception();
