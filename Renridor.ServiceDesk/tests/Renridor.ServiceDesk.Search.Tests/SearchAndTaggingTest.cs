@@ -66,10 +66,21 @@ namespace Renridor.ServiceDesk.Search.Tests
             InUnitOfWork(() => { IoC.Container.Resolve<TaggingService>().Tag(entity, EntityType.Incident, user, publicTags, privateTags); return 0; });
         }
 
-        static long[] FoundIncidents(string search)
+        /// <summary>
+        /// The rows the user finds, signed in by the token the user was added with.
+        /// </summary>
+        static object[][] Found(User user, string search)
         {
-            IQueryResult rows = InUnitOfWork(() => IoC.Container.Resolve<SearchService>().Find(search));
-            return rows.Cast<object[]>().Where(row => Convert.ToInt32(row[0]) == (int)EntityType.Incident).Select(row => Convert.ToInt64(row[1])).ToArray();
+            return InUnitOfWork(() =>
+            {
+                IoC.Container.Resolve<IdentityContext>().Authenticate(user.AuthenticationToken.ToString("N"));
+                return IoC.Container.Resolve<SearchService>().Find(search).Cast<object[]>().ToArray();
+            });
+        }
+
+        static long[] FoundIncidents(User user, string search)
+        {
+            return Found(user, search).Where(row => Convert.ToInt32(row[0]) == (int)EntityType.Incident).Select(row => Convert.ToInt64(row[1])).ToArray();
         }
 
         /// <summary>
@@ -84,18 +95,28 @@ namespace Renridor.ServiceDesk.Search.Tests
         [Test]
         public void Find_gives_incidents_by_plain_word_and_by_tag()
         {
-            User agent = Add(new RegularUser { Username = "search-agent" });
+            User agent = Add(new RegularUser { Username = "search-agent", AuthenticationToken = Guid.NewGuid() });
             Incident printer = AddIncident("Printer jams", "Paper stuck in tray two");
             Incident mail = AddIncident("Mail server down", "No mail since noon");
             AddIncident("Web server slow", "Pages take a minute");
             Incident footer = AddIncident("Footer", "The tagline is cut off");
             Tag(mail, agent, new[] { "urgent" }, null);
 
-            CollectionAssert.AreEqual(new[] { printer.ID }, FoundIncidents("PRINTER"));
+            CollectionAssert.AreEqual(new[] { printer.ID }, FoundIncidents(agent, "PRINTER"));
             // The tag's parameter is numbered 0 and the word's 1: the template must bind each by its number.
-            CollectionAssert.AreEqual(new[] { mail.ID }, FoundIncidents("tag:urgent; server"));
+            CollectionAssert.AreEqual(new[] { mail.ID }, FoundIncidents(agent, "tag:urgent; server"));
             // A word that only begins with "tag" is a plain word like any other.
-            CollectionAssert.AreEqual(new[] { footer.ID }, FoundIncidents("tagline cut"));
+            CollectionAssert.AreEqual(new[] { footer.ID }, FoundIncidents(agent, "tagline cut"));
+
+            // A contact finds its own incidents alone, and no people.
+            User contact = Add(new ContactUser { Username = "search-contact", AuthenticationToken = Guid.NewGuid() });
+            Incident own = new Incident();
+            own.Data.Title = "Own server";
+            own.Data.Contact = contact;
+            Add(own);
+            CollectionAssert.AreEqual(new[] { own.ID }, FoundIncidents(contact, "server"));
+            Assert.AreEqual(1, Found(agent, "search-agent").Length);
+            CollectionAssert.IsEmpty(Found(contact, "search-agent"));
         }
 
         [Test]

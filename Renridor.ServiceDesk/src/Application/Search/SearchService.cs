@@ -57,7 +57,7 @@ namespace Renridor.ServiceDesk.Application.Search
 
         private bool IsSupporterOdAdmin
         {
-            get { return true; }
+            get { return _identityContext.IsAuthenticated && !_identityContext.AuthenticatedUser.IsAccountUser; }
         }
 
         private bool IsPostgres
