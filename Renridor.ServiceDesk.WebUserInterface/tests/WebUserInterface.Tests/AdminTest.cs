@@ -25,8 +25,7 @@ namespace WebUserInterface.Tests
             XElement language = XElement.Parse(Encoding.UTF8.GetString(answer));
             language.SetAttributeValue("name", "Pirate");
             foreach (XElement value in language.Descendants("value")) value.Value = "Ärr " + value.Value;
-            // A file import answers with its errors only, which the handler base sends as 400 even when none.
-            File("POST", "language?fileformat=XML", "Pirate.xml", Encoding.UTF8.GetBytes(language.ToString()), out answer);
+            Assert.AreEqual(HttpStatusCode.Created, File("POST", "language?fileformat=XML", "Pirate.xml", Encoding.UTF8.GetBytes(language.ToString()), out answer));
             Assert.IsEmpty(JObject.Parse(Encoding.UTF8.GetString(answer))["Errors"], Encoding.UTF8.GetString(answer));
 
             Assert.AreEqual(HttpStatusCode.OK, File("GET", "language/Pirate?fileformat=CSV", null, null, out answer));
@@ -37,11 +36,13 @@ namespace WebUserInterface.Tests
             Assert.AreEqual(labels.Count, csv.Split(new[] { "\"Pirate\"," }, StringSplitOptions.None).Length - 1);
 
             // As the desk's default language, Pirate shows in its labels, also after an answer outside any desk.
-            using (NpgsqlConnection connection = Database())
-                new NpgsqlCommand("INSERT INTO Options (OptionID, OptionValue) SELECT 10, LanguageID::text FROM Language WHERE LanguageName = 'Pirate'", connection).ExecuteNonQuery();
+            JObject settings = Api("GET", "settings");
+            settings["DefaultLanguage"] = new JObject { ["ID"] = Api("GET", "language/Pirate")["ID"] };
+            Api("PUT", "settings", settings);
             JObject json;
             WebApplication.Send("GET", "api/instances", null, new CookieContainer(), out json);
             Assert.AreEqual("Ärr Account", (string)Api("GET", "languages")["LabelsCommon"]["Account"]);
+            Assert.AreEqual(HttpStatusCode.NotFound, File("GET", "language/Klingon?fileformat=JSON", null, null, out answer));
         }
 
         [Test]

@@ -156,6 +156,8 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             // Reuses the plain JSON resource; the cast expects it to be an ExtendedResRep holding
             // a LanguageResource.
             var result = (ExtendedResRep)this.GetJsonResource();
+            if(result.Errors.Length > 0)
+                return result;
             var resource = (ResRep.LanguageResource) result.Resource;
             var json = Json.JsonConvert.SerializeObject(resource);
 
@@ -214,7 +216,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             {
                 SetStatusCode(HttpStatusCode.Created);
             }
-            return new ExtendedResRep {Errors = errors};
+            return new ExtendedResRep(this.GetEmptyResource()) {Errors = errors};
         }
 
         private object PostFileHandlerCsv()
@@ -242,7 +244,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.Infrastructure.ResourceHandlers
             {
                 SetStatusCode(HttpStatusCode.Created);
             }
-            return new ExtendedResRep { Errors = errors };
+            return new ExtendedResRep(this.GetEmptyResource()) { Errors = errors };
         }
 
         /// <summary>
