@@ -51,12 +51,9 @@ namespace Renridor.ServiceDesk.WebUserInterface.Instancing
             get { return _optionsService.TimeZone; }
         }
 
-        /// <summary>
-        /// Returns the options service's ResetPasswordEmailTemplate value.
-        /// </summary>
         public Int64 RegisterContactTemplate
         {
-            get { return _optionsService.ResetPasswordEmailTemplate; }
+            get { return _optionsService.RegisterContactTemplate; }
         }
 
         public Int64 DefaultNamespace
