@@ -68,7 +68,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions
 
         public bool IsUri()
         {
-            if (_uriTemplate != null)
+            if (_uri != null)
                 return true;
             else
                 return false;
@@ -76,7 +76,7 @@ namespace Renridor.ServiceDesk.WebUserInterface.ResourceDefinitions
 
         public bool IsUriTemplate()
         {
-            if (_uri != null)
+            if (_uriTemplate != null)
                 return true;
             else
                 return false;
